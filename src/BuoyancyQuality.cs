@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Stored as integers, so reordering members changes saved settings.
+/// </summary>
+public enum BuoyancyQuality{
+	Low,
+	Medium,
+	High,
+	Custom
+}

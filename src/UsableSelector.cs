@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class UsableSelector : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

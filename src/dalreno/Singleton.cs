@@ -1,0 +1,42 @@
+using UnityEngine;
+
+  namespace dalreno 
+  {
+  /// <summary>
+  /// Lazily finds or creates the single scene instance of T.
+  /// </summary>
+  public class Singleton<T> : MonoBehaviour 
+  where T : MonoBehaviour 
+  {
+    private static T instance = null;
+    
+    public static T Instance {
+      get {
+        if ( null == Singleton<T>.instance ) {
+          // This runs only on the first access, or after the cached instance has been destroyed.
+          T[] results = (T[])FindObjectsOfType( typeof(T) );
+          if ( 0 != results.Length ) {
+            if ( 1 == results.Length ) {
+              Singleton<T>.instance = results[0];
+            }
+            else {
+              // When there are duplicates, every copy is destroyed, including the first, and the
+              // code below then creates a new empty manager.
+              Debug.LogError( "You have more than one "+typeof( T ).Name+" in the scene. You only need 1, it's a singleton!" );
+              foreach ( T script in results ) {
+                Destroy( script.gameObject );
+              }
+            }
+          }
+          
+          if ( null == Singleton<T>.instance ) {
+            // The created object carries only a default T, so no Inspector fields are set on it.
+            GameObject go = new GameObject( "*Manager: "+typeof( T ).Name, typeof( T ) );
+            Singleton<T>.instance = go.GetComponent<T>();
+          }
+        }
+        return Singleton<T>.instance;
+      }
+    }
+  }
+  }
