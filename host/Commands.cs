@@ -1,0 +1,87 @@
+// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, key KEY, wait SECONDS,
+// look, quit. Each turns into what a player's touch would do, then frames run.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace GameHost
+{
+	public static class Commands
+	{
+		public const string QuitText = "bye\n";
+
+		public static string Execute(string line)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) return "";
+			string rest = line.Trim().Substring(words[0].Length).Trim();
+			switch (words[0].ToLowerInvariant())
+			{
+				case "click": return Click(rest);
+				case "slide": return Slide(words);
+				case "stick": return Stick(words);
+				case "key": return Key(rest);
+				case "wait": Engine.Run(Number(words, 1)); return "";
+				case "look": return Look();
+				case "quit": return QuitText;
+				default: return "unknown command: " + words[0] + "\n";
+			}
+		}
+
+		static float Number(string[] words, int i) => words.Length > i ? float.Parse(words[i], CultureInfo.InvariantCulture) : 0f;
+
+		static GameObject Named(string name) => GameObject.Find(name);
+
+		public static string Click(string name)
+		{
+			foreach (Button b in Object.FindObjectsOfType<Button>())
+			{
+				if (b.name != name || !b.interactable) continue;
+				b.Press();
+				Engine.Tick();
+				return "";
+			}
+			return "no active button " + name + "\n";
+		}
+
+		static string Slide(string[] words)
+		{
+			if (words.Length < 3) return "usage: slide NAME VALUE\n";
+			Slider s = Object.FindObjectsOfType<Slider>().FirstOrDefault(x => x.name == words[1]);
+			if (s == null) return "no active slider " + words[1] + "\n";
+			s.value = Number(words, 2);
+			Engine.Tick();
+			return "";
+		}
+
+		static string Stick(string[] words)
+		{
+			Input.SetAxis("Horizontal", Number(words, 1));
+			Input.SetAxis("Vertical", Number(words, 2));
+			return "";
+		}
+
+		static string Key(string name)
+		{
+			if (!Enum.TryParse(name, true, out KeyCode key)) return "unknown key " + name + "\n";
+			Input.Press(key);
+			Engine.Tick();
+			return "";
+		}
+
+		/// <summary>The screen: the active Texts, then the names of the active Buttons.</summary>
+		public static string Look()
+		{
+			StringBuilder sb = new StringBuilder();
+			foreach (Text t in Object.FindObjectsOfType<Text>())
+				if (!string.IsNullOrEmpty(t.text)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+			string[] buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name).ToArray();
+			sb.Append("buttons: ").Append(buttons.Length == 0 ? "(none)" : string.Join(", ", buttons)).Append('\n');
+			return sb.ToString();
+		}
+	}
+}

@@ -1,0 +1,45 @@
+// Small builders for the scenes the host makes in code: plain GameObjects, UI Texts, Images and
+// Buttons (wired to the handler the scene file would wire them to), blank placeholder art.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace GameHost
+{
+	public static class Kit
+	{
+		public static GameObject Obj(string name, GameObject parent = null, params Type[] types)
+		{
+			GameObject g = new GameObject(name, types);
+			if (parent != null) g.transform.SetParent(parent.transform, false);
+			return g;
+		}
+
+		public static T Add<T>(string name, GameObject parent = null) where T : Component => Obj(name, parent).AddComponent<T>();
+
+		public static GameObject UI(string name, GameObject parent) => Obj(name, parent, typeof(RectTransform));
+
+		public static Text Text(string name, GameObject parent, string text = "")
+		{
+			Text t = UI(name, parent).AddComponent<Text>();
+			t.text = text;
+			return t;
+		}
+
+		public static Image Image(string name, GameObject parent) => UI(name, parent).AddComponent<Image>();
+
+		public static Button Button(string name, GameObject parent, string label, UnityAction onClick)
+		{
+			GameObject g = UI(name, parent);
+			g.AddComponent<Image>();
+			Button b = g.AddComponent<Button>();
+			if (label != null) Text("Label", g, label);
+			if (onClick != null) b.onClick.AddListener(onClick);
+			return b;
+		}
+
+		/// <summary>Blank placeholder art.</summary>
+		public static Sprite Sprite(string name) => new Sprite { name = name };
+	}
+}

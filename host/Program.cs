@@ -1,0 +1,26 @@
+// The console start: it does the Unity host's part. It builds the scenes in code, loads the title
+// scene, and turns typed commands into the touches a player would make (see README).
+using System;
+using System.IO;
+
+namespace GameHost
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string data = Environment.GetEnvironmentVariable("HOST_DATA");
+			for (int i = 0; i + 1 < args.Length; i++) if (args[i] == "--data") data = args[i + 1];
+			data = Path.GetFullPath(data ?? "save");
+			Game.Start(data);
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				string output = Commands.Execute(line);
+				if (output.Length > 0) Console.Write(output);
+				if (output == Commands.QuitText || UnityEngine.Application.QuitRequested) break;
+			}
+			return 0;
+		}
+	}
+}

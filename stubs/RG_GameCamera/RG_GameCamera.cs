@@ -1,0 +1,124 @@
+// Stand-in for RG_GameCamera (the third-person camera package): CameraManager records the current mode
+// and target; camera modes (CameraMode, UniversalCameraMode) record their config name and aim target;
+// EffectManager's effects record that they play; InputManager's CustomInput records the move and
+// rotate input it is given. Nothing moves the camera.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using RG_GameCamera.Modes;
+
+namespace RG_GameCamera
+{
+	/// <summary>On the scene's camera; its modes are the CameraMode components on its object.</summary>
+	public class CameraManager : MonoBehaviour
+	{
+		static CameraManager instance;
+		static CameraManager() { Engine.ResetHooks += () => instance = null; }
+		public static CameraManager Instance => instance != null ? instance : (instance = FindObjectOfType<CameraManager>());
+
+		public Modes.Type CurrentMode = Modes.Type.Universal;
+		public Transform CameraTarget;
+
+		void Awake() { instance = this; }
+
+		public void SetMode(Modes.Type type)
+		{
+			CurrentMode = type;
+			foreach (CameraMode m in GetComponents<CameraMode>()) m.enabled = m.type == type;
+		}
+
+		/// <summary>The mode component of the current mode (one is added if the scene has none).</summary>
+		public CameraMode GetCameraMode()
+		{
+			foreach (CameraMode m in GetComponents<CameraMode>()) if (m.type == CurrentMode) return m;
+			CameraMode added = gameObject.AddComponent<CameraMode>();
+			added.type = CurrentMode;
+			added.Target = CameraTarget;
+			return added;
+		}
+
+		public void SetCameraTarget(Transform target)
+		{
+			CameraTarget = target;
+			foreach (CameraMode m in GetComponents<CameraMode>()) m.Target = target;
+		}
+	}
+}
+
+namespace RG_GameCamera.Modes
+{
+	public enum Type { Universal, Dead }
+
+	public class CameraMode : MonoBehaviour
+	{
+		public Type type;
+		public Transform Target;
+		/// <summary>The config last chosen, e.g. "Default", "DistantCar".</summary>
+		public string configMode = "Default";
+
+		public void SetCameraConfigMode(string modeName) { configMode = modeName; }
+	}
+
+	public class UniversalCameraMode : CameraMode
+	{
+		public Transform AimAt;
+		public bool autoAimCam;
+		public UniversalCameraMode() { type = Type.Universal; }
+	}
+}
+
+namespace RG_GameCamera.Effects
+{
+	public enum Type { SprintShake, Explosion }
+
+	/// <summary>Plays for its duration of game time.</summary>
+	public class Effect
+	{
+		public readonly Type type;
+		public float duration = 0.5f;
+		public int playCount;
+		float endTime = float.MinValue;
+		public Effect(Type type) { this.type = type; }
+		public bool Playing => Time.time < endTime;
+		public void Play() { playCount++; endTime = Time.time + duration; }
+	}
+
+	public class EffectManager
+	{
+		static EffectManager instance;
+		static EffectManager() { Engine.ResetHooks += () => instance = null; }
+		public static EffectManager Instance => instance ?? (instance = new EffectManager());
+
+		public readonly List<Effect> effects = new List<Effect>();
+
+		public Effect Create(Type type)
+		{
+			Effect e = new Effect(type);
+			effects.Add(e);
+			return e;
+		}
+	}
+}
+
+namespace RG_GameCamera.Input
+{
+	public class InputPreset : UnityEngine.Object { }
+
+	/// <summary>Holds the last move and rotate input.</summary>
+	public class CustomInput : InputPreset
+	{
+		public Vector2 move, rotate;
+		public void OnMove(Vector2 axis) { move = axis; }
+		public void OnRotate(Vector2 axis) { rotate = axis; }
+	}
+
+	public class InputManager
+	{
+		static InputManager instance;
+		static InputManager() { Engine.ResetHooks += () => instance = null; }
+		public static InputManager Instance => instance ?? (instance = new InputManager());
+
+		public readonly CustomInput preset = new CustomInput();
+		public InputPreset GetInputPresetCurrent() => preset;
+	}
+}
