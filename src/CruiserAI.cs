@@ -154,7 +154,7 @@ public class CruiserAI : MonoBehaviour {
             // The officer gets out within 5 units of a near-stationary player car (speed below 2),
             // or within 10 units of a player on foot.
             if((distSqr < 25 && input.mode == InputR.Mode.Driving && Mathf.Abs(Manager.Instance.stoner.carController.m_rigidbody.velocity.sqrMagnitude) < 4)
-            || (distSqr < 100 && input.mode == InputR.Mode.OnFoot))
+            || (distSqr < 100 && input.mode == InputR.Mode.Walking))
                 jumpOut = true;
 
             if (distSqr > 40000) {

@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using PixelCrushers.DialogueSystem;
 using RG_GameCamera;
+using Modes = RG_GameCamera.Modes;
 using dalreno;
 
 public class GameStateManager : Singleton<GameStateManager>
@@ -187,7 +188,7 @@ public class GameStateManager : Singleton<GameStateManager>
 			}
 		}
 
-		if(Singleton<OutfitInventory>.Instance.outfit && Singleton<OutfitInventory>.Instance.outfit.gangName!=Gang.NONE)
+		if(Singleton<OutfitInventory>.Instance.outfit && Singleton<OutfitInventory>.Instance.outfit.gangName!=GanglandManager.GangName.NONE)
 			worth = worth + Singleton<OutfitInventory>.Instance.outfit.price;
 
 		// Below level 5 the worth is 30% of the total, otherwise 50%; e.g. 1000 becomes 300 or

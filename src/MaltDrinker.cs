@@ -1,5 +1,6 @@
 using DarkTonic.MasterAudio;
 using UnityEngine;
+using dalreno;
 
 public class MaltDrinker : MonoBehaviour
 {

@@ -58,7 +58,7 @@ public class MenuButton : MonoBehaviour {
         {
             if (pageNo != -1)
             {
-                UI.Instance.marketUI.ShowMarket(pageNo);
+                UI.Instance.marketUI.MarketButtonClicked(pageNo);
             }
             else
             {

@@ -9,6 +9,8 @@ using RootMotion;
 using RootMotion.FinalIK;
 using PathologicalGames;
 using DarkTonic.MasterAudio;
+using RAIN.Core;
+using RAIN.Entities;
 
 /// <summary>
 /// Every NPC must carry a Body; Awake passes it to Barkable setup only when present, but the

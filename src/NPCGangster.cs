@@ -58,7 +58,7 @@ public class NPCGangster : NPC {
 	/**
 	 * Puts NPCS into the same type own gang and will always follow their leader around.
 	 */
-	public void FollowLeader(FollowType type, GameObject leader, float distance) {
+	public void FollowLeader(FollowType type, GameObject leader, float distance = 2f) {
 		// The AI memory and the fields are set before the null check, so passing a null leader
 		// still stores the type and distance but clears leaderNPC.
 		followTarget = leader;

@@ -76,8 +76,8 @@ public class NPCPlayer : NPCGangster {
 	}
 	IEnumerator DrownRoutine() {
 		MasterAudio.PlaySound3DAtTransformAndForget("waterDive", transform);
-		if (stoner.input.mode == InputController.Mode.PC) {
-			// The floater is only added in PC input mode; Init sets the depth it floats at.
+		if (stoner.input.mode == InputR.Mode.Walking) {
+			// The floater is only added on foot; Init sets the depth it floats at.
 			floater = gameObject.AddComponent<Floater>();
 			floater.amplitude = 0.2f;
 			floater.Init(-1.5f);

@@ -133,7 +133,7 @@ public class OutfitInventory : Singleton<OutfitInventory>
 	/// </summary>
 	public void RemoveInventory()
 	{
-		if(outfit != null && outfit.gangName != GanglandManager.GangName.Civilian)
+		if(outfit != null && outfit.gangName != GanglandManager.GangName.NONE)
 		{
 			outfit.owned = 0;
 			Singleton<ASS>.Instance.SetInt("Outfit_" + outfit.ID, outfit.owned);
@@ -142,7 +142,7 @@ public class OutfitInventory : Singleton<OutfitInventory>
 
 	public void RestoreInventory()
 	{
-		if(outfit.gangName != GanglandManager.GangName.Civilian)
+		if(outfit.gangName != GanglandManager.GangName.NONE)
 		{
 			outfit.owned = 1;
 			Singleton<ASS>.Instance.SetInt("Outfit_" + outfit.ID, outfit.owned);

@@ -41,6 +41,7 @@ public class QualityManager : dalreno.Singleton<QualityManager>
 	public GameObject ocean;
 	public FlareLayer flare;
 	public QualitySetting[] qualitySettings;
+	public QualitySetting maxLimits { get { return qualitySettings[qualitySettings.Length - 1]; } }
 
 	private Transform player;
 	private QualitySetting currentQuality;

@@ -110,7 +110,7 @@ public class Task : MonoBehaviour
     public virtual void GetTaskRequirements()
     {
     }
-    public virtual void UpdateTask(int amount, object data)
+    public virtual void UpdateTask(int amount, object data = null)
     {
     }
     public virtual void OnBeginTask()

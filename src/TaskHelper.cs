@@ -68,7 +68,7 @@ public class TaskHelper : MonoBehaviour {
     /// Samples a circle around origPos, tries 10 points, and widens the circle by 5 after each
     /// failed round.
     /// </summary>
-    public GameObject SpawnOnTerrain(GameObject prefab, Vector3 origPos, float radius, bool isLit)
+    public GameObject SpawnOnTerrain(GameObject prefab, Vector3 origPos, float radius, bool isLit = true)
     {
        Vector3[] posPoints;
        Vector3 pickupPos = Vector3.zero;
@@ -205,7 +205,7 @@ public class TaskHelper : MonoBehaviour {
         return Vector3.zero;
     }
 
-    public GameObject SpawnAt(Vector3 spawnPosition, GameObject prefab, bool isLit)
+    public GameObject SpawnAt(Vector3 spawnPosition, GameObject prefab, bool isLit = true)
     {
         GameObject pickup = GetCustomWaypoint(prefab, spawnPosition, isLit);
         pickup.transform.SetParent(parentObject);

@@ -125,7 +125,7 @@ public class TaskManager : Singleton<TaskManager>
         }
     }
 
-    public void UpdateTask(Task.Track type, int amount, object data)
+    public void UpdateTask(Task.Track type, int amount, object data = null)
     {
         if (IsTaskActive())
         {

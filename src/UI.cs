@@ -107,7 +107,7 @@ public class UI : dalreno.Singleton<UI>
 		thinkUI.ShowMessage(message);
 	}
 
-    public void ShowNotification(string title, string description)
+    public void ShowNotification(string title, string description = null)
     {
         notifyUI.ShowNotification(title, description);
     }

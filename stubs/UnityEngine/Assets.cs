@@ -28,6 +28,11 @@ namespace UnityEngine
 	{
 		public static Shader Find(string name) => new Shader { name = name };
 		public static int PropertyToID(string name) => name.GetHashCode();
+		// Global shader values (the world bend); they start over on Engine.ResetHooks.
+		static readonly Dictionary<string, float> globals = new Dictionary<string, float>();
+		static Shader() { Engine.ResetHooks += globals.Clear; }
+		public static void SetGlobalFloat(string name, float value) { globals[name] = value; }
+		public static float GetGlobalFloat(string name) => globals.TryGetValue(name, out float v) ? v : 0f;
 	}
 	public class Material : Object
 	{
