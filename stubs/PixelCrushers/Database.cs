@@ -1,7 +1,7 @@
 // Stand-in for the Dialogue System's dialogue database (DialogueDatabase, Actor, Item, Conversation,
 // DialogueEntry, EmphasisSetting). The database is a plain JSON file that ships with the game's code,
-// src/Data/DialogueDatabase.json: embedded in the assembly as "DialogueDatabase.json", else read from a
-// Data/ or src/Data/ folder found from the program's folder or the working folder upwards.
+// src/Data/Dialogue*.json (each job's conversations in a file of its own), embedded in the assembly
+// and merged.
 // Format: actors [{name, isPlayer, fields}], variables {Name: initial value}, items (quests)
 // [{name, fields {Title, Description, State...}, entries [{text, state}]}], conversations
 // [{title, actor, conversant, entries [{id, actor, isPlayer, text, menuText, conditions, script,
@@ -88,34 +88,25 @@ namespace PixelCrushers.DialogueSystem
 		public Conversation GetConversation(string title) => conversations.Find(c => c.title == title);
 		public Actor GetActor(string name) => actors.Find(a => a.name == name);
 
-		internal const string ResourceName = "DialogueDatabase.json";
-
+		/// <summary>Every src/Data/Dialogue*.json embedded in the assembly, merged in name order.</summary>
 		internal static DialogueDatabase Load()
 		{
-			string json = ReadJson();
-			if (json == null)
-			{
-				Debug.LogWarning(DialogueDebug.Prefix + ": " + ResourceName + " not found; the dialogue database is empty");
-				return new DialogueDatabase();
-			}
+			DialogueDatabase db = new DialogueDatabase();
 			JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true, ReadCommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
-			DialogueDatabase db = JsonSerializer.Deserialize<DialogueDatabase>(json, options);
+			System.Reflection.Assembly asm = typeof(DialogueDatabase).Assembly;
+			string[] names = Array.FindAll(asm.GetManifestResourceNames(), n => n.StartsWith("Dialogue") && n.EndsWith(".json"));
+			Array.Sort(names, StringComparer.Ordinal);
+			foreach (string name in names)
+				using (StreamReader r = new StreamReader(asm.GetManifestResourceStream(name)))
+				{
+					DialogueDatabase part = JsonSerializer.Deserialize<DialogueDatabase>(r.ReadToEnd(), options);
+					foreach (Actor a in part.actors) if (db.GetActor(a.name) == null) db.actors.Add(a);
+					foreach (KeyValuePair<string, object> v in part.variables) db.variables[v.Key] = v.Value;
+					db.items.AddRange(part.items);
+					db.conversations.AddRange(part.conversations);
+				}
 			for (int i = 0; i < db.conversations.Count; i++) if (db.conversations[i].id == 0) db.conversations[i].id = i + 1;
 			return db;
-		}
-
-		static string ReadJson()
-		{
-			using (Stream s = typeof(DialogueDatabase).Assembly.GetManifestResourceStream(ResourceName))
-				if (s != null) using (StreamReader r = new StreamReader(s)) return r.ReadToEnd();
-			foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-					foreach (string rel in new[] { "Data", "src/Data" })
-					{
-						string path = Path.Combine(d.FullName, rel, ResourceName);
-						if (File.Exists(path)) return File.ReadAllText(path);
-					}
-			return null;
 		}
 	}
 }
