@@ -1,5 +1,6 @@
 // The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, key KEY, wait SECONDS,
-// look, quit. Each turns into what a player's touch would do, then frames run.
+// look, quit. Each turns into what a player's touch would do (a UI Button, or the game's on-screen
+// touch controls: the stick and the ETC buttons), then frames run.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -45,6 +46,13 @@ namespace GameHost
 				Engine.Tick();
 				return "";
 			}
+			// Else an on-screen touch control (ETC) of that name, e.g. Attack: a tap.
+			foreach (ETCButton e in Object.FindObjectsOfType<ETCButton>())
+			{
+				if (e.name != name || !e.Press()) continue;
+				Engine.Tick();
+				return "";
+			}
 			return "no active button " + name + "\n";
 		}
 
@@ -58,10 +66,14 @@ namespace GameHost
 			return "";
 		}
 
+		/// <summary>Holds the game's touch joystick (it drives InputR), and the Input axes too.</summary>
 		static string Stick(string[] words)
 		{
-			Input.SetAxis("Horizontal", Number(words, 1));
-			Input.SetAxis("Vertical", Number(words, 2));
+			float h = Number(words, 1), v = Number(words, 2);
+			Input.SetAxis("Horizontal", h);
+			Input.SetAxis("Vertical", v);
+			HudUI hud = GameScene.Hud;
+			if (hud != null && hud.joystick != null && !hud.joystick.SetAxis(h, v)) return "the stick is hidden\n";
 			return "";
 		}
 

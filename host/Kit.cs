@@ -29,11 +29,24 @@ namespace GameHost
 
 		public static Image Image(string name, GameObject parent) => UI(name, parent).AddComponent<Image>();
 
+		/// <summary>A UI object with one component (a panel's script, an ETC control...).</summary>
+		public static T UIAdd<T>(string name, GameObject parent) where T : Component => UI(name, parent).AddComponent<T>();
+
+		public static CanvasGroup Group(string name, GameObject parent, float alpha)
+		{
+			CanvasGroup g = UIAdd<CanvasGroup>(name, parent);
+			g.alpha = alpha;
+			return g;
+		}
+
+		/// <summary>A blank prefab (kept outside the scene) of the given name.</summary>
+		public static Transform Blank(string name) => Engine.Prefab(name).transform;
+
 		public static Button Button(string name, GameObject parent, string label, UnityAction onClick)
 		{
 			GameObject g = UI(name, parent);
-			g.AddComponent<Image>();
 			Button b = g.AddComponent<Button>();
+			b.targetGraphic = g.AddComponent<Image>();
 			if (label != null) Text("Label", g, label);
 			if (onClick != null) b.onClick.AddListener(onClick);
 			return b;

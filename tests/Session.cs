@@ -15,6 +15,8 @@ namespace GameTests
 	{
 		public readonly string Data;
 		public readonly List<string> Logs = new List<string>();
+		/// <summary>The errors and exceptions logged (an exception thrown in a script is logged, as in Unity).</summary>
+		public readonly List<string> Errors = new List<string>();
 
 		public Session(string data = null)
 		{
@@ -25,7 +27,11 @@ namespace GameTests
 			UnityEngine.Debug.Logged += OnLog;
 		}
 
-		void OnLog(LogType type, string text) { Logs.Add(text); }
+		void OnLog(LogType type, string text)
+		{
+			Logs.Add(text);
+			if (type == LogType.Error || type == LogType.Exception) Errors.Add(text);
+		}
 
 		public Session Restart()
 		{

@@ -32,7 +32,8 @@ namespace GameTests
 		{
 			Session s = new Session().Play();
 			Singleton<ASS>.Instance.SetInt("cash", 1234);
-			Singleton<ASS>.Instance.SetArray("wl", new[] { 3, 40 });
+			// The game scene's WL owns "wl" and saves it with the others.
+			Singleton<WL>.Instance.Level = 3;
 			bool autoSaved = false;
 			Singleton<SaveManager>.Instance.onSave += () => autoSaved = true;
 			Singleton<SaveManager>.Instance.Save();
@@ -49,7 +50,8 @@ namespace GameTests
 			Session s = new Session().Play();
 			Singleton<ASS>.Instance.SetFloat("timePlayed", 100f);
 			Singleton<ASS>.Instance.SetInt("cash", 500);
-			Singleton<SaveManager>.Instance.Save();
+			// Straight to the cloud: a full save would store TM's own play time.
+			Singleton<Play>.Instance.SaveGame();
 			Assert.NotEqual("0", CloudVariables.GameData);
 
 			// The local save is lost; the cloud copy has more play time than the default.

@@ -86,7 +86,7 @@ public class ETCButton : ETCBase
 
 	public bool IsPressed => pressed;
 
-	/// <summary>For the host: a tap; onDown now, onPressed on the next frame, then onUp. False if it takes no input now.</summary>
+	/// <summary>For the host: a tap; onDown now, onPressed on the next frame, onUp at that frame's end. False if it takes no input now.</summary>
 	public bool Press()
 	{
 		if (!Hold(true)) return false;
@@ -131,6 +131,11 @@ public class ETCButton : ETCBase
 		if (!pressed) return;
 		onPressed.Invoke();
 		onPressedValue.Invoke(axis.axisValue);
+	}
+
+	// A tap lets go at the end of that frame, so every script's Update in it sees the button down.
+	void LateUpdate()
+	{
 		if (tap) OnPointerUp(null);
 	}
 }
