@@ -46,6 +46,7 @@ namespace GameHost
 			BuildCamera();
 			BuildMap();
 			BuildManagers();
+			BuildWeapons();
 			BuildUI();
 			BuildPlayer();
 			BuildShop();
@@ -58,7 +59,9 @@ namespace GameHost
 			BuildIntro();
 		}
 
-		// One hook per later part (issues 5 to 12), each in its own GameScene.<Part>.cs.
+		// One hook per later part (issues 5 to 12), each in its own GameScene.<Part>.cs; BuildWeapons
+		// adds the player's weapons after the fists.
+		static partial void BuildWeapons();
 		static partial void BuildShop();
 		static partial void BuildDrugs();
 		static partial void BuildDealing();
