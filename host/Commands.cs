@@ -46,6 +46,14 @@ namespace GameHost
 				Engine.Tick();
 				return "";
 			}
+			// Else a button showing NAME: its picture (a HUD drug row's icon) or its label (a market item's title).
+			foreach (Button b in Object.FindObjectsOfType<Button>())
+			{
+				if (Shows(b) != name && !b.GetComponentsInChildren<Text>().Any(t => t.text == name) || !b.interactable) continue;
+				b.Press();
+				Engine.Tick();
+				return "";
+			}
 			// Else an on-screen touch control (ETC) of that name, e.g. Attack: a tap.
 			foreach (ETCButton e in Object.FindObjectsOfType<ETCButton>())
 			{
@@ -91,9 +99,16 @@ namespace GameHost
 			StringBuilder sb = new StringBuilder();
 			foreach (Text t in Object.FindObjectsOfType<Text>())
 				if (!string.IsNullOrEmpty(t.text)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
-			string[] buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name).ToArray();
+			string[] buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => Shows(b) == null ? b.name : b.name + "[" + Shows(b) + "]").ToArray();
 			sb.Append("buttons: ").Append(buttons.Length == 0 ? "(none)" : string.Join(", ", buttons)).Append('\n');
+			// The camera's image effects that are on (stand-ins: nothing is drawn).
+			string[] fx = Camera.main == null ? new string[0] : Camera.main.GetComponents<MonoBehaviour>()
+				.Where(m => m.enabled && (m is Colorful.BaseEffect || m.GetType().Name.StartsWith("CameraFilterPack"))).Select(m => m.GetType().Name).ToArray();
+			if (fx.Length > 0) sb.Append("screen effects: ").Append(string.Join(", ", fx)).Append('\n');
 			return sb.ToString();
 		}
+
+		/// <summary>The name of the picture on a button, if it has one.</summary>
+		static string Shows(Button b) => b.targetGraphic is Image i && i.sprite != null ? i.sprite.name : null;
 	}
 }

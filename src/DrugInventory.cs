@@ -62,8 +62,7 @@ public class DrugInventory : Singleton<DrugInventory>
 	public void RemoveInventory()
 	{
 		cache = new int[drugInventory.Length];
-		// Starts at index 1, so the first entry is never cached or cleared.
-		for (int i = 1; i < drugInventory.Length; i++)
+		for (int i = 0; i < drugInventory.Length; i++)
 		{
 			cache[i] = drugInventory[i].owned;
 			drugInventory[i].owned = 0;
@@ -76,7 +75,7 @@ public class DrugInventory : Singleton<DrugInventory>
 		// Without an earlier RemoveInventory this only saves the current counts.
 		if (cache != null)
 		{
-			for (int i = 1; i < cache.Length; i++)
+			for (int i = 0; i < cache.Length; i++)
 			{
 				drugInventory[i].owned = cache[i];
 			}

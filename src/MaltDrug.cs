@@ -34,7 +34,7 @@ public class MaltDrug : Drug
 		}
 
         npc.settings.dSpeed = 1;
-        npc.settings.dCombat = 2f;
+        npc.settings.dCombat = 1f;
 
 		base.WearOff();
 	}

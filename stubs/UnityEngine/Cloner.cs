@@ -89,7 +89,9 @@ namespace UnityEngine
 			if (v == null) return null;
 			if (v is Object o) return map.TryGetValue(o, out Object n) ? n : o;
 			Type t = v.GetType();
-			if (t.IsValueType || v is string || v is Delegate || v is Type) return v;
+			// A listener on an object inside the copy (a prefab's button wired to its own script) calls the copy's.
+			if (v is Delegate d) return d.Target is Object dt && map.TryGetValue(dt, out Object nt) ? Delegate.CreateDelegate(t, nt, d.Method) : v;
+			if (t.IsValueType || v is string || v is Type) return v;
 			if (depth > 7) return v;
 			if (v is Array a)
 			{
