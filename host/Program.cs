@@ -18,8 +18,11 @@ namespace GameHost
 			{
 				string output = Commands.Execute(line);
 				if (output.Length > 0) Console.Write(output);
-				if (output == Commands.QuitText || UnityEngine.Application.QuitRequested) break;
+				if (UnityEngine.Application.QuitRequested) return 0;
+				if (output == Commands.QuitText) break;
 			}
+			// Leaving the app puts it in the background first, as a phone does: the game saves then.
+			UnityEngine.Engine.SendToAll("OnApplicationPause", true);
 			return 0;
 		}
 	}
