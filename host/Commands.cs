@@ -1,6 +1,7 @@
-// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, key KEY, wait SECONDS,
-// look, quit. Each turns into what a player's touch would do (a UI Button, or the game's on-screen
-// touch controls: the stick and the ETC buttons), then frames run.
+// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, key KEY, drag DX DY,
+// pinch D, wait SECONDS, look, quit. Each turns into what a player's touch would do (a UI Button,
+// the game's on-screen touch controls: the stick and the ETC buttons, or fingers on the screen),
+// then frames run.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -26,6 +27,8 @@ namespace GameHost
 				case "slide": return Slide(words);
 				case "stick": return Stick(words);
 				case "key": return Key(rest);
+				case "drag": return Drag(Number(words, 1), Number(words, 2));
+				case "pinch": return Pinch(Number(words, 1));
 				case "wait": Engine.Run(Number(words, 1)); return "";
 				case "look": return Look();
 				case "quit": return QuitText;
@@ -82,6 +85,31 @@ namespace GameHost
 			if (!Enum.TryParse(name, true, out KeyCode key)) return "unknown key " + name + "\n";
 			Input.Press(key);
 			Engine.Tick();
+			return "";
+		}
+
+		/// <summary>One finger on the screen's middle, moved by (dx, dy) pixels in a frame, then lifted.</summary>
+		static string Drag(float dx, float dy)
+		{
+			Vector2 at = new Vector2(Screen.width / 2f, Screen.height / 2f), d = new Vector2(dx, dy);
+			Input.SetTouches(new Touch { position = at, phase = TouchPhase.Began });
+			Engine.Tick();
+			Input.SetTouches(new Touch { position = at + d, deltaPosition = d, phase = TouchPhase.Moved });
+			Engine.Tick();
+			Input.SetTouches(new Touch { position = at + d, phase = TouchPhase.Ended });
+			Engine.Tick();
+			Input.SetTouches();
+			return "";
+		}
+
+		/// <summary>Two fingers 200 pixels apart spread by d pixels in a frame (negative: pinched together), then lifted.</summary>
+		static string Pinch(float d)
+		{
+			Vector2 at = new Vector2(Screen.width / 2f, Screen.height / 2f), half = new Vector2(d / 2f, 0f), gap = new Vector2(100f, 0f);
+			Input.SetTouches(new Touch { position = at - gap - half, deltaPosition = -half, phase = TouchPhase.Moved },
+				new Touch { fingerId = 1, position = at + gap + half, deltaPosition = half, phase = TouchPhase.Moved });
+			Engine.Tick();
+			Input.SetTouches();
 			return "";
 		}
 
