@@ -117,6 +117,7 @@ namespace UnityEngine
 		public static string loadedLevelName => Engine.SceneName(Engine.currentScene);
 		/// <summary>Set when the game asks to quit; the host then stops.</summary>
 		public static bool QuitRequested { get; set; }
+		static Application() { Engine.ResetHooks += () => QuitRequested = false; }
 		public static void Quit() { Debug.Log("Application.Quit"); QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 		[Obsolete] public static void LoadLevel(int index) { Engine.LoadAtFrameEnd(index); }
