@@ -36,6 +36,8 @@ namespace DMM
 		public DMMapConfig[] configs = { new DMMapConfig(), new DMMapConfig { zoom = 500f } };
 		public int loadedConfig;
 		public MapOrientation orientation = MapOrientation.XZ;
+		/// <summary>What the minimap (config 0) keeps in its middle, e.g. the player (set by the scene).</summary>
+		public Transform target;
 		[HideInInspector] public DMMapCustom map;
 		[HideInInspector] public List<DMMapZone> zones = new List<DMMapZone>();
 		[HideInInspector] public List<DMMapIcon> icons = new List<DMMapIcon>();
@@ -72,6 +74,7 @@ namespace DMM
 		void LateUpdate()
 		{
 			if (DMMapCamera != null) DMMapCamera.orthographicSize = configs[loadedConfig].zoom;
+			if (loadedConfig == 0 && target != null) FocusOnObject(target);
 			foreach (DMMapIcon i in icons.ToArray()) if (i != null) i.UpdateIcon();
 			// Zones scale by the custom marker's scale, so they wait for it to have started.
 			if (map == null) return;
