@@ -98,6 +98,8 @@ namespace GameHost
 		/// <summary>The map page: the full map shows in the menu's "Full Map"; the legend lists its icons.</summary>
 		static void BuildMapPage(GameObject page)
 		{
+			// The minimap follows the player.
+			Map.target = Player.transform;
 			// The full map opens at this zoom (FullMapHelper reads the camera's size when it wakes).
 			Map.DMMapCamera.orthographicSize = 300f;
 			MapUI ui = page.AddComponent<MapUI>();

@@ -154,6 +154,10 @@ namespace GameTests
 			s.Do("click Back");
 			Assert.Equal(0, map.loadedConfig);
 			Assert.Equal("MiniMap Icons", map.iconPanel.parent.name);
+			// Walking, the player stays in the minimap's middle.
+			s.Do("stick 0 1");
+			s.Wait(1f);
+			Assert.True(GameScene.MapHelper.playerIcon.iconGO.transform.localPosition.magnitude < 0.5f);
 			s.Do("click MapToggle");
 			Assert.DoesNotContain("MapButton", s.Look());
 			s.Do("click MapToggle");
