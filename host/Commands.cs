@@ -46,6 +46,15 @@ namespace GameHost
 				Engine.Tick();
 				return "";
 			}
+			// Else a Button labelled so (the market's item buttons are all clones of one prefab).
+			foreach (Button b in Object.FindObjectsOfType<Button>())
+			{
+				Text label = b.GetComponentInChildren<Text>();
+				if (label == null || label.text != name || !b.interactable) continue;
+				b.Press();
+				Engine.Tick();
+				return "";
+			}
 			// Else an on-screen touch control (ETC) of that name, e.g. Attack: a tap.
 			foreach (ETCButton e in Object.FindObjectsOfType<ETCButton>())
 			{

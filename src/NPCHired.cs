@@ -16,8 +16,8 @@ public class NPCHired : NPCGangster {
 	 */
 	public override void AfterDeathRoutine() {
 		// Removing the crew item before the base routine keeps a dead hire from being pulled out
-		// again.
-		CrewItem crew = GetComponent<CrewItem>();
+		// again. The crew item is the shop entry this hire was spawned for (it is not on the NPC).
+		CrewItem crew = System.Array.Find(CrewInventory.Instance.crewInventory, c => c.npc == this);
 		if (crew != null) {
 			CrewInventory.Instance.CrewDead(crew);
 		}
