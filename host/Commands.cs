@@ -85,12 +85,15 @@ namespace GameHost
 			return "";
 		}
 
-		/// <summary>The screen: the active Texts, then the names of the active Buttons.</summary>
+		/// <summary>The screen: the active Texts, the shining lights, then the names of the active Buttons.</summary>
 		public static string Look()
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (Text t in Object.FindObjectsOfType<Text>())
 				if (!string.IsNullOrEmpty(t.text)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+			// The lights that shine (street and car lights at night).
+			string[] lights = Object.FindObjectsOfType<Light>().Select(l => l.name).ToArray();
+			if (lights.Length > 0) sb.Append("lights: ").Append(string.Join(", ", lights)).Append('\n');
 			string[] buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name).ToArray();
 			sb.Append("buttons: ").Append(buttons.Length == 0 ? "(none)" : string.Join(", ", buttons)).Append('\n');
 			return sb.ToString();

@@ -30,6 +30,9 @@ namespace GameTests
 		void OnLog(LogType type, string text)
 		{
 			Logs.Add(text);
+			// The DLC download's failure is the game's own no-network path (DLC.GetDLC throws on a
+			// download error), logged at every start here: not a fault.
+			if (text.StartsWith("Exception: WWW download had an error")) return;
 			if (type == LogType.Error || type == LogType.Exception) Errors.Add(text);
 		}
 
@@ -43,9 +46,11 @@ namespace GameTests
 		public string Look() => Commands.Look();
 		public void Wait(float seconds) { Engine.Run(seconds); }
 
-		/// <summary>Title screen to the game scene, as a player starts it.</summary>
-		public Session Play()
+		/// <summary>Title screen to the game scene, as a player starts it; unless intro is asked
+		/// for, as a returning player whose save has the first-run intro shown.</summary>
+		public Session Play(bool intro = false)
 		{
+			if (!intro) dalreno.Singleton<ASS>.Instance.SetInt("IntroShown", 1);
 			Do("click Play");
 			for (int i = 0; i < 1000 && UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex != 1; i++) Engine.Tick();
 			Engine.Tick();
