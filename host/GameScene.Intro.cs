@@ -4,9 +4,7 @@
 // in, starts the music and enables the DLC object at once. Also: the day/night lighting with a
 // street light and a parked car's lights, the offer button on the store page, and a mission
 // whose fly-by intro starts when the player walks into its zone.
-using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 namespace GameHost
 {
@@ -15,9 +13,7 @@ namespace GameHost
 		public static IntroHelper Intro;
 		public static GameObject DlcObject;
 		public static LightingManager Lighting;
-		public static StreetLight Lamp;
 		public static CarLights ParkedCarLights;
-		public static GameObject OfferButton;
 
 		static partial void BuildIntro()
 		{
@@ -31,8 +27,7 @@ namespace GameHost
 			BuildFlyby();
 
 			OfferWall wall = Manage("OfferWall").AddComponent<OfferWall>();
-			OfferButton = Kit.Button("OfferWall", Pages[2], "FREE CASH", wall.ShowOfferWall).gameObject;
-			wall.offerButton = OfferButton;
+			wall.offerButton = Kit.Button("OfferWall", Pages[2], "FREE CASH", wall.ShowOfferWall).gameObject;
 		}
 
 		static void BuildFirstRunIntro()
@@ -105,12 +100,12 @@ namespace GameHost
 
 			GameObject lamp = Kit.Obj("Street Light", null, typeof(CapsuleCollider), typeof(MeshRenderer));
 			lamp.transform.position = new Vector3(8f, 0f, -4f);
-			Lamp = lamp.AddComponent<StreetLight>();
-			Lamp.mainCollider = lamp.GetComponent<CapsuleCollider>();
-			Lamp.mainRenderer = lamp.GetComponent<MeshRenderer>();
-			Lamp.deformedVersion = Kit.Obj("Bent Pole", lamp);
-			Lamp.deformedVersion.SetActive(false);
-			Lamp.lightObject = Kit.Obj("Lamp", lamp, typeof(Light));
+			StreetLight sl = lamp.AddComponent<StreetLight>();
+			sl.mainCollider = lamp.GetComponent<CapsuleCollider>();
+			sl.mainRenderer = lamp.GetComponent<MeshRenderer>();
+			sl.deformedVersion = Kit.Obj("Bent Pole", lamp);
+			sl.deformedVersion.SetActive(false);
+			sl.lightObject = Kit.Obj("Lamp", lamp, typeof(Light));
 
 			// A parked car's lights: names with an F get head flares, the others tail flares.
 			GameObject car = Kit.Obj("Parked Car");
