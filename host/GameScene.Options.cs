@@ -48,14 +48,7 @@ namespace GameHost
 			Kit.Obj("Grass").AddComponent<DisableOnQuality>().qualityLevel = 2;
 
 			// The lights turn their flares on above the lowest tier; the night tints the ocean.
-			LightingManager lights = Object.FindObjectOfType<LightingManager>();
-			if (lights == null)
-			{
-				lights = Manage("LightingManager").AddComponent<LightingManager>();
-				lights.flareManager = Kit.Obj("Flares");
-				lights.water = Kit.Add<UltimateToonWaterC>("Ocean");
-			}
-			if (Quality.ocean == null) Quality.ocean = lights.water.gameObject;
+			EnsureLighting();
 
 			// The NPC spawner takes its count and trigger distances from the tier.
 			if (Object.FindObjectOfType<SpawnerManager>() == null)

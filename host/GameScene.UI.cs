@@ -171,7 +171,8 @@ namespace GameHost
 			popup.gameObject.SetActive(false);
 
 			FadeTimeUI fade = Kit.UIAdd<FadeTimeUI>("Fade", Canvas);
-			fade.gameObject.AddComponent<CanvasGroup>();
+			// Clear at the start: the first-run intro shows its own cover and calls Show() at its end.
+			fade.gameObject.AddComponent<CanvasGroup>().alpha = 0f;
 
 			MapHelper = Kit.UIAdd<FullMapHelper>("Map Helper", Canvas);
 			MapHelper.fullMapCanvas = fullMap.transform;
