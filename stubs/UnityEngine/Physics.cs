@@ -308,9 +308,10 @@ namespace UnityEngine
 			if ((np - p).sqrMagnitude > 0f) t.position = np;
 		}
 
-		// Grounded wheels push the body along its flat forward by motor torque / radius, slow it by brake
-		// torque / radius and a little rolling loss, turn it by the mean steer angle over the wheelbase,
-		// and keep it from sliding sideways. False when no wheel touches the ground.
+		// Grounded wheels push the body along its flat forward by motor torque / radius and slow it by brake
+		// torque / radius, each force held to the tyre's grip (its share of the weight times its forward
+		// friction, stiffness x extremum value, 1 when unset), with a little rolling loss; they turn it by the
+		// mean steer angle over the wheelbase and keep it from sliding sideways. False when no wheel is grounded.
 		static bool Drive(Rigidbody rb, List<WheelCollider> wheels, List<Shape> shapes, float dt, ref Vector3 v)
 		{
 			Transform t = rb.transform;
@@ -324,12 +325,19 @@ namespace UnityEngine
 				w.grounded = Ground(c, rb, shapes, out float gy) && c.y - r - w.suspensionDistance <= gy + 0.05f;
 				w.groundPoint = new Vector3(c.x, gy, c.z);
 				if (!w.grounded) continue;
-				n++; push += w.motorTorque / r; brake += Mathf.Abs(w.brakeTorque) / r;
+				n++;
 				if (Mathf.Abs(w.steerAngle) > 0.01f) { steer += w.steerAngle; steered++; }
 				float z = Vector3.Dot(c - pos, fwd); zMin = Mathf.Min(zMin, z); zMax = Mathf.Max(zMax, z);
 			}
 			if (n == 0 || fwd == Vector3.zero) return false;
-			float m = Mathf.Max(rb.mass, 1e-4f), vf = Vector3.Dot(v, fwd) + push / m * dt;
+			float m = Mathf.Max(rb.mass, 1e-4f), load = m * Mathf.Abs(gravity.y) / n;
+			foreach (WheelCollider w in wheels)
+			{
+				if (!w.grounded) continue;
+				float r = Mathf.Max(w.radius, 0.01f), mu = w.forwardFriction.stiffness * w.forwardFriction.extremumValue, grip = load * (mu > 0f ? mu : 1f);
+				push += Mathf.Clamp(w.motorTorque / r, -grip, grip); brake += Mathf.Min(Mathf.Abs(w.brakeTorque) / r, grip);
+			}
+			float vf = Vector3.Dot(v, fwd) + push / m * dt;
 			vf = Mathf.MoveTowards(vf, 0f, (brake / m + Rolling) * dt);
 			if (steered > 0)
 			{
