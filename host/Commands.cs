@@ -1,4 +1,4 @@
-// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, key KEY, wait SECONDS,
+// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, hold/release NAME, key KEY, wait SECONDS,
 // look, quit. Each turns into what a player's touch would do (a UI Button, or the game's on-screen
 // touch controls: the stick and the ETC buttons), then frames run.
 using System;
@@ -25,6 +25,8 @@ namespace GameHost
 				case "click": return Click(rest);
 				case "slide": return Slide(words);
 				case "stick": return Stick(words);
+				case "hold": return Hold(rest, true);
+				case "release": return Hold(rest, false);
 				case "key": return Key(rest);
 				case "wait": Engine.Run(Number(words, 1)); return "";
 				case "look": return Look();
@@ -53,6 +55,14 @@ namespace GameHost
 				Engine.Tick();
 				return "";
 			}
+			return "no active button " + name + "\n";
+		}
+
+		/// <summary>Holds an on-screen touch button (e.g. Accel) down until released.</summary>
+		static string Hold(string name, bool down)
+		{
+			foreach (ETCButton e in Object.FindObjectsOfType<ETCButton>())
+				if (e.name == name && e.Hold(down)) return "";
 			return "no active button " + name + "\n";
 		}
 
@@ -85,12 +95,12 @@ namespace GameHost
 			return "";
 		}
 
-		/// <summary>The screen: the active Texts, then the names of the active Buttons.</summary>
+		/// <summary>The screen: the active Texts (not under a switched-off Canvas), then the names of the active Buttons.</summary>
 		public static string Look()
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (Text t in Object.FindObjectsOfType<Text>())
-				if (!string.IsNullOrEmpty(t.text)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+				if (!string.IsNullOrEmpty(t.text) && (t.GetComponentInParent<Canvas>()?.enabled ?? true)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
 			string[] buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => b.name).ToArray();
 			sb.Append("buttons: ").Append(buttons.Length == 0 ? "(none)" : string.Join(", ", buttons)).Append('\n');
 			return sb.ToString();
