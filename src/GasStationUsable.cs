@@ -27,12 +27,13 @@ public class GasStationUsable : MonoBehaviour
         }
         else
         {
-            dalreno.Singleton<WL>.Instance.Cash -= gasPrice;
-
-            car = dalreno.Singleton<Manager>.Instance.stoner.carController.car;
+            // Without a car driven yet there is nothing to fill, and nothing is charged.
+            AwesomeController last = dalreno.Singleton<Manager>.Instance.stoner.carController;
+            car = last != null ? last.car : null;
 
             if (car != null)
             {
+                dalreno.Singleton<WL>.Instance.Cash -= gasPrice;
                 // Requests a full tank's worth; the car's own FillUp decides how much actually
                 // fits.
                 car.FillUp(car.gasCapacity);
