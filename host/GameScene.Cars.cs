@@ -1,8 +1,9 @@
 // Issue 10, cars, as the scene holds them: the car prefab (a root with the physics, traffic AI,
 // controller, damage, hull and lights; a UniCar child with its wheels, body mesh and hull collider),
-// the dealership car for sale beside a gas pump, a street in front of the lot with a pedestrian, a
-// street light, a barrier and a bystander, a loop of traffic nodes with a light west of the lot, the traffic and
-// police cruiser prefabs in the car pool, the police, the lighting and the camera button.
+// the dealership car for sale beside a gas pump, a street ahead of the lot (a pedestrian, a street
+// light, a barrier, a bystander), a cruiser parked across the way out of the lot, a loop of traffic
+// nodes with a light west of the lot, the traffic and cruiser prefabs of the car pool, the police,
+// the lighting and the camera button.
 using System.Collections.Generic;
 using PathologicalGames;
 using PixelCrushers.DialogueSystem;
@@ -15,13 +16,10 @@ namespace GameHost
 	public static partial class GameScene
 	{
 		public static CarItem ShopCar;
-		public static GasStationUsable GasPump;
 		public static NPC Pedestrian;
 		public static StreetLight Lamp;
-		public static TrafficSystemTrafficLight StopLight;
 		public static PoliceManager Police;
 		public static CruiserAI ParkedCruiser;
-		public static LightingManager Lighting;
 
 		static int Layer(string name) => LayerMask.NameToLayer(name);
 
@@ -30,12 +28,12 @@ namespace GameHost
 			// Effects the cars spawn from the fx pool, the flares from the lighting pool.
 			foreach (string fx in new[] { "carSmoke", "carFire", "carExplode", "carTires", "Electricity", "bloodSpatter" })
 				FxPool.CreatePrefabPool(new PrefabPool(Engine.Prefab(fx, typeof(ParticleSystem)).transform));
-			Lighting = Object.FindObjectOfType<LightingManager>() ?? Manage("LightingManager").AddComponent<LightingManager>();
-			if (Lighting.pool == null)
+			LightingManager lighting = Object.FindObjectOfType<LightingManager>() ?? Manage("LightingManager").AddComponent<LightingManager>();
+			if (lighting.pool == null)
 			{
-				Lighting.flareManager = Kit.Obj("Flares", Lighting.gameObject);
-				Lighting.pool = Pool("Flares", Lighting.flareManager, Kit.Blank("HeadFlare"), Kit.Blank("TailFlare"), Kit.Blank("SirenFlare"));
-				Lighting.water = Kit.Obj("Ocean").AddComponent<UltimateToonWaterC>();
+				lighting.flareManager = Kit.Obj("Flares", lighting.gameObject);
+				lighting.pool = Pool("Flares", lighting.flareManager, Kit.Blank("HeadFlare"), Kit.Blank("TailFlare"), Kit.Blank("SirenFlare"));
+				lighting.water = Kit.Obj("Ocean").AddComponent<UltimateToonWaterC>();
 			}
 
 			// The settings' two quality tiers (LOW, HIGH): street and car lights need HIGH.
@@ -53,7 +51,6 @@ namespace GameHost
 			GameObject shop = Car(Kit.Obj("Sedan Lot"), new Vector3(4f, 0f, 4f), true);
 			shop.GetComponent<AwesomeTrafficAI>().enabled = false;
 			shop.AddComponent<AutoSave>();
-			shop.GetComponent<CarDamage>().carName = "Sedan";
 			DMM.DMMapIcon icon = shop.AddComponent<DMM.DMMapIcon>();
 			icon.iconName = "Your Car";
 			icon.enabled = false;
@@ -93,7 +90,7 @@ namespace GameHost
 			Usable pumpUse = pump.AddComponent<Usable>();
 			pumpUse.maxUseDistance = 8f;
 			pumpUse.showDriving = true;
-			GasPump = pump.AddComponent<GasStationUsable>();
+			pump.AddComponent<GasStationUsable>();
 
 			// The street ahead of the lot: someone standing in it, a street light, a barrier.
 			Pedestrian = Walker("Pedestrian", new Vector3(4f, 0f, 40f)).AddComponent<NPC>();
@@ -264,10 +261,10 @@ namespace GameHost
 			for (int i = 0; i < nodes.Count; i++) nodes[i].m_connectedNodes.Add(nodes[(i + 1) % nodes.Count]);
 
 			GameObject cross = Kit.Obj("Crossing", null, typeof(TrafficSystemIntersection));
-			StopLight = Kit.Add<TrafficSystemTrafficLight>("Traffic Light", cross);
-			StopLight.gameObject.layer = Layer("Ignore Raycast");
-			StopLight.transform.position = new Vector3(-10f, 0f, -30f);
-			BoxCollider zone = StopLight.gameObject.AddComponent<BoxCollider>();
+			GameObject light = Kit.Obj("Traffic Light", cross, typeof(TrafficSystemTrafficLight));
+			light.layer = Layer("Ignore Raycast");
+			light.transform.position = new Vector3(-10f, 0f, -30f);
+			BoxCollider zone = light.AddComponent<BoxCollider>();
 			zone.isTrigger = true;
 			zone.center = Vector3.up;
 			zone.size = new Vector3(4f, 2f, 2f);
@@ -279,7 +276,7 @@ namespace GameHost
 			GameObject taxi = Car(Engine.Prefab("Hatchback"), Vector3.zero, true);
 			taxi.AddComponent<AwesomeDespawner>();
 			GameObject cruiser = Cruiser(Engine.Prefab("Cruiser"), Vector3.zero);
-			// A cruiser parked by the road north of the lot, across it.
+			// A cruiser parked across the way out of the lot.
 			ParkedCruiser = Cruiser(Kit.Obj("Parked Cruiser"), new Vector3(-3f, 0f, 11f)).GetComponent<CruiserAI>();
 			ParkedCruiser.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
 			ParkedCruiser.GetComponent<AwesomeTrafficAI>().enabled = false;

@@ -186,15 +186,15 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void RunningSomeoneOverKnocksHimDownAndHurtsHim()
+		public void RunningSomeoneOverHurtsHimAndThrowsHimAside()
 		{
 			Session s = Start();
 			UseCar(s);
 			s.Do("hold Accel");
-			WaitFor(s, () => Sedan.transform.position.z > 42f, 5f);
-			Assert.True(GameScene.Pedestrian.IsDown);
-			Assert.True(GameScene.Pedestrian.Health < 100f);
-			Assert.Contains("MasterAudio: play Crash", s.Logs);
+			WaitFor(s, () => GameScene.Pedestrian.Health < 100f, 5f);
+			Assert.NotNull(GameScene.Pedestrian.transform.Find("bloodSpatter(Clone)"));
+			s.Wait(0.5f);
+			Assert.True(Vector3.Distance(GameScene.Pedestrian.transform.position, new Vector3(4f, 0f, 40f)) > 3f);
 		}
 
 		[Fact]
