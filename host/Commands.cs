@@ -1,7 +1,7 @@
-// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, key KEY, drag DX DY,
-// pinch D, wait SECONDS, look, quit. Each turns into what a player's touch would do (a UI Button,
-// the game's on-screen touch controls: the stick and the ETC buttons, or fingers on the screen),
-// then frames run.
+// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, hold/release NAME,
+// key KEY, drag DX DY, pinch D, wait SECONDS, look, quit. Each turns into what a player's touch would
+// do (a UI Button, the game's on-screen touch controls: the stick and the ETC buttons, or fingers on
+// the screen), then frames run.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -26,6 +26,8 @@ namespace GameHost
 				case "click": return Click(rest);
 				case "slide": return Slide(words);
 				case "stick": return Stick(words);
+				case "hold": return Hold(rest, true);
+				case "release": return Hold(rest, false);
 				case "key": return Key(rest);
 				case "drag": return Drag(Number(words, 1), Number(words, 2));
 				case "pinch": return Pinch(Number(words, 1));
@@ -64,6 +66,14 @@ namespace GameHost
 				Engine.Tick();
 				return "";
 			}
+			return "no active button " + name + "\n";
+		}
+
+		/// <summary>Holds an on-screen touch button (e.g. Accel) down until released.</summary>
+		static string Hold(string name, bool down)
+		{
+			foreach (ETCButton e in Object.FindObjectsOfType<ETCButton>())
+				if (e.name == name && e.Hold(down)) return "";
 			return "no active button " + name + "\n";
 		}
 
@@ -121,12 +131,12 @@ namespace GameHost
 			return "";
 		}
 
-		/// <summary>The screen: the active Texts, the shining lights, then the names of the active Buttons.</summary>
+		/// <summary>The screen: the active Texts (not under a switched-off Canvas), the shining lights, then the names of the active Buttons.</summary>
 		public static string Look()
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (Text t in Object.FindObjectsOfType<Text>())
-				if (!string.IsNullOrEmpty(t.text)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+				if (!string.IsNullOrEmpty(t.text) && (t.GetComponentInParent<Canvas>()?.enabled ?? true)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
 			// The lights that shine (street and car lights at night).
 			string[] lights = Object.FindObjectsOfType<Light>().Select(l => l.name).ToArray();
 			if (lights.Length > 0) sb.Append("lights: ").Append(string.Join(", ", lights)).Append('\n');

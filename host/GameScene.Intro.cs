@@ -17,11 +17,6 @@ namespace GameHost
 
 		static partial void BuildIntro()
 		{
-			// The options offer LOW and HIGH; SetQualityTo applies (and tells the lights of) only
-			// a level that has a tier. The options part may give the tiers first.
-			if (Quality.qualitySettings.Length < 2)
-				Quality.qualitySettings = new[] { new QualitySetting { qualityLevel = 0 }, Quality.qualitySettings[0] };
-
 			BuildFirstRunIntro();
 			BuildLighting();
 			BuildFlyby();

@@ -22,7 +22,7 @@ namespace GameTests
 		{
 			Data = data ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 			FreshStatics();
-			UnityEngine.Debug.Quiet = true;
+			UnityEngine.Debug.Quiet = Environment.GetEnvironmentVariable("GAME_LOG") == null;
 			Game.Start(Data);
 			UnityEngine.Debug.Logged += OnLog;
 		}

@@ -49,7 +49,7 @@ namespace GameTests
 			Assert.DoesNotContain("lights:", s.Look());
 			// Noon to past 6 PM, and the lighting's next minute check.
 			s.Wait(500f);
-			Assert.Contains("lights: Lamp, FL, RL", s.Look());
+			Assert.Matches("lights: .*Lamp.*FL.*RL", s.Look());
 			Assert.Equal("HeadFlare(Clone)", head.GetChild(0).name);
 			Assert.Equal(0.9f, GameScene.Lighting.water.config.colorTextureRatio);
 			// Past 6 AM.

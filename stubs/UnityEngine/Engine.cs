@@ -90,11 +90,12 @@ namespace UnityEngine
 
 		internal static void Register(GameObject g) { g.sceneId = currentScene; objects.Add(g); }
 		internal static IEnumerable<GameObject> LiveObjects() => objects.Where(g => !g.destroyed && !g.IsPrefab);
+		// As in Unity: objects on inactive GameObjects are skipped, disabled components are not.
 		internal static IEnumerable<Object> FindAll(Type type)
 		{
 			if (type == typeof(GameObject)) return LiveObjects().Where(g => g.activeInHierarchy).Cast<Object>().ToList();
 			return LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components)
-				.Where(c => !c.destroyed && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabledValue)).Cast<Object>().ToList();
+				.Where(c => !c.destroyed && type.IsInstanceOfType(c)).Cast<Object>().ToList();
 		}
 
 		internal static void ComponentAdded(Component c)
