@@ -1,7 +1,7 @@
 // The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, hold/release NAME,
-// key KEY, drag DX DY, pinch D, wait SECONDS, look, quit. Each turns into what a player's touch would
-// do (a UI Button, the game's on-screen touch controls: the stick and the ETC buttons, or fingers on
-// the screen), then frames run.
+// key KEY, drag DX DY, pinch D, wait SECONDS, look, pause, resume, clock HOURS, quit. Each turns into
+// what a player's touch would do (a UI Button, the game's on-screen touch controls: the stick and the
+// ETC buttons, or fingers on the screen), then frames run.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -33,6 +33,9 @@ namespace GameHost
 				case "pinch": return Pinch(Number(words, 1));
 				case "wait": Engine.Run(Number(words, 1)); return "";
 				case "look": return Look();
+				// The app goes to the background and comes back; the device clock moves on (real time).
+				case "pause": case "resume": Engine.SendToAll("OnApplicationPause", words[0] == "pause"); Engine.Tick(); return "";
+				case "clock": UnbiasedTime.Offset += TimeSpan.FromHours(Number(words, 1)); Engine.Tick(); return "";
 				case "quit": return QuitText;
 				default: return "unknown command: " + words[0] + "\n";
 			}
@@ -136,10 +139,13 @@ namespace GameHost
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (Text t in Object.FindObjectsOfType<Text>())
-				if (!string.IsNullOrEmpty(t.text) && (t.GetComponentInParent<Canvas>()?.enabled ?? true)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+				if (t.enabled && !string.IsNullOrEmpty(t.text) && (t.GetComponentInParent<Canvas>()?.enabled ?? true)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
 			// The lights that shine (street and car lights at night).
 			string[] lights = Object.FindObjectsOfType<Light>().Select(l => l.name).ToArray();
 			if (lights.Length > 0) sb.Append("lights: ").Append(string.Join(", ", lights)).Append('\n');
+			// The wanted bars that show some level (gang and bars lit).
+			string[] wanted = Object.FindObjectsOfType<WantedBar>().Select(w => w.gang + " " + w.bars.Count(i => i.gameObject.activeSelf)).Where(w => !w.EndsWith(" 0")).ToArray();
+			if (wanted.Length > 0) sb.Append("wanted: ").Append(string.Join(", ", wanted)).Append('\n');
 			string[] buttons = Object.FindObjectsOfType<Button>().Where(b => b.interactable).Select(b => Shows(b) == null ? b.name : b.name + "[" + Shows(b) + "]").ToArray();
 			sb.Append("buttons: ").Append(buttons.Length == 0 ? "(none)" : string.Join(", ", buttons)).Append('\n');
 			// The camera's image effects that are on (stand-ins: nothing is drawn).

@@ -2,12 +2,11 @@
 // controller, damage, hull and lights; a UniCar child with its wheels, body mesh and hull collider),
 // the dealership car for sale beside a gas pump, a street ahead of the lot (a pedestrian, a street
 // light, a barrier, a bystander), a cruiser parked across the way out of the lot, a loop of traffic
-// nodes with a light west of the lot, the traffic and cruiser prefabs of the car pool, the police,
-// the lighting and the camera button.
+// nodes with a light west of the lot, the traffic and cruiser prefabs of the car pool, the lighting
+// and the camera button.
 using System.Collections.Generic;
 using PathologicalGames;
 using PixelCrushers.DialogueSystem;
-using RAIN.Core;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -18,6 +17,7 @@ namespace GameHost
 		public static CarItem ShopCar;
 		public static NPC Pedestrian;
 		public static StreetLight Lamp;
+		/// <summary>The fights part's PoliceManager (its officer gets out of a cruiser).</summary>
 		public static PoliceManager Police;
 		public static CruiserAI ParkedCruiser;
 
@@ -212,9 +212,9 @@ namespace GameHost
 		}
 
 		/// <summary>The plainest NPC body: physics, animator and the parts NPC looks for.</summary>
-		static GameObject Walker(string name, Vector3 position, GameObject prefab = null)
+		static GameObject Walker(string name, Vector3 position)
 		{
-			GameObject g = prefab ?? Kit.Obj(name);
+			GameObject g = Kit.Obj(name);
 			g.transform.position = position;
 			g.layer = Layer("NPCs");
 			g.AddComponent<Rigidbody>().mass = 80f;
@@ -277,21 +277,6 @@ namespace GameHost
 				new CarInfo { carInfo = taxi.GetComponent<CarDamage>(), spawnProbability = 1f },
 				new CarInfo { carInfo = cruiser.GetComponent<CarDamage>(), spawnProbability = 1f },
 			};
-
-			// The police: the officer who gets out of a cruiser (a gangster of the POLICE gang with
-			// its AI rig), at wanted levels 1 and 2.
-			Police = Object.FindObjectOfType<PoliceManager>() ?? Manage("PoliceManager").AddComponent<PoliceManager>();
-			if (Police.wantedLevel == null || Police.wantedLevel.Length < 3)
-			{
-				GameObject officer = Walker(null, Vector3.zero, Engine.Prefab("Officer"));
-				Kit.Obj("AI", officer).AddComponent<AIRig>();
-				officer.AddComponent<NPCSDN>();
-				NPCGangster cop = officer.AddComponent<NPCGangster>();
-				cop.aiType = NPC.AIType.PoliceAI;
-				cop.settings = new NPCSettings { ownGangName = GanglandManager.GangName.POLICE, isMale = true };
-				PoliceManager.WantedLevel level = new PoliceManager.WantedLevel { police = new[] { officer } };
-				Police.wantedLevel = new[] { new PoliceManager.WantedLevel { police = new GameObject[0] }, level, level };
-			}
 		}
 	}
 }

@@ -58,7 +58,7 @@ namespace GameHost
 
 			// A stranger off the street: walking into his corner starts the free-dose conversation.
 			GameObject stranger = Kit.Obj("Stranger");
-			stranger.transform.position = new Vector3(-12f, 0f, 0f);
+			stranger.transform.position = DrugsAt + new Vector3(-12f, 0f, 0f);
 			GameObject zone = Kit.Obj("Stranger Zone", stranger, typeof(BoxCollider));
 			zone.layer = LayerMask.NameToLayer("Ignore Raycast");
 			BoxCollider box = zone.GetComponent<BoxCollider>();

@@ -3,7 +3,7 @@
 // the intro sequence (its camera paths raise the later parts as the clips would), else it fades
 // in, starts the music and enables the DLC object at once. Also: the day/night lighting with a
 // street light and a parked car's lights, the offer button on the store page, and a mission
-// whose fly-by intro starts when the player walks into its zone.
+// whose fly-by intro starts when the player walks into its zone. Its places stand in its district (IntroAt).
 using UnityEngine;
 
 namespace GameHost
@@ -54,7 +54,7 @@ namespace GameHost
 			s.npc = PlayerNPC;
 			s.playerTransform = Player.transform;
 			s.playerPos = Kit.Obj("Intro Player Pos").transform;
-			s.playerPos.position = new Vector3(-3f, 0f, 0f);
+			s.playerPos.position = IntroAt + new Vector3(-3f, 0f, 0f);
 			s.camMan = CameraManager;
 			s.npcManager = NPCs;
 			s.carManager = Cars;
@@ -101,7 +101,7 @@ namespace GameHost
 			EnsureLighting();
 
 			GameObject lamp = Kit.Obj("Street Light", null, typeof(CapsuleCollider), typeof(MeshRenderer));
-			lamp.transform.position = new Vector3(8f, 0f, -4f);
+			lamp.transform.position = IntroAt + new Vector3(8f, 0f, -4f);
 			StreetLight sl = lamp.AddComponent<StreetLight>();
 			sl.mainCollider = lamp.GetComponent<CapsuleCollider>();
 			sl.mainRenderer = lamp.GetComponent<MeshRenderer>();
@@ -111,7 +111,7 @@ namespace GameHost
 
 			// A parked car's lights: names with an F get head flares, the others tail flares.
 			GameObject car = Kit.Obj("Parked Car");
-			car.transform.position = new Vector3(-8f, 0f, -4f);
+			car.transform.position = IntroAt + new Vector3(-8f, 0f, -4f);
 			ParkedCarLights = car.AddComponent<CarLights>();
 			ParkedCarLights.lights = new[] { new CarLight { carLight = Kit.Obj("FL", car, typeof(Light)) }, new CarLight { carLight = Kit.Obj("RL", car, typeof(Light)) } };
 		}
@@ -142,15 +142,15 @@ namespace GameHost
 			data.title = "THE BLOCK";
 			data.finishCurrentMission = true;
 			data.pos1 = Kit.Obj("Camera From", fly).transform;
-			data.pos1.position = new Vector3(-20f, 15f, -20f);
+			data.pos1.position = IntroAt + new Vector3(-20f, 15f, -20f);
 			data.pos2 = Kit.Obj("Camera To", fly).transform;
-			data.pos2.position = new Vector3(20f, 15f, 20f);
+			data.pos2.position = IntroAt + new Vector3(20f, 15f, 20f);
 			data.pos2.rotation = Quaternion.Euler(30f, 225f, 0f);
 			Path(fly, 0, 0.5f, true, (0f, "ShowIntro"));
 
 			GameObject zone = Kit.Obj("Flyby Zone", null, typeof(BoxCollider));
 			zone.layer = LayerMask.NameToLayer("Ignore Raycast");
-			zone.transform.position = new Vector3(0f, 0f, -20f);
+			zone.transform.position = IntroAt + new Vector3(0f, 0f, -20f);
 			BoxCollider box = zone.GetComponent<BoxCollider>();
 			box.isTrigger = true;
 			box.size = new Vector3(12f, 2f, 2f);

@@ -109,7 +109,7 @@ namespace GameHost
 		static DMMapIcon Place(string name, string icon, float x, float z, Color tint)
 		{
 			GameObject g = Kit.Obj(name);
-			g.transform.position = new Vector3(x, 0f, z);
+			g.transform.position = OptionsAt + new Vector3(x, 0f, z);
 			DMMapIcon i = g.AddComponent<DMMapIcon>();
 			i.iconName = icon;
 			i.icon = Kit.Sprite(icon);
@@ -118,6 +118,7 @@ namespace GameHost
 			return i;
 		}
 
+		/// <summary>The places stand in the options part's district (OptionsAt), laid out around it.</summary>
 		static void BuildPlaces()
 		{
 			// Found by walking up to it: its icon shows from then on.

@@ -1,7 +1,7 @@
 // The black market's goods as the scene holds them: two skills, two gang outfits, a crew member
 // (his NPC prefab and the weapon slot that counts the crew), the HUD's weapon button (icon and
-// ammo; a tap switches weapons), and three pickups in the street west of the start (cash, weed,
-// a level) that the wallet and the shop run on. Blank art.
+// ammo; a tap switches weapons), and three pickups in the street west of the district's start (cash,
+// weed, a level) that the wallet and the shop run on. Blank art.
 using System.Linq;
 using RAIN.Core;
 using UnityEngine;
@@ -28,7 +28,7 @@ namespace GameHost
 			homie.price = 300;
 			homie.followDistance = 2f;
 			// He turns up here when hired.
-			homie.transform.position = new Vector3(2f, 0f, -2f);
+			homie.transform.position = ShopAt + new Vector3(2f, 0f, -2f);
 			homie.crewPrefab = CrewPrefab("Homie Gangster");
 			homie.npc = homie.crewPrefab.GetComponent<NPCHired>();
 			homie.previewPrefab = dude;
@@ -121,7 +121,7 @@ namespace GameHost
 		{
 			GameObject g = Kit.Obj(name, null, typeof(SphereCollider));
 			g.layer = LayerMask.NameToLayer("Ignore Raycast");
-			g.transform.position = new Vector3(x, 0f, 0f);
+			g.transform.position = ShopAt + new Vector3(x, 0f, 0f);
 			SphereCollider c = g.GetComponent<SphereCollider>();
 			c.isTrigger = true;
 			// At chest height: the body's capsule takes it, not the feet's walk sphere as well.

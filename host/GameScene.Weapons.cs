@@ -1,5 +1,7 @@
 // The player's weapons after the fists, as the WeaponInventory holds them in the scene: a bat, a
-// pistol and a launcher, each a shop item (WeaponItem) with its weapon prefab, blank art.
+// pistol and a launcher, each a shop item (WeaponItem) with its weapon prefab and blank art. They
+// sit in the right hand, which the fight pose (GameScene.Fights.cs) turns a quarter to the right:
+// the weapons turn back a quarter so they point where the player faces.
 using System.Linq;
 using UnityEngine;
 
@@ -11,33 +13,38 @@ namespace GameHost
 		{
 			GameObject bat = Engine.Prefab("Bat");
 			WeaponMelee melee = bat.AddComponent<WeaponMelee>();
-			Arm(melee, Weapon.WeaponType.Melee, 1.5f, 2f, 25f);
+			Arm(melee, Weapon.WeaponType.Melee, 1.5f, 2.5f, 25f);
 			melee.melee = true;
 			melee.animTriggers = new[] { "Swing" };
 			melee.hitFX = "batHit";
 			melee.hitsPerSecond = 1.5f;
+			melee.weaponRotation = new Vector3(0f, -90f, 0f);
+			// The bat's length, along its forward, is the collider the swing's clip turns on.
 			BoxCollider blade = bat.AddComponent<BoxCollider>();
-			blade.center = new Vector3(0f, 0.4f, 0f);
-			blade.size = new Vector3(0.1f, 0.8f, 0.1f);
+			blade.center = new Vector3(0f, 0f, 0.6f);
+			blade.size = new Vector3(0.15f, 0.15f, 1f);
 			bat.tag = "Melee";
 			melee.collider = blade;
 
-			WeaponGunBase pistol = Gun("Pistol", Engine.Prefab("Pistol").AddComponent<WeaponGunBase>(), Weapon.WeaponType.Gun, 20f, 3f, 12, 96);
+			WeaponGunBase pistol = Gun(Engine.Prefab("Pistol").AddComponent<WeaponGunBase>(), Weapon.WeaponType.Gun, 25f, 4f, 8, 64);
+			pistol.reloadTime = 1.2f;
 			FireFX fx = pistol.fireFX = pistol.gameObject.AddComponent<FireFX>();
 			fx.flash = Kit.Obj("Flash", pistol.gameObject);
 			fx.playerLight = Kit.Obj("Light", pistol.gameObject, typeof(Light));
 
-			WeaponProjectile launcher = (WeaponProjectile)Gun("Launcher", Engine.Prefab("Launcher").AddComponent<WeaponProjectile>(), Weapon.WeaponType.Projectile, 50f, 0.5f, 1, 10);
+			WeaponProjectile launcher = (WeaponProjectile)Gun(Engine.Prefab("Launcher").AddComponent<WeaponProjectile>(), Weapon.WeaponType.Projectile, 100f, 1f, 1, 10);
+			launcher.reloadTime = 2f;
 			GameObject rocket = Engine.Prefab("Rocket", typeof(Rigidbody), typeof(SphereCollider), typeof(MeshRenderer));
 			Projectile p = rocket.AddComponent<Projectile>();
-			p.explosionRadius = 5f;
-			p.explosionDamage = 50f;
-			p.detonationImpactVelocity = 1f;
+			p.explosionRadius = 6f;
+			p.explosionDamage = 100f;
+			p.explosionForce = 600000f;
+			p.detonationImpactVelocity = 2f;
 			p.m_Renderer = rocket.GetComponent<MeshRenderer>();
 			p.explosionFX = Engine.Prefab("Explosion");
 			rocket.GetComponent<SphereCollider>().radius = 0.1f;
 			launcher.projectiles = new[] { rocket.GetComponent<Rigidbody>() };
-			launcher.force = new Vector3(20f, 5f, 0f);
+			launcher.force = new Vector3(30f, 2f, 0f);
 			launcher.projectileSound = "rocket";
 
 			Weapons.weaponInventory = Weapons.weaponInventory.Concat(new[]
@@ -59,19 +66,21 @@ namespace GameHost
 			w.weaponIcon = Kit.Sprite(w.name);
 		}
 
-		static WeaponGunBase Gun(string name, WeaponGunBase gun, Weapon.WeaponType type, float damage, float rate, int magazine, int max)
+		/// <summary>A gun: its body (a renderer), the muzzle it fires from, its magazine and its sounds.</summary>
+		static WeaponGunBase Gun(WeaponGunBase gun, Weapon.WeaponType type, float damage, float rate, int magazine, int max)
 		{
-			Arm(gun, type, 10f, 30f, damage);
+			Arm(gun, type, 15f, 40f, damage);
 			gun.gameObject.AddComponent<MeshRenderer>();
+			gun.weaponRotation = new Vector3(0f, -90f, 0f);
 			gun.shootFrom = Kit.Obj("Muzzle", gun.gameObject).transform;
 			gun.shootFrom.localPosition = new Vector3(0f, 0f, 0.3f);
 			gun.animTrigger = "Shoot";
-			gun.accuracy = 0.9f;
+			// A percentage: other shooters hit when a roll of 0 to 100 is within 70% of it.
+			gun.accuracy = 80f;
 			gun.roundsPerSecond = rate;
-			gun.reloadTime = 1.5f;
 			gun.magazineCapacity = magazine;
 			gun.maxCapacity = max;
-			gun.shootFX = name.ToLowerInvariant();
+			gun.shootFX = gun.name.ToLowerInvariant();
 			gun.reloadFX = "reload";
 			gun.cockFX = "cock";
 			gun.emptyFX = "empty";

@@ -41,6 +41,12 @@ namespace GameHost
 		public static SpawnPool FxPool, UIPool;
 		public static Transform Hospital;
 
+		// Each part's places stand in a district of their own, 300 m apart along x, out of reach of each
+		// other's triggers, spawners and people; the car lot and the traffic are at the start (the origin).
+		public static readonly Vector3 DealingAt = new Vector3(300f, 0f, 0f), DrugsAt = new Vector3(600f, 0f, 0f),
+			MissionsAt = new Vector3(900f, 0f, 0f), FightsAt = new Vector3(1200f, 0f, 0f), OptionsAt = new Vector3(1500f, 0f, 0f),
+			ShopAt = new Vector3(1800f, 0f, 0f), IntroAt = new Vector3(2100f, 0f, 0f);
+
 		public static void Build()
 		{
 			BuildCamera();

@@ -223,7 +223,8 @@ public class Gang : MonoBehaviour
     }
     
     /// <summary>
-    /// Heat goes against PLAYER whatever the caller's own gang is; 0.3 per call.
+    /// Heat goes against the player's own gang, the entry the wanted bar reads and HeatDecrease
+    /// cools (NONE for a civilian); 0.3 per call.
     /// </summary>
     public void IncreaseHeat()
     {
@@ -233,14 +234,14 @@ public class Gang : MonoBehaviour
         }
         
         GangRelations gang = null;
-        rivalDic.TryGetValue(GanglandManager.GangName.PLAYER, out gang);
+        rivalDic.TryGetValue(player.settings.ownGangName, out gang);
         if (gang != null)
         {
             gang.Hatred += 0.3f;
         }
         else
         {
-            GangRelations relation = new GangRelations {gangName = GanglandManager.GangName.PLAYER, Hatred = 0.3f};
+            GangRelations relation = new GangRelations {gangName = player.settings.ownGangName, Hatred = 0.3f};
             rivalDic.Add(relation.gangName, relation);
         }
 
@@ -250,7 +251,7 @@ public class Gang : MonoBehaviour
     public void ClearPlayerHeat()
     {
         GangRelations gang = null;
-        rivalDic.TryGetValue(GanglandManager.GangName.PLAYER, out gang);
+        rivalDic.TryGetValue(player.settings.ownGangName, out gang);
         if (gang != null)
         {
             gang.Hatred = 0;

@@ -64,7 +64,7 @@ public class KillTask : Task {
 		int num = TimesComplete +1;
 		// The gang cycles through killGangs by completion count; an empty array throws here.
 		int mod = TimesComplete % killGangs.Length;
-		int mod2 = (sets / (mod+1));
+		float mod2 = ((float)sets / (mod+1));
 
 
 		targetGang = killGangs [mod];

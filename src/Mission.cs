@@ -47,7 +47,7 @@ public class Mission : MonoBehaviour
 		{
 			QuestLog.SetQuestState(MissionName, QuestState.Success);
 			int entryCount = QuestLog.GetQuestEntryCount(MissionName);
-			for(int i = 0; i < entryCount; ++i)
+			for(int i = 1; i <= entryCount; ++i)
 			{
 				QuestLog.SetQuestEntryState(MissionName, i, QuestState.Success);
 			}
@@ -96,7 +96,6 @@ public class Mission : MonoBehaviour
 	{
 		QuestLog.SetQuestState (MissionName, QuestState.Unassigned);
 		int entryCount = QuestLog.GetQuestEntryCount (MissionName);
-		// Entries are numbered here from 1 to count, while SetSuccess walks 0 to count-1.
 		for (int i = 1; i <= entryCount; ++i) 
 		{
 			if (i == 1)

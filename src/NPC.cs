@@ -434,7 +434,8 @@ public class NPC : MonoBehaviour
 
 		Health -= damage;
 
-		if (!IsDown && !AmIDead()) {
+		// Death is checked first, so a blow that kills while (or by) knocking down still runs OnDie.
+		if (!AmIDead() && !IsDown) {
 			if (!anim.GetCurrentAnimatorStateInfo(0).IsTag("Hit")) {
 				anim.SetTrigger("IsHit");
 			}

@@ -123,8 +123,7 @@ public class NPCGangster : NPC {
 		// gangsters
 		if (attacker != null) {
 			lastAttacker = attacker;
-			// increase hatred from my gang
-			settings.OwnGang.IncreaseHatred(attacker);
+			// My gang's hatred was raised in IncurDamage, which base.GotHitCar runs.
 		}
 		// Tells the leader who attacked its follower so the crew can respond.
 		if (leaderNPC != null && attacker != null) {
@@ -156,6 +155,8 @@ public class NPCGangster : NPC {
 	}
 	
 	public override void OnDie() {
+		// AmIDead calls this again on each later hit: the death counts once.
+		if (dead) { return; }
 		// kills super rep with my gang
 		if (attacker != null && attacker.isPlayer) {
 			settings.OwnGang.IncreaseMurdererHatred(attacker);
@@ -168,8 +169,9 @@ public class NPCGangster : NPC {
 		// too, not only the player's.
 		if (lastAttacker != null &&
 		    lastAttacker.settings.ownGangName == Manager.Instance.stoner.PlayerNPC.settings.ownGangName) {
-			// The Lua variable and the KILL task are both advanced by one per death.
-			DialogueLua.SetVariable("GangstersKilled", DialogueLua.GetVariable("GangstersKilled").AsInt + 1);
+			// The Lua variable and the KILL task are both advanced by one per death; a gangster
+			// with an OnDieTrigger is counted in Lua there.
+			if (GetComponent<OnDieTrigger>() == null) DialogueLua.SetVariable("GangstersKilled", DialogueLua.GetVariable("GangstersKilled").AsInt + 1);
             TaskManager.Instance.UpdateTask(Task.Track.KILL, 1, settings.ownGangName);
 		}
 	}

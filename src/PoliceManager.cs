@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using PathologicalGames;
@@ -84,12 +85,22 @@ public class PoliceManager : Singleton<PoliceManager>
 		}
 
 		officer.Init(position);
-		officer.FollowLeader(NPCGangster.FollowType.Attack, Singleton<Manager>.Instance.stoner.gameObject, followDistance);
+		StartCoroutine(Pursue(officer));
 		if (!swat.Contains(t))
 		{
 			swat.Add(t);
 		}
 		return true;
+	}
+
+	/// <summary>
+	/// Sets the officer after the player a frame on, once a new officer's Start has reset its AI
+	/// memory.
+	/// </summary>
+	IEnumerator Pursue(NPCGangster officer)
+	{
+		yield return null;
+		officer.FollowLeader(NPCGangster.FollowType.Attack, Singleton<Manager>.Instance.stoner.gameObject, followDistance);
 	}
 
 	/// <summary>

@@ -221,6 +221,7 @@ public class Task : MonoBehaviour
         TimesComplete -= TimesComplete % stepCount;
         LastComplete = Singleton<TM>.Instance.TimeReal;
         SaveTaskData();
+        GetTaskRequirements();
     }
     public string GetTimerString(bool expiryTime)
     {

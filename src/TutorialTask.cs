@@ -139,6 +139,7 @@ public class TutorialTask : Task
             // Finishing any tutorial step marks the tutorial as done, which enables the other
             // jobs.
             Singleton<ASS>.Instance.SetInt("JobTut", 1);
+            TaskManager.Instance.TasksEnabled = true;
         }
         else
         {

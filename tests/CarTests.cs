@@ -252,7 +252,7 @@ namespace GameTests
 			Assert.Equal(3, GameScene.Police.curWanted);
 			WaitFor(s, () => s.Logs.Contains("MasterAudio: play siren"), 60f);
 			NPCGangster officer = null;
-			WaitFor(s, () => (officer = UnityEngine.Object.FindObjectsOfType<NPCGangster>().FirstOrDefault(g => !g.isPlayer)) != null, 30f);
+			WaitFor(s, () => (officer = UnityEngine.Object.FindObjectsOfType<NPCGangster>().FirstOrDefault(g => g.settings.ownGangName == GanglandManager.GangName.POLICE)) != null, 30f);
 			s.Wait(0.2f);
 			Assert.Equal(NPCGangster.FollowType.Attack, officer.type);
 			Assert.Same(GameScene.Player, officer.followTarget);

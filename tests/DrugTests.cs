@@ -24,7 +24,7 @@ namespace GameTests
 		[Fact]
 		public void BuyingInTheDrugsTabAddsToTheCountWhichPersists()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.DrugsAt).Play();
 			Singleton<WL>.Instance.Cash = 250;
 			s.Do("click Menu"); s.Do("click Market"); s.Do("click Drugs");
 			s.Do("click Buy"); s.Do("click Buy");
@@ -45,7 +45,7 @@ namespace GameTests
 		[Fact]
 		public void TakingOneFromTheHudUsesItFeedsTheJobAndItWearsOffAfterItsTimePlusAddedDoses()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.DrugsAt).Play();
 			GameScene.Drugs.AddDrug("Joint", 2);
 			DrugJob job = GameScene.Tasks.gameObject.AddComponent<DrugJob>();
 			job.tracking = Task.Track.DRUGS;
@@ -75,7 +75,7 @@ namespace GameTests
 		[Fact]
 		public void EachDrugsEffectStartsAndWearsOffAndPillsWearTheOthersOff()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.DrugsAt).Play();
 			foreach (string d in new[] { "Malt", "Psycho", "SanPedro", "Retro", "SpeedWeed", "Pills" }) GameScene.Drugs.AddDrug(d, 1);
 			foreach (string d in new[] { "Malt", "Psycho", "SanPedro", "Retro" }) s.Do("click " + d);
 			Assert.Equal(0.8f, GameScene.Player.GetComponent<ThirdPersonController>().m_DrugSpeed);
@@ -110,7 +110,7 @@ namespace GameTests
 		[Fact]
 		public void DamageDeathAndTheToggleSwitchTheScreenEffectsAndTheBloodTrailComesAndGoes()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.DrugsAt).Play();
 			s.Do("click Menu"); s.Do("click Options");
 			string[] cycle = { "Wiggle", "Pixelate", "CameraFilterPack_FX_Drunk", "CameraFilterPack_FX_Psycho", null, "Wiggle" };
 			foreach (string fx in cycle)
@@ -148,17 +148,17 @@ namespace GameTests
 		[Fact]
 		public void ParticlesSpawnNearAtQualityAboveZeroAndDespawnAfterTheirTime()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.DrugsAt).Play();
 			ParticleManager pm = Singleton<ParticleManager>.Instance;
-			Transform near = pm.SpawnFX("bloodSpatterHit", new Vector3(5f, 0f, 5f), Quaternion.identity, 1f);
+			Transform near = pm.SpawnFX("bloodSpatterHit", GameScene.DrugsAt + new Vector3(5f, 0f, 5f), Quaternion.identity, 1f);
 			Assert.True(near.gameObject.activeSelf);
-			Assert.Null(pm.SpawnFX("bloodSpatterHit", new Vector3(150f, 0f, 0f), Quaternion.identity, 1f));
+			Assert.Null(pm.SpawnFX("bloodSpatterHit", GameScene.DrugsAt + new Vector3(150f, 0f, 0f), Quaternion.identity, 1f));
 			s.Wait(1.1f);
 			Assert.False(near.gameObject.activeSelf);
 
 			GameScene.Quality.qualitySettings = new[] { new QualitySetting(), GameScene.Quality.CurrentQuality };
 			GameScene.Quality.SetQualityTo(0);
-			Assert.Null(pm.SpawnFX("bloodSpatterHit", Vector3.zero, Quaternion.identity, 1f));
+			Assert.Null(pm.SpawnFX("bloodSpatterHit", GameScene.DrugsAt, Quaternion.identity, 1f));
 			// A drug at quality 0 works but shows no screen effect.
 			GameScene.Drugs.TakeDrugs("Malt");
 			s.Wait(3f);
@@ -169,7 +169,7 @@ namespace GameTests
 		[Fact]
 		public void TheStrangersFreeDoseAndGetHighGiveTheEffectWithoutUsingTheCount()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.DrugsAt).Play();
 			GameScene.Drugs.AddDrug("Joint", 1);
 			GameScene.PlayerNPC.Health = 50f;
 			s.Do("stick -1 0"); s.Wait(3f); s.Do("stick 0 0");

@@ -25,7 +25,7 @@ namespace GameTests
 		[Fact]
 		public void EachOptionCyclesAppliesAndPersists()
 		{
-			Session s = Options(new Session().Play());
+			Session s = Options(new Session().At(GameScene.OptionsAt).Play());
 			Assert.Contains("text Quality State: MEDIUM", s.Look());
 			foreach (string o in new[] { "Quality", "Sound", "Music", "InvertAim", "AutoAimCam", "Steering", "Notifications" }) s.Do("click " + o);
 			string look = s.Look();
@@ -56,7 +56,7 @@ namespace GameTests
 		[Fact]
 		public void AdsOfferTheStoreAndStayOn()
 		{
-			Session s = Options(new Session().Play());
+			Session s = Options(new Session().At(GameScene.OptionsAt).Play());
 			s.Do("click Ads");
 			Assert.Contains("text Popup Title: GET SOME ICE!", s.Look());
 			Assert.Contains("text Ads State: ON", s.Look());
@@ -68,7 +68,7 @@ namespace GameTests
 		[Fact]
 		public void ResetAsksThenWipesTheSaveAndQuits()
 		{
-			Session s = Options(new Session().Play());
+			Session s = Options(new Session().At(GameScene.OptionsAt).Play());
 			Singleton<WL>.Instance.Cash = 900;
 			Singleton<SaveManager>.Instance.Save();
 			s.Do("click Reset");
@@ -87,7 +87,7 @@ namespace GameTests
 		[Fact]
 		public void QualityTiersApplyFromTheTitleDefaultAndFromOptions()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.OptionsAt).Play();
 			Camera cam = GameScene.MainCamera;
 			void Tier(int level, float far, float fog, float npc, string tree, bool flare)
 			{
@@ -127,7 +127,7 @@ namespace GameTests
 		[Fact]
 		public void TheMapPageShowsTheFullMapPansZoomsAndListsTheLegend()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.OptionsAt).Play();
 			DMMap map = GameScene.Map;
 			Assert.Equal(0, map.loadedConfig);
 			Assert.Equal("MiniMap Icons", map.iconPanel.parent.name);
@@ -168,7 +168,7 @@ namespace GameTests
 		[Fact]
 		public void WalkingIntoPlacesRevealsAndSwapsTheirIcons()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.OptionsAt).Play();
 			DMMapIcon gas = Find("Liquor Store").GetComponent<DMMapIcon>();
 			Assert.False(gas.enabled);
 			s.Do("stick -1 0");

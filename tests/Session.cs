@@ -46,6 +46,13 @@ namespace GameTests
 		public string Look() => Commands.Look();
 		public void Wait(float seconds) { Engine.Run(seconds); }
 
+		/// <summary>A save whose player stood at a place (a part's district): the game puts him back there.</summary>
+		public Session At(Vector3 place)
+		{
+			dalreno.Singleton<ASS>.Instance.Set("playerPos", place);
+			return this;
+		}
+
 		/// <summary>Title screen to the game scene, as a player starts it; unless intro is asked
 		/// for, as a returning player whose save has the first-run intro shown.</summary>
 		public Session Play(bool intro = false)

@@ -20,7 +20,7 @@ namespace GameTests
 
 		static Session Market(string tab, int cash)
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.ShopAt).Play();
 			if (cash > 0) WL.Instance.Cash = cash;
 			s.Do("click Menu");
 			s.Do("click Market");
@@ -39,14 +39,14 @@ namespace GameTests
 		[Fact]
 		public void PickupsFillTheWalletTheHudShowsItWeedStopsAtCapacityAndAllComesBackAfterARestart()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.ShopAt).Play();
 			int levelUp = 0;
 			WL.Instance.onLevelUp += l => levelUp = l;
 			MoneyJob job = GameScene.Tasks.gameObject.AddComponent<MoneyJob>();
 			job.tracking = Task.Track.MONEY;
 			GameScene.Tasks.currentTask = job;
 
-			// West of the start lie cash 1000, weed 50 and a level.
+			// West of the district's start lie cash 1000, weed 50 and a level.
 			s.Do("stick -1 0");
 			s.Wait(7.6f);
 			Assert.Contains("text Cash: +1000", s.Look());
@@ -73,13 +73,14 @@ namespace GameTests
 		[Fact]
 		public void TheMenuPausesItsTabsShowTheirPagesBackResumesAndMessagesShowAndFade()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.ShopAt).Play();
 			s.Do("key Escape");
 			Assert.True(GameScene.MainMenu.gameObject.activeInHierarchy);
 			Assert.Equal(0f, Time.timeScale);
 			Assert.Equal("Menu", MasterAudio.CurrentPlaylist);
-			s.Do("click Jobs");
-			Assert.True(GameScene.Pages[4].activeSelf);
+			// (The Jobs tab shows from level 2.)
+			s.Do("click Store");
+			Assert.True(GameScene.Pages[2].activeSelf);
 			Assert.False(GameScene.Pages[0].activeSelf);
 			s.Do("click Back");
 			s.Wait(0.5f);
@@ -200,8 +201,7 @@ namespace GameTests
 			Assert.Equal(GangName.CRIP, GameScene.Crew.crewInventory[0].npc.settings.ownGangName);
 			Assert.Equal("Crip", GameScene.Player.GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture.name);
 
-			// Not in the hood (past x 100).
-			GameScene.Player.transform.position = new Vector3(150f, 0f, 0f);
+			// The district lies past x 100: in the hood.
 			s.Do("click CIVILIAN");
 			s.Do("click Buy");
 			Assert.Contains("text Popup Title: CANT CHANGE IN THE HOOD!", s.Look());

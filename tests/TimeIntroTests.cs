@@ -18,7 +18,7 @@ namespace GameTests
 		[Fact]
 		public void PlayAndWorldTimeAdvanceAndAreSavedWithTheSkyDate()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.IntroAt).Play();
 			s.Wait(120f);
 			s.Do("click Menu");
 			float world = Save.GetFloat("timeWorld", 0f), played = Save.GetFloat("timePlayed", 0f);
@@ -44,7 +44,7 @@ namespace GameTests
 		[Fact]
 		public void NightSwitchesOnTheLightsFlaresAndWaterTintAndDaySwitchesThemOff()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.IntroAt).Play();
 			Transform head = GameScene.ParkedCarLights.lights[0].carLight.transform;
 			Assert.DoesNotContain("lights:", s.Look());
 			// Noon to past 6 PM, and the lighting's next minute check.
@@ -63,12 +63,12 @@ namespace GameTests
 		[Fact]
 		public void TheFirstRunIntroPlaysThenReturnsControlAndASecondStartSkipsIt()
 		{
-			Session s = new Session().Play(intro: true);
+			Session s = new Session().At(GameScene.IntroAt).Play(intro: true);
 			s.Wait(3f);
 			string screen = s.Look();
 			Assert.Contains("Subtitle: FABRIKAM STUDIO PRESENTS", screen);
 			Assert.DoesNotContain("Menu", screen);
-			Assert.Equal(new Vector3(-3f, 0f, 0f), GameScene.Player.transform.position);
+			Assert.Equal(GameScene.IntroAt + new Vector3(-3f, 0f, 0f), GameScene.Player.transform.position);
 			Assert.False(GameScene.NPCs.activeSelf);
 			// The paths' events start parts 2 to 4.
 			s.Wait(10f);
@@ -107,7 +107,7 @@ namespace GameTests
 		{
 			Session s = new Session();
 			PlayerPrefs.SetInt("Setting_Quality", 0);
-			s.Play(intro: true);
+			s.At(GameScene.IntroAt).Play(intro: true);
 			s.Wait(1f);
 			Assert.DoesNotContain("Subtitle", s.Look());
 			Assert.Equal("BGM", MasterAudio.CurrentPlaylist);
@@ -117,14 +117,14 @@ namespace GameTests
 		[Fact]
 		public void AMissionsFlybyShowsItsTitleThenFinishesTheMission()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.IntroAt).Play();
 			s.Do("stick 0 -1");
 			s.Wait(5.2f);
 			s.Do("stick 0 0");
 			s.Wait(1f);
 			Assert.Contains("Intro Title: THE BLOCK", s.Look());
 			s.Wait(3f);
-			Assert.Equal(new Vector3(20f, 15f, 20f), GameScene.MainCamera.transform.position);
+			Assert.Equal(GameScene.IntroAt + new Vector3(20f, 15f, 20f), GameScene.MainCamera.transform.position);
 			s.Wait(3f);
 			string screen = s.Look();
 			Assert.Contains("Notification Title: Mission Complete: Tour the block", screen);
@@ -138,7 +138,7 @@ namespace GameTests
 		[Fact]
 		public void TheOfferWallHasNoOffersAndCreditsNothing()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.IntroAt).Play();
 			s.Do("click Menu");
 			s.Do("click Store");
 			Assert.Equal("no active button OfferWall\n", s.Do("click OfferWall"));
@@ -151,7 +151,7 @@ namespace GameTests
 		[Fact]
 		public void DlcCarsAreListedAndTheBundleIsUnavailableWithoutNetwork()
 		{
-			Session s = new Session().Play();
+			Session s = new Session().At(GameScene.IntroAt).Play();
 			Assert.Equal("Van", GameScene.Cars.cars.Last().carInfo.carName);
 			Assert.Single(GameScene.Cars.cars, c => c.carInfo.carName == "Van");
 			Assert.Contains(s.Logs, l => l.StartsWith("Exception: WWW download had an error:no network: cannot download https://dlc.example.invalid/"));

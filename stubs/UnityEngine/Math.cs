@@ -371,6 +371,7 @@ namespace UnityEngine
 	public static class Random
 	{
 		static System.Random rng = new System.Random(1);
+		// Each game starts the same sequence again, so a run repeats whatever ran before it in the process.
 		static Random() { Engine.ResetHooks += () => rng = new System.Random(1); }
 		public static void InitState(int seed) { rng = new System.Random(seed); }
 		public static int seed { set { InitState(value); } }

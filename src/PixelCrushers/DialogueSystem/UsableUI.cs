@@ -90,7 +90,8 @@ public class UsableSelectorHUD : MonoBehaviour
 	/// </summary>
 	void OnSelectedUsable(Usable usable)
 	{
-		if (this.usable != usable || (this.usable != null && !this.usable.enabled))
+		// The reference is compared: a usable destroyed meanwhile (a harvested plant) equals null.
+		if ((object)this.usable != usable || (this.usable != null && !this.usable.enabled))
 		{
 			if (usable == null)
 			{
