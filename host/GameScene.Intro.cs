@@ -54,7 +54,8 @@ namespace GameHost
 			s.npc = PlayerNPC;
 			s.playerTransform = Player.transform;
 			s.playerPos = Kit.Obj("Intro Player Pos").transform;
-			s.playerPos.position = IntroAt + new Vector3(-3f, 0f, 0f);
+			// A new game wakes the player at the start, by the car lot.
+			s.playerPos.position = new Vector3(-3f, 0f, 0f);
 			s.camMan = CameraManager;
 			s.npcManager = NPCs;
 			s.carManager = Cars;

@@ -68,7 +68,7 @@ namespace GameTests
 			string screen = s.Look();
 			Assert.Contains("Subtitle: FABRIKAM STUDIO PRESENTS", screen);
 			Assert.DoesNotContain("Menu", screen);
-			Assert.Equal(GameScene.IntroAt + new Vector3(-3f, 0f, 0f), GameScene.Player.transform.position);
+			Assert.Equal(new Vector3(-3f, 0f, 0f), GameScene.Player.transform.position);
 			Assert.False(GameScene.NPCs.activeSelf);
 			// The paths' events start parts 2 to 4.
 			s.Wait(10f);
