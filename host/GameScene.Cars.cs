@@ -219,9 +219,7 @@ namespace GameHost
 			g.layer = Layer("NPCs");
 			g.AddComponent<Rigidbody>().mass = 80f;
 			CapsuleCollider c = g.AddComponent<CapsuleCollider>();
-			c.center = new Vector3(0f, 0.9f, 0f);
-			c.radius = 0.3f;
-			c.height = 1.8f;
+			Kit.Person(c);
 			g.AddComponent<Animator>();
 			g.AddComponent<NavMeshAgent>();
 			g.AddComponent<Body>();

@@ -86,9 +86,7 @@ namespace GameHost
 				g.layer = NPCLayer;
 				g.GetComponent<Rigidbody>().mass = 70f;
 				CapsuleCollider c = g.GetComponent<CapsuleCollider>();
-				c.center = new Vector3(0f, 0.9f, 0f);
-				c.radius = 0.3f;
-				c.height = 1.8f;
+				Kit.Person(c);
 				Kit.Obj("AI", g, typeof(AIRig));
 				Usable u = g.GetComponent<Usable>();
 				u.maxUseDistance = 3f;

@@ -196,9 +196,7 @@ namespace GameHost
 			g.layer = LayerMask.NameToLayer("NPCs");
 			g.GetComponent<Rigidbody>().mass = 70f;
 			CapsuleCollider c = g.AddComponent<CapsuleCollider>();
-			c.center = new Vector3(0f, 0.9f, 0f);
-			c.radius = 0.3f;
-			c.height = 1.8f;
+			Kit.Person(c);
 			g.GetComponent<Animator>().layerCount = 3;
 			g.GetComponent<Animator>().clipEvents = clips;
 			Body body = g.GetComponent<Body>();

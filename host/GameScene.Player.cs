@@ -24,9 +24,7 @@ namespace GameHost
 			Player.layer = LayerMask.NameToLayer("Player");
 			Player.GetComponent<Rigidbody>().mass = 80f;
 			CapsuleCollider body = Player.GetComponent<CapsuleCollider>();
-			body.center = new Vector3(0f, 0.9f, 0f);
-			body.radius = 0.3f;
-			body.height = 1.8f;
+			Kit.Person(body);
 			SphereCollider walk = Player.GetComponent<SphereCollider>();
 			walk.center = new Vector3(0f, 0.3f, 0f);
 			walk.radius = 0.3f;

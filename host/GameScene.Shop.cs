@@ -90,9 +90,7 @@ namespace GameHost
 			g.layer = LayerMask.NameToLayer("NPCs");
 			g.GetComponent<Rigidbody>().mass = 80f;
 			CapsuleCollider c = g.GetComponent<CapsuleCollider>();
-			c.center = new Vector3(0f, 0.9f, 0f);
-			c.radius = 0.3f;
-			c.height = 1.8f;
+			Kit.Person(c);
 			g.GetComponent<Animator>().layerCount = 3;
 			Kit.Obj("Mesh", g, typeof(SkinnedMeshRenderer));
 			Kit.Obj("AI", g, typeof(AIRig));

@@ -52,6 +52,14 @@ namespace GameHost
 			return b;
 		}
 
+		/// <summary>A person's body: a capsule 1.8 m tall standing on the object's origin (the feet).</summary>
+		public static void Person(CapsuleCollider c)
+		{
+			c.center = new Vector3(0f, 0.9f, 0f);
+			c.radius = 0.3f;
+			c.height = 1.8f;
+		}
+
 		/// <summary>Blank placeholder art.</summary>
 		public static Sprite Sprite(string name) => new Sprite { name = name };
 	}
