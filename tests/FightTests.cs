@@ -219,6 +219,24 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void ASaveLeftDeadStartsDeadWithNoError()
+		{
+			Session s = Start("Pistol");
+			GameScene.PlayerNPC.Health = 20f;
+			Stand(-27f, -12f, GameScene.Barrels[0]);
+			Attack(s, 1f);
+			s.Wait(2f);
+			Assert.True(GameScene.PlayerNPC.dead);
+			s.Do("pause");
+			s = s.Restart().Play();
+			s.Wait(2f);
+			Assert.True(GameScene.PlayerNPC.dead);
+			Assert.Contains("TryAgain", s.Look());
+			s.Do("pause");
+			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
 		public void SpawnersFillTheStreetsUpToTheCountAndRemoveFarNPCs()
 		{
 			Session s = Start();

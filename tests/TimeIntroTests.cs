@@ -103,6 +103,26 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void WhatTheIntroSwitchesOffStartsWhenItEnds()
+		{
+			Session s = new Session().Play(intro: true);
+			s.Wait(50f);
+			// The gang set's three, parked by the simulator while the player is far from them.
+			NPCGangster[] set = PathologicalGames.PoolManager.Pools["Gangs"].GetComponentsInChildren<NPCGangster>(true);
+			Assert.Equal(3, set.Length);
+			Assert.All(set, g => Assert.False(g.gameObject.activeSelf));
+			// The hood's points send gangsters once the player is near; Dre talks to him.
+			GameScene.Player.transform.position = GameScene.FightsAt;
+			s.Wait(2f);
+			Assert.True(GameScene.HoodSpawn.npcPool.Count > 0);
+			GameScene.Player.transform.position = GameScene.DealingAt + new Vector3(-28f, 0f, 30f);
+			s.Wait(2f);
+			s.Do("click Action");
+			Assert.Contains("Dialogue: Dealer: \"New face. Name's Dre. I sell, you buy, nobody talks.\"", s.Logs);
+			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
 		public void ANewSaveAtQualityZeroStartsWithoutTheIntro()
 		{
 			Session s = new Session();

@@ -1,7 +1,8 @@
 // The engine stand-in's frame loop (not a Unity type; the host and tests drive it): the live objects,
-// lifecycle messages found by name through reflection (the most-derived declaring class wins),
-// SendMessage and kin, coroutines, Invoke, Destroy at frame end, and scene loading through the
-// builders the host registers. Time advances by a fixed simulated step per frame.
+// lifecycle messages found by name through reflection (the most-derived declaring class wins; Start
+// in the project's script execution order), SendMessage and kin, coroutines, Invoke, Destroy at
+// frame end, and scene loading through the builders the host registers. Time advances by a fixed
+// simulated step per frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +26,7 @@ namespace UnityEngine
 		static List<Component> deferred;
 		static Dictionary<int, Action> builders = new Dictionary<int, Action>();
 		static Dictionary<string, int> sceneIndex = new Dictionary<string, int>();
+		static Dictionary<Type, int> executionOrder = new Dictionary<Type, int>();
 		static int pendingScene = -1;
 		static AsyncOperation pendingOp;
 		internal static int currentScene;
@@ -39,7 +41,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in objects.ToList()) { g.destroyed = true; foreach (Component c in g.components) c.destroyed = true; }
 			objects.Clear(); behaviours.Clear(); toStart.Clear(); coroutines.Clear(); invokes.Clear(); toDestroy.Clear();
-			awoken.Clear(); started.Clear(); deferred = null; builders.Clear(); sceneIndex.Clear(); pendingScene = -1; pendingOp = null;
+			awoken.Clear(); started.Clear(); deferred = null; builders.Clear(); sceneIndex.Clear(); executionOrder.Clear(); pendingScene = -1; pendingOp = null;
 			currentScene = 0; Frame = 0;
 			Time.ResetClock();
 			Input.Reset();
@@ -50,6 +52,9 @@ namespace UnityEngine
 		}
 
 		public static void RegisterScene(int index, string name, Action builder) { builders[index] = builder; sceneIndex[name] = index; }
+		/// <summary>The project's script execution order: a script set lower starts before the others,
+		/// which stay at 0 in the order they were loaded.</summary>
+		public static void ExecutionOrder(Type script, int order) { executionOrder[script] = order; }
 		internal static string SceneName(int index) => sceneIndex.FirstOrDefault(p => p.Value == index).Key ?? "";
 		internal static int SceneIndexOf(string name) => sceneIndex.TryGetValue(name, out int i) ? i : -1;
 
@@ -417,7 +422,7 @@ namespace UnityEngine
 		{
 			while (toStart.Count > 0)
 			{
-				List<MonoBehaviour> now = toStart.ToList(); toStart.Clear();
+				List<MonoBehaviour> now = toStart.OrderBy(m => executionOrder.TryGetValue(m.GetType(), out int o) ? o : 0).ToList(); toStart.Clear();
 				foreach (MonoBehaviour m in now)
 				{
 					if (m.destroyed || started.Contains(m) || !m.isActiveAndEnabled) continue;
