@@ -55,4 +55,13 @@ public class MainUI : MonoBehaviour {
     {
         CurveIt.Instance.EnableBend();
     }
+
+    // Leaving the app with the menu open saves (the UI object, whose pause handler saves, is off).
+    void OnApplicationPause(bool status)
+    {
+        if (status)
+        {
+            SaveManager.Instance.Save();
+        }
+    }
 }

@@ -22,10 +22,10 @@ public class SaveManager : dalreno.Singleton<SaveManager>
 
 	IEnumerator AutoSave()
 	{
-		// The loop only waits and never calls Save, so autosaving has no effect here.
 		while(gameObject.activeInHierarchy)
 		{
 			yield return new WaitForSeconds(autoSaveFrequency);
+			Save();
 		}
 	}
 	

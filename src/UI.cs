@@ -187,8 +187,8 @@ public class UI : dalreno.Singleton<UI>
 
 	void OnApplicationPause(bool status)
 	{
-		// Backgrounding the app opens the menu, which also saves. If the menu is already open or
-		// sharing is in progress, it only saves.
+		// Backgrounding the app opens the menu, which also saves. If sharing is in progress, it
+		// only saves. With the menu open this object is off, and the menu (MainUI) saves.
 		if(status && !mainUI.isActiveAndEnabled && !shareMode)
 		{
 			ShowMainMenu(0);

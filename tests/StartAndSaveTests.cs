@@ -1,6 +1,7 @@
 // Issue jobs: the start (title to game scene), save and restore, cloud sync.
 using System.IO;
 using dalreno;
+using GameHost;
 using Trollpants.CloudOnce;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -42,6 +43,34 @@ namespace GameTests
 			s = s.Restart();
 			Assert.Equal(1234, Singleton<ASS>.Instance.GetInt("cash", 0));
 			Assert.Equal(3, Singleton<ASS>.Instance.GetLevel());
+		}
+
+		[Fact]
+		public void TheAutoSaveKeepsPlayWhenTheAppIsKilled()
+		{
+			Session s = new Session().Play();
+			s.Wait(16f);
+			// Killed with no pause or quit: only what the autosave stored comes back.
+			s = s.Restart().Play();
+			Assert.InRange(Singleton<TM>.Instance.TimeWorld, 15f, 16.5f);
+		}
+
+		[Fact]
+		public void LeavingTheAppWithTheMenuOpenSavesWhatWasSpentThere()
+		{
+			Session s = new Session();
+			Singleton<ASS>.Instance.SetIntArray("wl", new[] { 1, 1000, 0, 0 });
+			s.Play();
+			s.Do("stick 0 1");
+			s.Wait(1f);
+			s.Do("stick 0 0");
+			s.Do("click Action");
+			s.Do("click Buy");
+			// The app leaves from the car page and is never resumed.
+			s.Do("pause");
+			s = s.Restart().Play();
+			Assert.Equal(1, GameScene.ShopCar.owned);
+			Assert.Equal(0, Singleton<WL>.Instance.Cash);
 		}
 
 		[Fact]
