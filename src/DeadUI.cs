@@ -145,13 +145,13 @@ public class DeadUI : MonoBehaviour {
 				// Analytics reads currentMission, so it is logged before SkipMission is called.
 				SkipAnalytics();
 				Singleton<MissionManager>.Instance.SkipMission();
+				Singleton<GameStateManager>.Instance.RestartGame();
 			}
 			else
 			{
 				BuyBackAnalytics(continueCost);
+				Singleton<GameStateManager>.Instance.RestoreGame();
 			}
-
-			Singleton<GameStateManager>.Instance.RestoreGame();
 		}
 		else
 		{

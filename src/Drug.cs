@@ -112,6 +112,7 @@ public class Drug : MonoBehaviour
 	public virtual void WearOff()
     {
 		StopCoroutine("TimerRoutine");
+		timeRemaining = 0;
 		StopCoroutine("TakeRoutine");
 		StartCoroutine("WearRoutine");
 	}

@@ -64,8 +64,9 @@ public class TaskManager : Singleton<TaskManager>
 
     public void StartTask(Task task)
     {
-        // A job will not start while another job or a mission is running.
-        if (IsTaskActive() || Singleton<MissionManager>.Instance.IsMissionActive())
+        // A job will not start while another job or a mission is running, nor while it is locked
+        // or waiting out its time.
+        if (IsTaskActive() || Singleton<MissionManager>.Instance.IsMissionActive() || !task.IsAvailable)
             return;
         currentTask = task;
         task.OnBeginTask();

@@ -40,6 +40,8 @@ public class WeaponInventory : Singleton<WeaponInventory> {
             weaponInventory[i].weapon.remainingBullets = inventoryPerWeapon[1];
             w.gameObject.SetActive( false );
         }
+        // The crew slot counts the members who join this run (hires rejoin as they spawn).
+        SetCrewCount( crewList.Count );
     }
 
     public void OnSave() {
@@ -187,7 +189,7 @@ public class WeaponInventory : Singleton<WeaponInventory> {
     }
 
     public void AddToCrew( NPCGangster crewNPC ) {
-        crewList.Add( crewNPC );
+        if( !crewList.Contains( crewNPC ) ) crewList.Add( crewNPC );
         SetCrewCount( crewList.Count );
         UpdateUI();
     }

@@ -49,7 +49,7 @@ namespace GameTests
 			GameScene.Drugs.AddDrug("Joint", 2);
 			DrugJob job = GameScene.Tasks.gameObject.AddComponent<DrugJob>();
 			job.tracking = Task.Track.DRUGS;
-			GameScene.Tasks.StartTask(job);
+			GameScene.Tasks.currentTask = job;
 			GameScene.PlayerNPC.Health = 50f;
 
 			s.Do("click Joint");
@@ -70,6 +70,23 @@ namespace GameTests
 			s.Wait(6f);
 			Assert.False(FX.fxWiggle.enabled);
 			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
+		public void ADoseAfterPillsWoreTheDrugOffLastsItsOwnTime()
+		{
+			Session s = new Session().At(GameScene.DrugsAt).Play();
+			GameScene.Drugs.AddDrug("Joint", 2);
+			GameScene.Drugs.AddDrug("Pills", 1);
+			s.Do("click Joint");
+			s.Wait(5f);
+			s.Do("click Pills");
+			s.Do("click Joint");
+			s.Wait(3f);
+			Assert.True(FX.fxWiggle.enabled);
+			// 30 s and the 3 s fade, not the 25 s the first dose had left on top.
+			s.Wait(33f);
+			Assert.False(FX.fxWiggle.enabled);
 		}
 
 		[Fact]

@@ -257,5 +257,25 @@ namespace GameTests
 			Assert.True(GameScene.PlayerNPC.Health < 100f);
 			Assert.Equal(rival, GameScene.PlayerNPC.GetTarget(homie));
 		}
+
+		[Fact]
+		public void TheCrewZonesFollowerCountsOnceAndTheCrewSlotFollowsItsMembersAfterARestart()
+		{
+			Session s = Start();
+			s.Do("stick 1 0");
+			s.Wait(5f);
+			s.Do("stick 0 0");
+			s.Do("click Weapon");
+			Assert.Equal("Hired(Clone)", GameScene.PlayerNPC.weapon.name);
+			Assert.Equal("1", GameScene.Weapons.bulletCount.text);
+			// Back out of the zone, the game saves as the app leaves; the follower is not saved.
+			s.Do("stick -1 0");
+			s.Wait(3f);
+			s.Do("stick 0 0");
+			s.Do("pause");
+			s = s.Restart().Play();
+			s.Do("click Weapon");
+			Assert.Equal("Unarmed(Clone)", GameScene.PlayerNPC.weapon.name);
+		}
 	}
 }

@@ -154,6 +154,48 @@ namespace GameTests
 			Assert.Empty(s.Errors);
 		}
 
+		[Fact]
+		public void TheActionButtonShowsTheNameOfSomeoneWithNoOverrideName()
+		{
+			Session s = new Session().At(GameScene.MissionsAt).Play();
+			WalkTo(s, GameScene.MissionGiver.transform.position + Vector3.right * 2f);
+			Assert.Contains("text Usable Name: Big Mike", s.Look());
+		}
+
+		[Fact]
+		public void SkippingAFailedMissionKeepsTheWeedAndBringsBackNothingAnEarlierDeathTook()
+		{
+			Session s = new Session().At(GameScene.MissionsAt).Play();
+			WeaponItem pistol = Array.Find(GameScene.Weapons.weaponInventory, w => w.name == "Pistol");
+			Singleton<WeaponInventory>.Instance.AddWeapon("Pistol", 1, 24);
+			GameScene.Drugs.AddDrug("Joint", 1);
+			// A death outside a mission takes them; trying again gives nothing back.
+			GameScene.PlayerNPC.Kill();
+			s.Wait(3f);
+			s.Do("click TryAgain");
+			s.Wait(5f);
+			GameScene.Player.transform.position = GameScene.MissionsAt;
+			Singleton<WL>.Instance.Weed = 20;
+			Singleton<WL>.Instance.Cash = 200;
+			GameScene.Drugs.AddDrug("Pills", 1);
+			for (int attempt = 1; attempt <= 3; attempt++)
+			{
+				if (attempt > 1) { s.Do("click TryAgain"); s.Wait(4f); }
+				TalkToMike(s);
+				s.Do("click Response1");
+				s.Do("click Action");
+				s.Do("click Continue");
+				s.Do("click Response2");
+				s.Wait(1.5f);
+			}
+			s.Do("click BuyBack");
+			s.Wait(3f);
+			Assert.Equal(0, Singleton<WL>.Instance.Cash);
+			Assert.Equal(20, Singleton<WL>.Instance.Weed);
+			int Owned(string drug) => Array.Find(GameScene.Drugs.drugInventory, d => d.drugName == drug).owned;
+			Assert.Equal(new[] { 0, 0, 1 }, new[] { pistol.owned, Owned("Joint"), Owned("Pills") });
+		}
+
 		/// <summary>A gangster of the gang dies to the player: what NPCGangster.OnDie reports.</summary>
 		static void Kill(Session s, GangName gang)
 		{
@@ -213,14 +255,30 @@ namespace GameTests
 			Assert.Equal(300, Singleton<WL>.Instance.Cash);
 			Assert.True(WaitFor(s, "Notification Text: You've earned 300 BitCash!", 20f));
 
-			// Starting a mission cancels a running job.
-			s.Do("clock 3");
+			// After a whole set the job waits three times as long. Starting a mission cancels a running job.
+			s.Do("clock 9");
 			StartJob(s, "HitList");
 			TalkToMike(s);
 			s.Do("click Response1");
 			Assert.Contains("Alert Line: Job \"Hit List\" canceled!", s.Look());
 			Assert.Null(TaskManager.Instance.currentTask);
 			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
+		public void ALockedJobOrOneWaitingOutItsTimeDoesNotStart()
+		{
+			Session s = Start(2);
+			StartJob(s, "HitList");
+			Assert.Null(TaskManager.Instance.currentTask);
+			StartJob(s, "RandyTut");
+			WalkTo(s, GameScene.Randy.transform.position + Vector3.left * 2f);
+			s.Do("click Action");
+			s.Do("click Continue");
+			Assert.Equal(1, GameScene.Tutorial.TimesComplete);
+			StartJob(s, "RandyTut");
+			Assert.Null(TaskManager.Instance.currentTask);
+			Assert.DoesNotContain("Quest Title", s.Look());
 		}
 
 		/// <summary>To the nearest job checkpoint on the map.</summary>

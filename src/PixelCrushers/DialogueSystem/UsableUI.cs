@@ -197,8 +197,8 @@ public class UsableUI : MonoBehaviour
 			// Follows the usable every frame, placed at its position plus its offset.
 			transform.position = usable.transform.position + usable.offset;
 
-			if (usable.overrideName != nameText.text)
-				nameText.text = usable.overrideName;
+			if (usable.GetName() != nameText.text)
+				nameText.text = usable.GetName();
 		}	
 	}
 
