@@ -164,17 +164,21 @@ namespace GameTests
 			Session s = Start();
 			UseCar(s);
 			s.Do("hold Accel");
-			// Running the pedestrian over: smoke, a weaker engine, a broken headlight.
+			// Running the pedestrian over: a broken headlight, barely a dent.
 			WaitFor(s, () => Sedan.transform.position.z > 45f, 5f);
+			Assert.Contains(Sedan.GetComponent<CarLights>().lights, l => l.busted);
+			Assert.Null(Sedan.transform.Find("carSmoke(Clone)"));
+			// The street light: smoke, a weaker engine; the light is broken.
+			WaitFor(s, () => Sedan.transform.position.z > 75f, 5f);
 			Assert.NotNull(Sedan.transform.Find("carSmoke(Clone)"));
 			Assert.InRange(Sedan.unc.health, 0.4f, 0.99f);
-			Assert.Contains(Sedan.GetComponent<CarLights>().lights, l => l.busted);
-			// The street light: the service warning and fire; the light is broken.
-			WaitFor(s, () => Sedan.transform.position.z > 75f, 5f);
-			Assert.Equal(0.4f, Sedan.unc.health, 3);
-			Assert.NotNull(Sedan.transform.Find("carFire(Clone)"));
 			Assert.False(GameScene.Lamp.lightObject.activeSelf);
 			Assert.True(GameScene.Lamp.deformedVersion.activeSelf);
+			// The barrier: the service warning and fire; the driver stops by the bystander.
+			WaitFor(s, () => Sedan.transform.Find("carFire(Clone)") != null, 5f);
+			Assert.Equal(0.4f, Sedan.unc.health, 3);
+			s.Do("release Accel");
+			s.Do("hold Brake");
 			s.Wait(2f);
 			Assert.Contains("MasterAudio: play carWarning", s.Logs);
 			s.Wait(4f);
@@ -183,6 +187,16 @@ namespace GameTests
 			Assert.True(GameObject.Find("Bystander").GetComponent<NPC>().Health < 100f);
 			Assert.Equal(0, GameScene.ShopCar.owned);
 			Assert.Equal(0, Singleton<ASS>.Instance.GetInt("Car_Sedan", -1));
+		}
+
+		[Fact]
+		public void WalkingIntoTheParkedCarBarelyDentsIt()
+		{
+			Session s = Start();
+			s.Do("stick 1 1");
+			s.Wait(2f);
+			s.Do("stick 0 0");
+			Assert.InRange(Sedan.car.Damage, 0.01f, 1f);
 		}
 
 		[Fact]

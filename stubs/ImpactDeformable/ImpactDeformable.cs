@@ -1,6 +1,6 @@
-// Stand-in for the ImpactDeformable package: a hull that is told of impacts (by collisions or by a
-// direct Impact call), records them as deformation and raises OnCrash with the impact force; Repair
-// takes back a share of the deformation. No mesh is deformed.
+// Stand-in for the ImpactDeformable package: a hull that is told of impacts (by collisions, whose force
+// counts what hit, or by a direct Impact call), records them as deformation and raises OnCrash with the
+// impact force; Repair takes back a share of the deformation. No mesh is deformed.
 using UnityEngine;
 
 public class ImpactDeformable : MonoBehaviour
@@ -15,9 +15,13 @@ public class ImpactDeformable : MonoBehaviour
 
 	public MeshFilter MeshFilter => meshFilter != null ? meshFilter : GetComponentInChildren<MeshFilter>();
 
+	/// <summary>The force is the relative velocity, by the share of what hit: its mass against this body's, up
+	/// to the whole (a car, or what does not move), so a person on foot barely dents a car.</summary>
 	void OnCollisionEnter(Collision collision)
 	{
-		Impact(collision.relativeVelocity);
+		Rigidbody own = GetComponentInParent<Rigidbody>(), other = collision.rigidbody;
+		float share = own != null && other != null && !other.isKinematic ? Mathf.Min(1f, other.mass / own.mass) : 1f;
+		Impact(collision.relativeVelocity * share);
 	}
 
 	public void Impact(Vector3 force)
