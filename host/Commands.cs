@@ -134,12 +134,13 @@ namespace GameHost
 			return "";
 		}
 
-		/// <summary>The screen: the active Texts (not under a switched-off Canvas), the shining lights, then the names of the active Buttons.</summary>
+		/// <summary>The screen: the active Texts (not under a switched-off Canvas, nor a CanvasGroup faded out), the shining lights, the wanted bars,
+		/// the names of the active Buttons, the image effects on and the camera's mode.</summary>
 		public static string Look()
 		{
 			StringBuilder sb = new StringBuilder();
 			foreach (Text t in Object.FindObjectsOfType<Text>())
-				if (t.enabled && !string.IsNullOrEmpty(t.text) && (t.GetComponentInParent<Canvas>()?.enabled ?? true)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
+				if (t.enabled && !string.IsNullOrEmpty(t.text) && (t.GetComponentInParent<Canvas>()?.enabled ?? true) && !t.GetComponentsInParent<CanvasGroup>().Any(g => g.enabled && g.alpha <= 0f)) sb.Append("text ").Append(t.name).Append(": ").Append(t.text.Replace("\n", " / ")).Append('\n');
 			// The lights that shine (street and car lights at night).
 			string[] lights = Object.FindObjectsOfType<Light>().Select(l => l.name).ToArray();
 			if (lights.Length > 0) sb.Append("lights: ").Append(string.Join(", ", lights)).Append('\n');
@@ -152,6 +153,9 @@ namespace GameHost
 			string[] fx = Camera.main == null ? new string[0] : Camera.main.GetComponents<MonoBehaviour>()
 				.Where(m => m.enabled && (m is Colorful.BaseEffect || m.GetType().Name.StartsWith("CameraFilterPack"))).Select(m => m.GetType().Name).ToArray();
 			if (fx.Length > 0) sb.Append("screen effects: ").Append(string.Join(", ", fx)).Append('\n');
+			// The camera rig's mode and config and where it put the camera, while it places it (a camera path does in the intro).
+			RG_GameCamera.CameraManager rig = RG_GameCamera.CameraManager.Instance;
+			if (rig != null && rig.enabled) sb.Append("camera: ").Append(rig.CurrentMode).Append(' ').Append(rig.GetCameraMode().configMode).Append(" at ").Append(rig.transform.position.ToString()).Append('\n');
 			return sb.ToString();
 		}
 

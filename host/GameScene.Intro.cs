@@ -125,6 +125,8 @@ namespace GameHost
 			ui.cg = ui.gameObject.AddComponent<CanvasGroup>();
 			ui.title = Kit.Text("Intro Title", ui.gameObject);
 			ui.title.enabled = false;
+			// The UI's start and end actions hold the camera rig off while the fly-by moves the camera.
+			ui.gameObject.AddComponent<PixelCrushers.DialogueSystem.SetEnabledOnDialogueEvent>().targets = new Behaviour[] { CameraManager };
 			ui.gameObject.SetActive(false);
 			UIRoot.introUI = ui;
 

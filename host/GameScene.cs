@@ -2,6 +2,7 @@
 // (this file), the UI (GameScene.UI.cs) and the player (GameScene.Player.cs). Later parts add
 // their content in their own files through the partial hooks, which Build calls last, still
 // before any Awake (as everything in a scene file); they find the shared objects in the fields.
+using System.Collections.Generic;
 using PathologicalGames;
 using PixelCrushers.DialogueSystem;
 using RG_GameCamera;
@@ -84,8 +85,13 @@ namespace GameHost
 			cam.transform.position = new Vector3(0f, 4f, -6f);
 			MainCamera = cam.GetComponent<Camera>();
 			CameraManager = cam.AddComponent<CameraManager>();
-			cam.AddComponent<UniversalCameraMode>();
-			cam.AddComponent<CameraMode>().type = Type.Dead;
+			// Each config's distance behind the target and height above it: GameCamera's modes on foot
+			// and in a car (the CAM button cycles them), and the dead player's.
+			cam.AddComponent<UniversalCameraMode>().configs = new Dictionary<string, Vector2> { ["Default"] = new Vector2(6f, 4f), ["Distant"] = new Vector2(10f, 7f),
+				["Top"] = new Vector2(2f, 15f), ["DefaultCar"] = new Vector2(8f, 4f), ["DistantCar"] = new Vector2(13f, 7f), ["TopCar"] = new Vector2(3f, 20f) };
+			CameraMode dead = cam.AddComponent<CameraMode>();
+			dead.type = Type.Dead;
+			dead.configs = new Dictionary<string, Vector2> { ["Default"] = new Vector2(3f, 6f) };
 			cam.AddComponent<GameCamera>();
 			cam.AddComponent<CurveIt>();
 			// The image effects FXManager looks up on the main camera.
@@ -220,7 +226,7 @@ namespace GameHost
 			GameObject bark = Engine.Prefab("BarkUI", typeof(RectTransform));
 			BarkUI ui = bark.AddComponent<BarkUI>();
 			ui.mainPanelRect = (RectTransform)Kit.UI("Panel", bark).transform;
-			ui.canvasGroup = Kit.Group("Bark", bark, 0f);
+			ui.canvasGroup = Kit.Group("Bark", bark, 1f);
 			ui.canvasGroup.gameObject.AddComponent<Canvas>();
 			ui.barkText = Kit.Text("Bark Text", ui.canvasGroup.gameObject);
 			ui.nameText = Kit.Text("Bark Name", ui.canvasGroup.gameObject);

@@ -1,5 +1,5 @@
 // Issue 10 jobs: cars (enter, drive, exit; gas; the car shop; damage; lights; traffic; the police
-// cruiser; running over people; camera modes), played through the game scene's controls.
+// cruiser; running over people; camera modes and the camera following), played through the game scene's controls.
 using System;
 using System.Linq;
 using dalreno;
@@ -285,6 +285,24 @@ namespace GameTests
 			s.Do("release Accel");
 			Assert.Equal(1, GameScene.Police.curWanted);
 			Assert.True(GameScene.ParkedCruiser.GetComponent<ChaseAI>().enabled);
+		}
+
+		[Fact]
+		public void TheCameraFollowsThePlayerAndTheCarHeDrivesAtItsModesDistanceAndHeight()
+		{
+			Session s = Start();
+			Transform cam = GameScene.MainCamera.transform;
+			UseCar(s);
+			s.Do("hold Accel");
+			s.Wait(2f);
+			Assert.True(Vector3.Distance(Sedan.transform.position + new Vector3(0f, 4f, -8f), cam.position) < 0.01f);
+			s.Do("click Camera");
+			Assert.True(Vector3.Distance(Sedan.transform.position + new Vector3(0f, 7f, -13f), cam.position) < 0.01f);
+			Assert.True(Vector3.Angle(cam.forward, Sedan.transform.position - cam.position) < 0.1f);
+			Assert.Contains("camera: Universal DistantCar", s.Look());
+			s.Do("release Accel");
+			s.Do("click Exit");
+			Assert.True(Vector3.Distance(GameScene.Player.transform.position + new Vector3(0f, 7f, -10f), cam.position) < 0.01f);
 		}
 
 		[Fact]

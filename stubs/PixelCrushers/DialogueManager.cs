@@ -1,6 +1,6 @@
 // Stand-in for the Dialogue System's DialogueManager (the scene component and its static API), with
 // DisplaySettings, Subtitle, CharacterInfo, Response, FormattedText, IBarkUI, BarkStarter,
-// BarkSubtitleSetting, ConversationTrigger, DialogueTime and DialogueDebug.
+// BarkSubtitleSetting, ConversationTrigger, SetEnabledOnDialogueEvent, DialogueTime and DialogueDebug.
 // A conversation runs from the dialogue database: on each entry its Script runs, the line goes to the
 // dialogue UI (player lines are not shown), and the entry's Sequence plays (NPC default Delay({{end}}),
 // player default None()); when the sequence ends, or Continue is pressed, the first linked NPC entry whose
@@ -152,6 +152,17 @@ namespace PixelCrushers.DialogueSystem
 			if (!enabled || string.IsNullOrEmpty(conversation)) return;
 			DialogueManager.StartConversation(conversation, actor != null ? actor : user, conversant != null ? conversant : transform);
 		}
+	}
+
+	/// <summary>Sets its targets' enabled state when its object's actions start (the TryStartActions message,
+	/// with the actor) and the other state when they end (TryEndActions).</summary>
+	public class SetEnabledOnDialogueEvent : MonoBehaviour
+	{
+		public Behaviour[] targets = new Behaviour[0];
+		public bool stateOnStart;
+
+		public void TryStartActions(Transform actor) { foreach (Behaviour b in targets) b.enabled = stateOnStart; }
+		public void TryEndActions(Transform actor) { foreach (Behaviour b in targets) b.enabled = !stateOnStart; }
 	}
 
 	public class DialogueManager : MonoBehaviour

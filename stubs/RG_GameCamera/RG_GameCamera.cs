@@ -1,7 +1,8 @@
-// Stand-in for RG_GameCamera (the third-person camera package): CameraManager records the current mode
-// and target; camera modes (CameraMode, UniversalCameraMode) record their config name and aim target;
-// EffectManager's effects record that they play; InputManager's CustomInput records the move and
-// rotate input it is given. Nothing moves the camera.
+// Stand-in for RG_GameCamera (the third-person camera package): CameraManager places its camera each
+// frame behind its target (heading north), at the distance and height the current mode's current config
+// gives (the scene gives them), looking at the target; camera modes (CameraMode, UniversalCameraMode)
+// hold their configs, the config chosen and the aim target; EffectManager's effects record that they
+// play; InputManager's CustomInput records the move and rotate input it is given (nothing turns the camera).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,6 +21,15 @@ namespace RG_GameCamera
 		public Transform CameraTarget;
 
 		void Awake() { instance = this; }
+
+		/// <summary>A config the mode does not hold leaves the camera where it is.</summary>
+		void LateUpdate()
+		{
+			CameraMode mode = GetCameraMode();
+			if (CameraTarget == null || !mode.configs.TryGetValue(mode.configMode, out Vector2 place)) return;
+			transform.position = CameraTarget.position + new Vector3(0f, place.y, -place.x);
+			transform.LookAt(CameraTarget);
+		}
 
 		public void SetMode(Modes.Type type)
 		{
@@ -55,6 +65,8 @@ namespace RG_GameCamera.Modes
 		public Transform Target;
 		/// <summary>The config last chosen, e.g. "Default", "DistantCar".</summary>
 		public string configMode = "Default";
+		/// <summary>The camera's place in each config, by name: x its distance behind the target, y its height above it.</summary>
+		public Dictionary<string, Vector2> configs = new Dictionary<string, Vector2>();
 
 		public void SetCameraConfigMode(string modeName) { configMode = modeName; }
 	}
