@@ -1,5 +1,5 @@
 // Issue 10 jobs: cars (enter, drive, exit; gas; the car shop; damage; lights; traffic; the police
-// cruiser; running over people; camera modes), played through the game scene's controls.
+// cruiser; running over people; camera modes and the camera following), played through the game scene's controls.
 using System;
 using System.Linq;
 using dalreno;
@@ -164,17 +164,21 @@ namespace GameTests
 			Session s = Start();
 			UseCar(s);
 			s.Do("hold Accel");
-			// Running the pedestrian over: smoke, a weaker engine, a broken headlight.
+			// Running the pedestrian over: a broken headlight, barely a dent.
 			WaitFor(s, () => Sedan.transform.position.z > 45f, 5f);
+			Assert.Contains(Sedan.GetComponent<CarLights>().lights, l => l.busted);
+			Assert.Null(Sedan.transform.Find("carSmoke(Clone)"));
+			// The street light: smoke, a weaker engine; the light is broken.
+			WaitFor(s, () => Sedan.transform.position.z > 75f, 5f);
 			Assert.NotNull(Sedan.transform.Find("carSmoke(Clone)"));
 			Assert.InRange(Sedan.unc.health, 0.4f, 0.99f);
-			Assert.Contains(Sedan.GetComponent<CarLights>().lights, l => l.busted);
-			// The street light: the service warning and fire; the light is broken.
-			WaitFor(s, () => Sedan.transform.position.z > 75f, 5f);
-			Assert.Equal(0.4f, Sedan.unc.health, 3);
-			Assert.NotNull(Sedan.transform.Find("carFire(Clone)"));
 			Assert.False(GameScene.Lamp.lightObject.activeSelf);
 			Assert.True(GameScene.Lamp.deformedVersion.activeSelf);
+			// The barrier: the service warning and fire; the driver stops by the bystander.
+			WaitFor(s, () => Sedan.transform.Find("carFire(Clone)") != null, 5f);
+			Assert.Equal(0.4f, Sedan.unc.health, 3);
+			s.Do("release Accel");
+			s.Do("hold Brake");
 			s.Wait(2f);
 			Assert.Contains("MasterAudio: play carWarning", s.Logs);
 			s.Wait(4f);
@@ -183,6 +187,16 @@ namespace GameTests
 			Assert.True(GameObject.Find("Bystander").GetComponent<NPC>().Health < 100f);
 			Assert.Equal(0, GameScene.ShopCar.owned);
 			Assert.Equal(0, Singleton<ASS>.Instance.GetInt("Car_Sedan", -1));
+		}
+
+		[Fact]
+		public void WalkingIntoTheParkedCarBarelyDentsIt()
+		{
+			Session s = Start();
+			s.Do("stick 1 1");
+			s.Wait(2f);
+			s.Do("stick 0 0");
+			Assert.InRange(Sedan.car.Damage, 0.01f, 1f);
 		}
 
 		[Fact]
@@ -271,6 +285,24 @@ namespace GameTests
 			s.Do("release Accel");
 			Assert.Equal(1, GameScene.Police.curWanted);
 			Assert.True(GameScene.ParkedCruiser.GetComponent<ChaseAI>().enabled);
+		}
+
+		[Fact]
+		public void TheCameraFollowsThePlayerAndTheCarHeDrivesAtItsModesDistanceAndHeight()
+		{
+			Session s = Start();
+			Transform cam = GameScene.MainCamera.transform;
+			UseCar(s);
+			s.Do("hold Accel");
+			s.Wait(2f);
+			Assert.True(Vector3.Distance(Sedan.transform.position + new Vector3(0f, 4f, -8f), cam.position) < 0.01f);
+			s.Do("click Camera");
+			Assert.True(Vector3.Distance(Sedan.transform.position + new Vector3(0f, 7f, -13f), cam.position) < 0.01f);
+			Assert.True(Vector3.Angle(cam.forward, Sedan.transform.position - cam.position) < 0.1f);
+			Assert.Contains("camera: Universal DistantCar", s.Look());
+			s.Do("release Accel");
+			s.Do("click Exit");
+			Assert.True(Vector3.Distance(GameScene.Player.transform.position + new Vector3(0f, 7f, -10f), cam.position) < 0.01f);
 		}
 
 		[Fact]
