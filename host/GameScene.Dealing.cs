@@ -59,6 +59,7 @@ namespace GameHost
 				GameObject sign = Spot("Map Sign", DealingAt + new Vector3(12f, 0f, 2f), "Map");
 				DMMapIcon signIcon = sign.AddComponent<DMMapIcon>();
 				signIcon.iconName = "Gas Station";
+				signIcon.visibleOnFullMap = true;
 				SetMapIcon setIcon = sign.AddComponent<SetMapIcon>();
 				setIcon.initialize = SetMapIcon.Init.OnUse;
 				setIcon.targetMapIcon = pumpIcon;
@@ -167,6 +168,7 @@ namespace GameHost
 				GameObject g = NPCBody(Kit.Obj("Dre", manager, NPCParts), "Dealer");
 				g.transform.position = DealingAt + new Vector3(-30f, 0f, 30f);
 				g.GetComponent<Usable>().overrideName = "Dre";
+				g.GetComponent<DMMapIcon>().visibleOnFullMap = true;
 				DealerLogic logic = g.AddComponent<DealerLogic>();
 				logic.weedQuantity = 10;
 				logic.weedPrice = 100;

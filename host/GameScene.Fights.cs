@@ -242,6 +242,7 @@ namespace GameHost
 			g.layer = LayerMask.NameToLayer("Props");
 			g.GetComponent<Rigidbody>().isKinematic = true;
 			g.GetComponent<DMMapIcon>().iconName = "Barrel";
+			g.GetComponent<DMMapIcon>().visibleOnFullMap = true;
 			ExplosiveObject e = g.AddComponent<ExplosiveObject>();
 			e.explosionRadius = 6f;
 			e.explosionDamage = 100f;

@@ -22,11 +22,11 @@ namespace GameHost
 		{
 			UsableSelector();
 			// The terrain the job pickups are placed on (TaskHelper.SpawnOnTerrain), its top just
-			// under the walking plane: a strip along z through the district, clear of the others.
+			// under the walking plane: a square over the district and west of it, clear of the others.
 			BoxCollider ground = Kit.Obj("Terrain", null, typeof(BoxCollider)).GetComponent<BoxCollider>();
 			ground.gameObject.layer = LayerMask.NameToLayer("Ground");
-			ground.center = MissionsAt + new Vector3(0f, -1.05f, 0f);
-			ground.size = new Vector3(300f, 2f, 2000f);
+			ground.center = MissionsAt + new Vector3(-30f, -1.05f, 0f);
+			ground.size = new Vector3(300f, 2f, 300f);
 
 			MissionGiver = Talker("Big Mike", "Missions/Big Mike", MissionsAt + new Vector3(-12f, 0f, 0f));
 			// Shown while Big Mike has work; the mission conversations and the fail and skip
@@ -169,6 +169,7 @@ namespace GameHost
 			GameObject g = Engine.Prefab(name, typeof(SphereCollider), typeof(TaskCheckpoint), typeof(DMMapIcon));
 			g.layer = LayerMask.NameToLayer("Ignore Raycast");
 			g.GetComponent<SphereCollider>().isTrigger = true;
+			g.GetComponent<DMMapIcon>().visibleOnFullMap = true;
 			return g;
 		}
 

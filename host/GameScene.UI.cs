@@ -40,6 +40,7 @@ namespace GameHost
 			Map.iconPrefab = icon;
 			DMMapCustom city = Kit.Obj("City Map", null, typeof(DMMapCustom)).GetComponent<DMMapCustom>();
 			city.iconName = "Map";
+			city.visibleOnFullMap = true;
 			city.gameObject.layer = LayerMask.NameToLayer("DMMap");
 		}
 

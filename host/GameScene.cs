@@ -41,11 +41,13 @@ namespace GameHost
 		public static SpawnPool FxPool, UIPool;
 		public static Transform Hospital;
 
-		// Each part's places stand in a district of their own, 300 m apart along x, out of reach of each
-		// other's triggers, spawners and people; the car lot and the traffic are at the start (the origin).
-		public static readonly Vector3 DealingAt = new Vector3(300f, 0f, 0f), DrugsAt = new Vector3(600f, 0f, 0f),
-			MissionsAt = new Vector3(900f, 0f, 0f), FightsAt = new Vector3(1200f, 0f, 0f), OptionsAt = new Vector3(1500f, 0f, 0f),
-			ShopAt = new Vector3(1800f, 0f, 0f), IntroAt = new Vector3(2100f, 0f, 0f);
+		// The world is the full map's square, within 500 m of the origin. Each part's places stand in a
+		// district of their own, out of reach of each other's triggers, spawners and people; the car lot
+		// and the traffic are at the start (the origin). Past x = 100 lies the hood across the bridge
+		// (outfits are changed only west of it): the dealing, the fights and the shop's street.
+		public static readonly Vector3 DealingAt = new Vector3(330f, 0f, 300f), DrugsAt = new Vector3(-380f, 0f, -150f),
+			MissionsAt = new Vector3(-280f, 0f, 250f), FightsAt = new Vector3(400f, 0f, 0f), OptionsAt = new Vector3(80f, 0f, -200f),
+			ShopAt = new Vector3(330f, 0f, -300f), IntroAt = new Vector3(-150f, 0f, -330f);
 
 		public static void Build()
 		{

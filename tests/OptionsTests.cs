@@ -166,6 +166,21 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void TheFullMapShowsTheCityAndAroundEachDistrictListsWhatStandsThere()
+		{
+			foreach ((Vector3 at, string[] places) in new[] { (GameScene.DealingAt, new[] { "Gas Station", "Dealer" }),
+				(GameScene.FightsAt, new[] { "Barrel" }), (GameScene.OptionsAt, new[] { "Hood", "Closed" }) })
+			{
+				Session s = new Session().At(at).Play();
+				s.Do("click Menu");
+				s.Do("click Map");
+				string look = s.Look();
+				foreach (string place in places) Assert.Contains("text Legend: " + place, look);
+				Assert.True(GameScene.Map.map.iconGO.GetComponent<UnityEngine.UI.Image>().enabled);
+			}
+		}
+
+		[Fact]
 		public void WalkingIntoPlacesRevealsAndSwapsTheirIcons()
 		{
 			Session s = new Session().At(GameScene.OptionsAt).Play();
