@@ -1,10 +1,11 @@
-// Story missions and timed jobs as the game scene holds them: the mission giver (Big Mike), the
+// Story missions and timed jobs as the game scene holds them: the mission giver (Big Mike, the NPCBoss), the
 // story levels (LevelInfo templates with their inactive Mission children) in MissionManager.levelList,
 // the jobs under TaskManager (the tutorial errands for Randy, the hit list) with the TaskHelper and
 // its checkpoint prefabs, the job buttons on the menu's Jobs page and the HUD's job button, which
 // TaskNotifier colours. The quests and conversations are in src/Data/DialogueMissions.json.
 using DMM;
 using PixelCrushers.DialogueSystem;
+using RAIN.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using GangName = GanglandManager.GangName;
@@ -28,7 +29,7 @@ namespace GameHost
 			ground.center = MissionsAt + new Vector3(-30f, -1.05f, 0f);
 			ground.size = new Vector3(300f, 2f, 300f);
 
-			MissionGiver = Talker("Big Mike", "Missions/Big Mike", MissionsAt + new Vector3(-12f, 0f, 0f));
+			MissionGiver = Boss("Big Mike", "Missions/Big Mike", MissionsAt + new Vector3(-12f, 0f, 0f));
 			// Shown while Big Mike has work; the mission conversations and the fail and skip
 			// sequences turn it on and off.
 			Kit.Obj("Mike Marker", MissionGiver).transform.localPosition = Vector3.up * 2.5f;
@@ -75,6 +76,27 @@ namespace GameHost
 			g.transform.position = at;
 			g.GetComponent<CapsuleCollider>().center = Vector3.up;
 			g.AddComponent<ConversationTrigger>().conversation = conversation;
+			return g;
+		}
+
+		/// <summary>The boss: an NPCBoss with the NPC parts and a map icon, among the mission people; using
+		/// him starts his conversation, which names him the boss.</summary>
+		static GameObject Boss(string name, string conversation, Vector3 at)
+		{
+			GameObject g = Kit.Obj(name, Kit.Obj("Mission People"), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator),
+				typeof(NavMeshAgent), typeof(Body), typeof(SetupBody), typeof(Usable), typeof(DMMapIcon));
+			g.layer = LayerMask.NameToLayer("NPCs");
+			g.transform.position = at;
+			g.GetComponent<Rigidbody>().mass = 80f;
+			Kit.Person(g.GetComponent<CapsuleCollider>());
+			Kit.Obj("AI", g, typeof(AIRig));
+			g.GetComponent<DMMapIcon>().iconName = name;
+			g.GetComponent<DMMapIcon>().visibleOnFullMap = true;
+			g.AddComponent<ConversationTrigger>().conversation = conversation;
+			NPCBoss boss = g.AddComponent<NPCBoss>();
+			boss.aiType = NPC.AIType.BossAI;
+			boss.selfInit = true;
+			boss.settings = new NPCSettings { ownGangName = GangName.MISSION, isMale = true };
 			return g;
 		}
 

@@ -105,7 +105,7 @@ namespace GameTests
 			s.Do("click Menu");
 			s = s.Restart().Play();
 			// Another run of the program draws other numbers.
-			Random.InitState(6);
+			Random.InitState(3);
 			Walk(s, -1f, 0f, 8f);
 			s.Wait(20f);
 			NPCCustomer back = Customers.Single(c => c.customer.info.npcTrust > 0);

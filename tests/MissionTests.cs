@@ -154,6 +154,30 @@ namespace GameTests
 			Assert.Empty(s.Errors);
 		}
 
+		[Fact]
+		public void BigMikeIsTheBossAFailedMissionNamesHimAndHeRevivesWhereHeStood()
+		{
+			Session s = new Session().At(GameScene.MissionsAt).Play();
+			TalkToMike(s);
+			s.Do("click Response1");
+			GameScene.PlayerNPC.IncurDamage(null, 1000f);
+			s.Wait(1.5f);
+			s.Do("click TryAgain");
+			s.Wait(8f);
+			Assert.Contains("Alert: Talk to Big Mike to repeat\n\"The Drop\"", s.Logs);
+			// Killed while the player is at the hospital, out of view: he stands again after reviveTime.
+			NPCBoss mike = GameScene.MissionGiver.GetComponent<NPCBoss>();
+			Vector3 at = mike.transform.position;
+			mike.Kill();
+			s.Wait(mike.reviveTime - 1f);
+			Assert.True(mike.dead);
+			s.Wait(3f);
+			Assert.False(mike.dead);
+			Assert.True(mike.gameObject.activeSelf);
+			Assert.Equal(at, mike.transform.position);
+			Assert.Empty(s.Errors);
+		}
+
 		/// <summary>A gangster of the gang dies to the player: what NPCGangster.OnDie reports.</summary>
 		static void Kill(Session s, GangName gang)
 		{

@@ -169,7 +169,7 @@ namespace GameTests
 		public void TheFullMapShowsTheCityAndAroundEachDistrictListsWhatStandsThere()
 		{
 			foreach ((Vector3 at, string[] places) in new[] { (GameScene.DealingAt, new[] { "Gas Station", "Dealer" }),
-				(GameScene.FightsAt, new[] { "Barrel" }), (GameScene.OptionsAt, new[] { "Hood", "Closed" }) })
+				(GameScene.MissionsAt, new[] { "Big Mike" }), (GameScene.FightsAt, new[] { "Barrel" }), (GameScene.OptionsAt, new[] { "Hood", "Closed" }) })
 			{
 				Session s = new Session().At(at).Play();
 				s.Do("click Menu");
