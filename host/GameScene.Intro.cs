@@ -95,6 +95,13 @@ namespace GameHost
 			Lighting.pool = Pool("flarePool", Lighting.gameObject, Kit.Blank("HeadFlare"), Kit.Blank("TailFlare"), Kit.Blank("SirenFlare"));
 			Lighting.water = Kit.Add<UltimateToonWaterC>("Ocean");
 			Quality.ocean = Lighting.water.gameObject;
+			// Its water is a trigger: walking in, the player drowns.
+			Quality.ocean.layer = LayerMask.NameToLayer("Water");
+			Quality.ocean.transform.position = ShoreAt + new Vector3(0f, 0f, -30f);
+			BoxCollider sea = Quality.ocean.AddComponent<BoxCollider>();
+			sea.isTrigger = true;
+			sea.size = new Vector3(1000f, 4f, 40f);
+			Quality.ocean.AddComponent<OceanCollider>();
 		}
 
 		static void BuildLighting()

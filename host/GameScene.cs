@@ -48,6 +48,8 @@ namespace GameHost
 		public static readonly Vector3 DealingAt = new Vector3(330f, 0f, 300f), DrugsAt = new Vector3(-380f, 0f, -150f),
 			MissionsAt = new Vector3(-280f, 0f, 250f), FightsAt = new Vector3(400f, 0f, 0f), OptionsAt = new Vector3(80f, 0f, -200f),
 			ShopAt = new Vector3(330f, 0f, -300f), IntroAt = new Vector3(-150f, 0f, -330f);
+		/// <summary>A shore, south of the start: the ocean lies along the world's south edge, 10 m on.</summary>
+		public static readonly Vector3 ShoreAt = new Vector3(0f, 0f, -450f);
 
 		public static void Build()
 		{

@@ -53,6 +53,8 @@ public class NPCPlayer : NPCGangster {
 		isDrowning = false;
 		rigid.velocity = Vector3.zero;
 		if (floater != null) {
+			// Its tweens would carry the player back to where he drowned.
+			LeanTween.cancel(gameObject);
 			Destroy(floater);
 		}
 	}

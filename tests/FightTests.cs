@@ -237,6 +237,25 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void WalkingIntoTheOceanDrownsThePlayerAndHeWakesAtTheHospital()
+		{
+			Session s = new Session().At(GameScene.ShoreAt).Play();
+			s.Do("stick 0 -1");
+			s.Wait(4f);
+			s.Do("stick 0 0");
+			Assert.True(GameScene.Player.GetComponent<ThirdPersonController>().inWater);
+			Assert.False(GameScene.PlayerNPC.dead);
+			s.Wait(6f);
+			Assert.True(GameScene.PlayerNPC.dead);
+			Assert.Contains("Dead Title: YOU GOT WRECKED!", s.Look());
+			s.Do("click TryAgain");
+			s.Wait(5f);
+			Assert.False(GameScene.PlayerNPC.dead);
+			Assert.Equal(GameScene.Hospital.position, GameScene.Player.transform.position);
+			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
 		public void TheCrewZoneBringsAFollowerWhoSeesThePlayersAttacker()
 		{
 			Session s = Start();
