@@ -1,4 +1,5 @@
-// The black market's goods as the scene holds them: two skills, two gang outfits, a crew member
+// The black market's goods as the scene holds them: the six skills (Carjack's page previews the
+// car class its next level unlocks, on the Car Anchor of its own preview), two gang outfits, a crew member
 // (his NPC prefab and the weapon slot that counts the crew), the HUD's weapon button (icon and
 // ammo; a tap switches weapons), and three pickups in the street west of the district's start (cash,
 // weed, a level) that the wallet and the shop run on. Blank art.
@@ -15,7 +16,11 @@ namespace GameHost
 		static partial void BuildShop()
 		{
 			GameObject dude = Outfits.outfits[0].previewPrefab;
-			Skills.skillInventory = new[] { Skill("Capacity", "CAPACITY", Skillz.SkillType.Capacity, 100, dude), Skill("Health", "HEALTH", Skillz.SkillType.Health, 150, dude) };
+			GameObject carjack = Engine.Prefab("Carjack Preview", typeof(Animator));
+			Kit.Add<CarAnchor>("Car Anchor", carjack);
+			Skills.skillInventory = new[] { Skill("Capacity", "CAPACITY", Skillz.SkillType.Capacity, 100, dude), Skill("Health", "HEALTH", Skillz.SkillType.Health, 150, dude),
+				Skill("Speed", "SPEED", Skillz.SkillType.Speed, 150, dude), Skill("Combat", "COMBAT", Skillz.SkillType.Combat, 200, dude),
+				Skill("Hustle", "HUSTLE", Skillz.SkillType.Hustle, 200, dude), Skill("Carjack", "CARJACK", Skillz.SkillType.Carjack, 300, carjack) };
 
 			OutfitItem[] outfits = { Outfit("Crip", GangName.CRIP, 200, dude), Outfit("Blood", GangName.BLOOD, 300, dude) };
 			Outfits.outfits = Outfits.outfits.Concat(outfits).ToArray();

@@ -147,6 +147,25 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void TheSkillsTabOffersAllSixAndCarjackPreviewsTheCarClassItsNextLevelUnlocks()
+		{
+			Session s = Market("Skills", 300);
+			string look = s.Look();
+			foreach (string skill in new[] { "CAPACITY", "HEALTH", "SPEED", "COMBAT", "HUSTLE", "CARJACK" }) Assert.Contains("text Title: " + skill, look);
+			WL.Instance.Level = 1;
+			s.Do("click CARJACK");
+			Assert.Contains("text Stat Title: Vans", s.Look());
+			CarAnchor anchor = GameScene.Market.anchor.GetComponentInChildren<CarAnchor>();
+			Assert.Equal("Van Preview(Clone)", anchor.oldCar.name);
+			s.Do("click Buy");
+			s.Wait(0.2f);
+			Assert.Equal(1, Skillz.Instance.GetSkillLevel(Skillz.SkillType.Carjack));
+			// No car of class 2: the van's preview goes.
+			Assert.True(anchor.oldCar == null);
+			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
 		public void ABoughtGunAndItsAmmoCycleInOnTheHudAndLast()
 		{
 			Session s = Market("Weapons", 0);
