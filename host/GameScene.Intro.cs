@@ -33,12 +33,12 @@ namespace GameHost
 			DLC dlc = DlcObject.AddComponent<DLC>();
 			dlc.BundleURL = "https://dlc.example.invalid/cars.bundle";
 			dlc.version = 1;
-			CarDamage van = Engine.Prefab("Van", typeof(CarDamage)).GetComponent<CarDamage>();
+			// Its van: a traffic car of class 1 (Carjack level 1 takes it), half as likely as the others.
+			CarDamage van = Car(Engine.Prefab("Van"), Vector3.zero, true).GetComponent<CarDamage>();
+			van.gameObject.AddComponent<AwesomeDespawner>();
 			van.carName = "Van";
 			van.carClass = 1;
-			// Listed (market previews read it); not picked for traffic until a full car prefab
-			// stands behind it.
-			DlcObject.AddComponent<CarDlc>().cars = new[] { new CarInfo { carInfo = van, carPreview = Engine.Prefab("Van Preview"), spawnProbability = 0f } };
+			DlcObject.AddComponent<CarDlc>().cars = new[] { new CarInfo { carInfo = van, carPreview = Engine.Prefab("Van Preview"), spawnProbability = 0.5f } };
 			DlcObject.SetActive(false);
 
 			Intro = Manage("IntroHelper").AddComponent<IntroHelper>();

@@ -149,6 +149,16 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void TheDlcVanComesByInTraffic()
+		{
+			Session s = new Session().Play();
+			bool VanDriving() => UnityEngine.Object.FindObjectsOfType<CarDamage>().Any(c => c.carName == "Van" && c.gameObject.activeInHierarchy);
+			for (int i = 0; i < 300 && !VanDriving(); i++) s.Wait(1f);
+			Assert.True(VanDriving());
+			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
 		public void DlcCarsAreListedAndTheBundleIsUnavailableWithoutNetwork()
 		{
 			Session s = new Session().At(GameScene.IntroAt).Play();
