@@ -84,10 +84,12 @@ namespace GameHost
 			pumpUse.showDriving = true;
 			pump.AddComponent<GasStationUsable>();
 
-			// The street ahead of the lot: someone standing in it, a street light, a barrier.
-			Pedestrian = Walker("Pedestrian", new Vector3(4f, 0f, 40f)).AddComponent<NPC>();
+			// The street ahead of the lot: someone standing in it, a street light, a barrier. The people
+			// and the barrier stand under the street's object (a target the aim picks has a parent).
+			GameObject street = Kit.Obj("Street");
+			Pedestrian = Walker("Pedestrian", street, new Vector3(4f, 0f, 40f)).AddComponent<NPC>();
 			Pedestrian.settings = new NPCSettings { health = 100f, remainingHealth = 100f };
-			NPC bystander = Walker("Bystander", new Vector3(10f, 0f, 110f)).AddComponent<NPC>();
+			NPC bystander = Walker("Bystander", street, new Vector3(10f, 0f, 110f)).AddComponent<NPC>();
 			bystander.settings = new NPCSettings { health = 100f, remainingHealth = 100f };
 			GameObject lamp = Kit.Obj("Street Light", null, typeof(CapsuleCollider), typeof(MeshRenderer));
 			lamp.transform.position = new Vector3(4f, 0f, 70f);
@@ -101,7 +103,7 @@ namespace GameHost
 			Lamp.deformedVersion = Kit.Obj("Bent Pole", lamp);
 			Lamp.deformedVersion.SetActive(false);
 			Lamp.lightObject = Kit.Obj("Lamp", lamp, typeof(Light));
-			GameObject barrier = Kit.Obj("Barrier", null, typeof(BoxCollider));
+			GameObject barrier = Kit.Obj("Barrier", street, typeof(BoxCollider));
 			barrier.layer = Layer("Props");
 			barrier.transform.position = new Vector3(4f, 0f, 100f);
 			barrier.GetComponent<BoxCollider>().center = Vector3.up;
@@ -212,9 +214,9 @@ namespace GameHost
 		}
 
 		/// <summary>The plainest NPC body: physics, animator and the parts NPC looks for.</summary>
-		static GameObject Walker(string name, Vector3 position)
+		static GameObject Walker(string name, GameObject parent, Vector3 position)
 		{
-			GameObject g = Kit.Obj(name);
+			GameObject g = Kit.Obj(name, parent);
 			g.transform.position = position;
 			g.layer = Layer("NPCs");
 			g.AddComponent<Rigidbody>().mass = 80f;

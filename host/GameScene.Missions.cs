@@ -17,11 +17,14 @@ namespace GameHost
 		public static GameObject MissionGiver, Randy;
 		public static TutorialTask Tutorial;
 		public static KillTask HitList;
+		/// <summary>Where Big Mike and Randy stand (a target the aim picks has a parent).</summary>
+		static GameObject missionPeople;
 		public static TaskNotifier JobNotifier;
 
 		static partial void BuildMissions()
 		{
 			UsableSelector();
+			missionPeople = Kit.Obj("Mission People");
 			// The terrain the job pickups are placed on (TaskHelper.SpawnOnTerrain), its top just
 			// under the walking plane: a square over the district and west of it, clear of the others.
 			BoxCollider ground = Kit.Obj("Terrain", null, typeof(BoxCollider)).GetComponent<BoxCollider>();
@@ -71,7 +74,7 @@ namespace GameHost
 		/// <summary>Someone to talk to: a Usable whose OnUse starts the conversation.</summary>
 		static GameObject Talker(string name, string conversation, Vector3 at)
 		{
-			GameObject g = Kit.Obj(name, null, typeof(CapsuleCollider), typeof(Usable));
+			GameObject g = Kit.Obj(name, missionPeople, typeof(CapsuleCollider), typeof(Usable));
 			g.layer = LayerMask.NameToLayer("NPCs");
 			g.transform.position = at;
 			g.GetComponent<CapsuleCollider>().center = Vector3.up;
@@ -83,7 +86,7 @@ namespace GameHost
 		/// him starts his conversation, which names him the boss.</summary>
 		static GameObject Boss(string name, string conversation, Vector3 at)
 		{
-			GameObject g = Kit.Obj(name, Kit.Obj("Mission People"), typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator),
+			GameObject g = Kit.Obj(name, missionPeople, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator),
 				typeof(NavMeshAgent), typeof(Body), typeof(SetupBody), typeof(Usable), typeof(DMMapIcon));
 			g.layer = LayerMask.NameToLayer("NPCs");
 			g.transform.position = at;

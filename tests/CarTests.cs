@@ -186,6 +186,26 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void AGunAimsAtThePedestrianByTheLotAndShootsHim()
+		{
+			Session s = Start(owned: false);
+			Singleton<WeaponInventory>.Instance.AddWeapon("Pistol", 1, 24);
+			s.Do("click Weapon");
+			s.Wait(3f);
+			// Up the street, then a turn toward him, 20 m off.
+			s.Do("stick 0 1");
+			s.Wait(5f);
+			s.Do("stick 0.196 0.98");
+			s.Wait(0.1f);
+			s.Do("stick 0 0");
+			s.Do("hold Attack");
+			s.Wait(2f);
+			Assert.Same(GameScene.Pedestrian.transform, GameScene.Aim.target);
+			Assert.True(GameScene.Pedestrian.Health < 100f);
+			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
 		public void RunningSomeoneOverHurtsHimAndThrowsHimAside()
 		{
 			Session s = Start();
