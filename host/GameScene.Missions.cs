@@ -1,10 +1,11 @@
-// Story missions and timed jobs as the game scene holds them: the mission giver (Big Mike), the
+// Story missions and timed jobs as the game scene holds them: the mission giver (Big Mike, the NPCBoss), the
 // story levels (LevelInfo templates with their inactive Mission children) in MissionManager.levelList,
 // the jobs under TaskManager (the tutorial errands for Randy, the hit list) with the TaskHelper and
 // its checkpoint prefabs, the job buttons on the menu's Jobs page and the HUD's job button, which
 // TaskNotifier colours. The quests and conversations are in src/Data/DialogueMissions.json.
 using DMM;
 using PixelCrushers.DialogueSystem;
+using RAIN.Core;
 using UnityEngine;
 using UnityEngine.UI;
 using GangName = GanglandManager.GangName;
@@ -16,19 +17,22 @@ namespace GameHost
 		public static GameObject MissionGiver, Randy;
 		public static TutorialTask Tutorial;
 		public static KillTask HitList;
+		/// <summary>Where Big Mike and Randy stand (a target the aim picks has a parent).</summary>
+		static GameObject missionPeople;
 		public static TaskNotifier JobNotifier;
 
 		static partial void BuildMissions()
 		{
 			UsableSelector();
+			missionPeople = Kit.Obj("Mission People");
 			// The terrain the job pickups are placed on (TaskHelper.SpawnOnTerrain), its top just
-			// under the walking plane: a strip along z through the district, clear of the others.
+			// under the walking plane: a square over the district and west of it, clear of the others.
 			BoxCollider ground = Kit.Obj("Terrain", null, typeof(BoxCollider)).GetComponent<BoxCollider>();
 			ground.gameObject.layer = LayerMask.NameToLayer("Ground");
-			ground.center = MissionsAt + new Vector3(0f, -1.05f, 0f);
-			ground.size = new Vector3(300f, 2f, 2000f);
+			ground.center = MissionsAt + new Vector3(-30f, -1.05f, 0f);
+			ground.size = new Vector3(300f, 2f, 300f);
 
-			MissionGiver = Talker("Big Mike", "Missions/Big Mike", MissionsAt + new Vector3(-12f, 0f, 0f));
+			MissionGiver = Boss("Big Mike", "Missions/Big Mike", MissionsAt + new Vector3(-12f, 0f, 0f));
 			// Shown while Big Mike has work; the mission conversations and the fail and skip
 			// sequences turn it on and off.
 			Kit.Obj("Mike Marker", MissionGiver).transform.localPosition = Vector3.up * 2.5f;
@@ -70,11 +74,32 @@ namespace GameHost
 		/// <summary>Someone to talk to: a Usable whose OnUse starts the conversation.</summary>
 		static GameObject Talker(string name, string conversation, Vector3 at)
 		{
-			GameObject g = Kit.Obj(name, null, typeof(CapsuleCollider), typeof(Usable));
+			GameObject g = Kit.Obj(name, missionPeople, typeof(CapsuleCollider), typeof(Usable));
 			g.layer = LayerMask.NameToLayer("NPCs");
 			g.transform.position = at;
 			g.GetComponent<CapsuleCollider>().center = Vector3.up;
 			g.AddComponent<ConversationTrigger>().conversation = conversation;
+			return g;
+		}
+
+		/// <summary>The boss: an NPCBoss with the NPC parts and a map icon, among the mission people; using
+		/// him starts his conversation, which names him the boss.</summary>
+		static GameObject Boss(string name, string conversation, Vector3 at)
+		{
+			GameObject g = Kit.Obj(name, missionPeople, typeof(Rigidbody), typeof(CapsuleCollider), typeof(Animator),
+				typeof(NavMeshAgent), typeof(Body), typeof(SetupBody), typeof(Usable), typeof(DMMapIcon));
+			g.layer = LayerMask.NameToLayer("NPCs");
+			g.transform.position = at;
+			g.GetComponent<Rigidbody>().mass = 80f;
+			Kit.Person(g.GetComponent<CapsuleCollider>());
+			Kit.Obj("AI", g, typeof(AIRig));
+			g.GetComponent<DMMapIcon>().iconName = name;
+			g.GetComponent<DMMapIcon>().visibleOnFullMap = true;
+			g.AddComponent<ConversationTrigger>().conversation = conversation;
+			NPCBoss boss = g.AddComponent<NPCBoss>();
+			boss.aiType = NPC.AIType.BossAI;
+			boss.selfInit = true;
+			boss.settings = new NPCSettings { ownGangName = GangName.MISSION, isMale = true };
 			return g;
 		}
 
@@ -169,6 +194,7 @@ namespace GameHost
 			GameObject g = Engine.Prefab(name, typeof(SphereCollider), typeof(TaskCheckpoint), typeof(DMMapIcon));
 			g.layer = LayerMask.NameToLayer("Ignore Raycast");
 			g.GetComponent<SphereCollider>().isTrigger = true;
+			g.GetComponent<DMMapIcon>().visibleOnFullMap = true;
 			return g;
 		}
 

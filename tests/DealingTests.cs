@@ -104,10 +104,9 @@ namespace GameTests
 			Walk(s, 1f, 0f, 21.5f);
 			s.Do("click Menu");
 			s = s.Restart().Play();
-			// Another run of the program draws other numbers.
-			Random.InitState(6);
+			// He is one of the customers the hood draws from as they come and go.
 			Walk(s, -1f, 0f, 8f);
-			s.Wait(20f);
+			for (int i = 0; i < 120 && !Customers.Any(c => c.customer.info.npcTrust > 0); i++) s.Wait(1f);
 			NPCCustomer back = Customers.Single(c => c.customer.info.npcTrust > 0);
 			Assert.Equal(name, back.customer.info.npcName);
 			Assert.Equal(1, back.customer.info.npcTrust);
