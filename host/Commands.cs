@@ -1,7 +1,7 @@
-// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, hold/release NAME,
+// The host's commands, one a line: click NAME, slide NAME VALUE, stick H V, pad H V, hold/release NAME,
 // key KEY, drag DX DY, pinch D, wait SECONDS, look, pause, resume, clock HOURS, quit. Each turns into
-// what a player's touch would do (a UI Button, the game's on-screen touch controls: the stick and the
-// ETC buttons, or fingers on the screen), then frames run.
+// what a player's touch would do (a UI Button, the game's on-screen touch controls: the stick, the aim
+// touch pad and the ETC buttons, or fingers on the screen), then frames run.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -26,6 +26,7 @@ namespace GameHost
 				case "click": return Click(rest);
 				case "slide": return Slide(words);
 				case "stick": return Stick(words);
+				case "pad": return Pad(words);
 				case "hold": return Hold(rest, true);
 				case "release": return Hold(rest, false);
 				case "key": return Key(rest);
@@ -101,6 +102,14 @@ namespace GameHost
 			return "";
 		}
 
+		/// <summary>Holds the game's aim touch pad (it turns the camera through InputR) off centre; (0, 0) lets go.</summary>
+		static string Pad(string[] words)
+		{
+			HudUI hud = GameScene.Hud;
+			if (hud == null || hud.touchpad == null || !hud.touchpad.SetAxis(Number(words, 1), Number(words, 2))) return "the touch pad is hidden\n";
+			return "";
+		}
+
 		static string Key(string name)
 		{
 			if (!Enum.TryParse(name, true, out KeyCode key)) return "unknown key " + name + "\n";
@@ -153,11 +162,20 @@ namespace GameHost
 			string[] fx = Camera.main == null ? new string[0] : Camera.main.GetComponents<MonoBehaviour>()
 				.Where(m => m.enabled && (m is Colorful.BaseEffect || m.GetType().Name.StartsWith("CameraFilterPack"))).Select(m => m.GetType().Name).ToArray();
 			if (fx.Length > 0) sb.Append("screen effects: ").Append(string.Join(", ", fx)).Append('\n');
-			// The camera rig's mode and config and where it put the camera, while it places it (a camera path does in the intro).
+			// The camera rig's mode and config, where it put the camera and which way it faces (its compass heading
+			// and how far it looks down), while it places it (a camera path does in the intro).
 			RG_GameCamera.CameraManager rig = RG_GameCamera.CameraManager.Instance;
-			if (rig != null && rig.enabled) sb.Append("camera: ").Append(rig.CurrentMode).Append(' ').Append(rig.GetCameraMode().configMode).Append(" at ").Append(rig.transform.position.ToString()).Append('\n');
+			if (rig != null && rig.enabled)
+			{
+				Vector3 f = rig.transform.forward;
+				int heading = Mathf.RoundToInt(Mathf.Repeat(Mathf.Atan2(f.x, f.z) * Mathf.Rad2Deg, 360f)) % 360;
+				sb.Append("camera: ").Append(rig.CurrentMode).Append(' ').Append(rig.GetCameraMode().configMode).Append(" at ").Append(rig.transform.position.ToString())
+					.Append(" facing ").Append(Compass[(heading + 22) / 45 % 8]).Append(' ').Append(heading).Append("°, ").Append(Mathf.RoundToInt(-Mathf.Asin(f.y) * Mathf.Rad2Deg)).Append("° down\n");
+			}
 			return sb.ToString();
 		}
+
+		static readonly string[] Compass = { "N", "NE", "E", "SE", "S", "SW", "W", "NW" };
 
 		/// <summary>The name of the picture on a button, if it has one.</summary>
 		static string Shows(Button b) => b.targetGraphic is Image i && i.sprite != null ? i.sprite.name : null;

@@ -1,8 +1,9 @@
 // Stand-in for RG_GameCamera (the third-person camera package): CameraManager places its camera each
-// frame behind its target (heading north), at the distance and height the current mode's current config
-// gives (the scene gives them), looking at the target; camera modes (CameraMode, UniversalCameraMode)
-// hold their configs, the config chosen and the aim target; EffectManager's effects record that they
-// play; InputManager's CustomInput records the move and rotate input it is given (nothing turns the camera).
+// frame behind its target, at the distance and height the current mode's current config gives (the scene
+// gives them), looking at the target; it heads north until turned: the rotate input's x turns it about
+// the target, its y tilts it (within a range), and with Auto Aim Camera on it turns toward the aim target.
+// Camera modes (CameraMode, UniversalCameraMode) hold their configs, the config chosen and the aim target;
+// EffectManager's effects record that they play; InputManager's CustomInput holds the move and rotate input.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -19,6 +20,14 @@ namespace RG_GameCamera
 
 		public Modes.Type CurrentMode = Modes.Type.Universal;
 		public Transform CameraTarget;
+		/// <summary>Degrees a second the rotate input turns (x) and tilts (y) the camera at full deflection.</summary>
+		public Vector2 rotateSpeed = new Vector2(90f, 45f);
+		/// <summary>The lowest and highest angle above its target that the camera is tilted to, in degrees.</summary>
+		public Vector2 tiltRange = new Vector2(5f, 80f);
+		/// <summary>Degrees a second the camera turns toward the aim target.</summary>
+		public float aimTurnSpeed = 180f;
+		/// <summary>The camera's heading about its target (0: behind it to the south, facing north) and its tilt from the config's angle.</summary>
+		public float heading, tilt;
 
 		void Awake() { instance = this; }
 
@@ -27,7 +36,17 @@ namespace RG_GameCamera
 		{
 			CameraMode mode = GetCameraMode();
 			if (CameraTarget == null || !mode.configs.TryGetValue(mode.configMode, out Vector2 place)) return;
-			transform.position = CameraTarget.position + new Vector3(0f, place.y, -place.x);
+			Vector2 rotate = Input.InputManager.Instance.preset.rotate;
+			heading += rotate.x * rotateSpeed.x * Time.deltaTime;
+			if (rotate.x == 0f && mode is UniversalCameraMode universal && universal.autoAimCam && universal.AimAt != null)
+			{
+				Vector3 to = universal.AimAt.position - CameraTarget.position;
+				heading = Mathf.MoveTowardsAngle(heading, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg, aimTurnSpeed * Time.deltaTime);
+			}
+			// Up on the input tilts the camera to look up (it goes lower).
+			float angle = Mathf.Atan2(place.y, place.x) * Mathf.Rad2Deg;
+			tilt = Mathf.Clamp(tilt - rotate.y * rotateSpeed.y * Time.deltaTime, Mathf.Min(tiltRange.x, angle) - angle, Mathf.Max(tiltRange.y, angle) - angle);
+			transform.position = CameraTarget.position + Quaternion.Euler(tilt, heading, 0f) * new Vector3(0f, place.y, -place.x);
 			transform.LookAt(CameraTarget);
 		}
 
@@ -116,7 +135,7 @@ namespace RG_GameCamera.Input
 {
 	public class InputPreset : UnityEngine.Object { }
 
-	/// <summary>Holds the last move and rotate input.</summary>
+	/// <summary>Holds the last move and rotate input (the camera turns by the rotate input).</summary>
 	public class CustomInput : InputPreset
 	{
 		public Vector2 move, rotate;
