@@ -93,8 +93,9 @@ namespace GameHost
 		{
 			// The minimap follows the player.
 			Map.target = Player.transform;
-			// The full map opens at this zoom (FullMapHelper reads the camera's size when it wakes).
-			Map.DMMapCamera.orthographicSize = 300f;
+			// The full map opens at this zoom (FullMapHelper reads the camera's size when it wakes), and
+			// its config starts there, as the map button's legend reads it before FullMapHelper's Update.
+			Map.DMMapCamera.orthographicSize = Map.configs[1].zoom = 300f;
 			MapUI ui = page.AddComponent<MapUI>();
 			ui.map = Map;
 			ui.legendPanel = Kit.UI("Legend", page);

@@ -88,13 +88,14 @@ public class WL : dalreno.Singleton<WL>
 		get{return weed;} 
 		set
 		{ 
-			dalreno.Singleton<UI>.Instance.infoUI.UpdateWeed(value - weed);
+			int old = weed;
 			weed = value;
 			if (weed < 0) { weed = 0;}
 			else if (weed > capacity) {
 				DialogueManager.ShowAlert ("You can't carry more than " + (int)capacity + "g of weed!", 3);
 				weed = (int)capacity;
 			}
+			dalreno.Singleton<UI>.Instance.infoUI.UpdateWeed(weed - old);
 
 			CancelInvoke ();
 			Invoke ("OnSave", 1f);

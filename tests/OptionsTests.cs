@@ -166,6 +166,16 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void TheMapButtonsLegendListsWhatTheFullMapShows()
+		{
+			Session s = new Session().Play();
+			s.Do("click MapButton");
+			string look = s.Look();
+			foreach (string place in new[] { "Your Location", "Hood", "Unknown", "Closed" }) Assert.Contains("text Legend: " + place, look);
+			Assert.DoesNotContain("Big Mike", look);
+		}
+
+		[Fact]
 		public void TheFullMapShowsTheCityAndAroundEachDistrictListsWhatStandsThere()
 		{
 			foreach ((Vector3 at, string[] places) in new[] { (GameScene.DealingAt, new[] { "Gas Station", "Dealer" }),

@@ -71,6 +71,15 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void TheWeedPickupPastCapacityFlashesWhatWasKept()
+		{
+			Session s = new Session().At(GameScene.ShopAt).Play();
+			s.Do("stick -1 0");
+			s.Wait(9f);
+			Assert.Contains("text Weed: +28", s.Look());
+		}
+
+		[Fact]
 		public void TheMenuPausesItsTabsShowTheirPagesBackResumesAndMessagesShowAndFade()
 		{
 			Session s = new Session().At(GameScene.ShopAt).Play();

@@ -47,6 +47,7 @@ namespace DMM
 		public void LoadConfig(int index)
 		{
 			loadedConfig = index;
+			ApplyConfig();
 		}
 
 		/// <summary>Puts the map camera over the object; answers the camera's new position.</summary>
@@ -71,7 +72,9 @@ namespace DMM
 			return new Vector3(d.z, d.y, 0f) * k;
 		}
 
-		void LateUpdate()
+		void LateUpdate() { ApplyConfig(); }
+
+		void ApplyConfig()
 		{
 			if (DMMapCamera != null) DMMapCamera.orthographicSize = configs[loadedConfig].zoom;
 			if (loadedConfig == 0 && target != null) FocusOnObject(target);
