@@ -104,11 +104,10 @@ namespace GameTests
 			Transform cam = GameScene.MainCamera.transform, player = GameScene.Player.transform;
 			Combat combat = player.GetComponent<Combat>();
 			Vector3 Flat(Vector3 v) => new Vector3(v.x, 0f, v.z);
+			void Pad(string held, float seconds) { s.Do("pad " + held); s.Wait(seconds); s.Do("pad 0 0"); }
 			// The pad turns the camera east, where Blood stands (Crip a little north of him).
 			Stand(-32f, 0f, GameScene.Blood);
-			s.Do("pad 1 0");
-			s.Wait(1f);
-			s.Do("pad 0 0");
+			Pad("1 0", 1f);
 			Assert.True(Vector3.Angle(Flat(cam.forward), Vector3.right) < 1f);
 			s.Do("stick 0 1");
 			s.Wait(1f);
@@ -120,22 +119,16 @@ namespace GameTests
 			s.Do("release Attack");
 			// Up on the pad looks up; with Invert Aim on, down.
 			float down = -cam.forward.y;
-			s.Do("pad 0 1");
-			s.Wait(0.5f);
-			s.Do("pad 0 0");
+			Pad("0 1", 0.5f);
 			Assert.True(-cam.forward.y < down - 0.1f);
 			// (Leaving the menu eases the game's time back over a second.)
 			foreach (string c in new[] { "Menu", "Options", "InvertAim", "AutoAimCam", "Back" }) s.Do("click " + c);
 			s.Wait(1f);
 			down = -cam.forward.y;
-			s.Do("pad 0 1");
-			s.Wait(0.5f);
-			s.Do("pad 0 0");
+			Pad("0 1", 0.5f);
 			Assert.True(-cam.forward.y > down + 0.1f);
 			// With Auto Aim Camera on, the camera turned back north turns to the gun's target (Crip).
-			s.Do("pad -1 0");
-			s.Wait(1f);
-			s.Do("pad 0 0");
+			Pad("-1 0", 1f);
 			s.Do("hold Attack");
 			s.Wait(0.5f);
 			Assert.True(Vector3.Angle(Flat(cam.forward), Flat(combat.target.position - player.position)) < 1f);
