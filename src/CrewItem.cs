@@ -4,8 +4,8 @@ using DarkTonic.MasterAudio;
 using dalreno;
 
 /// <summary>
-/// Stats are read from the spawned NPC's settings, so npc must already exist when the item is
-/// shown.
+/// Stats are read from the spawned NPC's settings; while npc is unset (never hired) they come from the
+/// crew prefab's.
 /// </summary>
 public class CrewItem : MarketItem
 {
@@ -16,16 +16,17 @@ public class CrewItem : MarketItem
 
 	public override void SetupStatBars(MarketUI market)
 	{
+		NPCSettings settings = (npc != null ? npc : crewPrefab.GetComponent<NPCHired>()).settings;
 		market.itemStatUI[0].gameObject.SetActive(true);
 		// Integer-looking scaling, e.g. combat 75 gives 7.
-		market.itemStatUI[0].Init("DAMAGE", Mathf.CeilToInt(npc.settings.combat / 10));
+		market.itemStatUI[0].Init("DAMAGE", Mathf.CeilToInt(settings.combat / 10));
 
         market.itemStatUI[1].gameObject.SetActive(true);
 		// Health is shifted by 50 before scaling, e.g. 120 gives 7.
-		market.itemStatUI[1].Init("HEALTH", Mathf.CeilToInt((npc.settings.health - 50) / 10));
+		market.itemStatUI[1].Init("HEALTH", Mathf.CeilToInt((settings.health - 50) / 10));
 
         market.itemStatUI[2].gameObject.SetActive(true);
-		market.itemStatUI[2].Init("SPEED", Mathf.CeilToInt(npc.settings.speed * 8));
+		market.itemStatUI[2].Init("SPEED", Mathf.CeilToInt(settings.speed * 8));
 	}
 
 	public override void SetBuyText(BuyButton buyButton)
