@@ -31,10 +31,10 @@ public class MarketItem : MonoBehaviour
 	public void ShowItemDetails(MarketUI market)
 	{
 		//Delete current preview
-		if(market.anchor.FindChild(previewPrefab.name) == null)
+		if(previewPrefab == null || market.anchor.FindChild(previewPrefab.name) == null)
 		{
-			// The preview is rebuilt only when switching to a different prefab; reopening the same
-			// item keeps the existing instance.
+			// The preview is rebuilt only when switching to a different prefab (an item with none
+			// clears it); reopening the same item keeps the existing instance.
 			foreach(Transform child in market.anchor)
 			{
 				// DestroyImmediate so the old child is gone before Setup3DPreview searches the
