@@ -115,7 +115,7 @@ namespace DMM
 
 					break;
 				case (MapOrientation.YZ):
-					angle = gameObject.transform.rotation.eulerAngles.x + DMMap.instance.DMMapCamera.transform.eulerAngles.x;
+					angle = -gameObject.transform.rotation.eulerAngles.x - DMMap.instance.DMMapCamera.transform.eulerAngles.x;
 
 					break;
 
