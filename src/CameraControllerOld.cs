@@ -38,7 +38,7 @@ public class CameraControllerOld : Singleton<CameraControllerOld> {
         m_smoothLastPos = target.position;
         m_smoothVelocity = target.forward * 2;
         m_smoothTargetAngle = target.eulerAngles.y;
-        m_height = target.position.y;
+        m_height = 0f;
     }
 
 	void Start()
@@ -101,7 +101,7 @@ public class CameraControllerOld : Singleton<CameraControllerOld> {
         // Distance and look height ease with heightDamping too, so switching settings blends over
         // several frames rather than jumping.
         m_distance = Mathf.Lerp(m_distance, settings.distance, settings.heightDamping * Time.deltaTime);
-        m_height = Mathf.Lerp(m_height, settings.viewHeightRatio * targetHeight, settings.heightDamping * Time.deltaTime);
+        m_height = Mathf.Lerp(m_height, settings.viewHeightRatio * settings.height, settings.heightDamping * Time.deltaTime);
 
         Quaternion currentRotation = Quaternion.Euler(0, currentRotationAngle, 0);
 
