@@ -7,13 +7,13 @@ public class GetCenter : MonoBehaviour {
 
 	void Start () 
     {
-	    print("Center " + transform.TransformPoint(GetObjectCenter(gameObject)));
-        print("Bounds " + transform.TransformPoint(GetObjectBounds(gameObject)));
+	    print("Center " + GetObjectCenter(gameObject));
+        print("Bounds " + GetObjectBounds(gameObject));
 	}
 
 	/// <summary>
-	/// Renderer bounds take priority over collider bounds. Returns zero when the object has
-	/// neither.
+	/// Renderer bounds take priority over collider bounds. Returns the object's position when it
+	/// has neither.
 	/// </summary>
 	Vector3 GetObjectCenter (GameObject go) 
 	{
@@ -22,15 +22,15 @@ public class GetCenter : MonoBehaviour {
 		
 	    if ((renderer = go.GetComponent<Renderer>()) != null) 
 	    {
-	        return go.transform.TransformPoint(renderer.bounds.center);
+	        return renderer.bounds.center;
 	    } 
         else if ((collider = go.GetComponent<Collider>()) != null) 
         {
-			return go.transform.TransformPoint(collider.bounds.center);
+			return collider.bounds.center;
 		} 
         else 
         {
-			return Vector3.zero;
+			return go.transform.position;
 		}
 	}
 
