@@ -36,7 +36,10 @@ public class InputR : dalreno.Singleton<InputR>
 		customInput = InputManager.Instance.GetInputPresetCurrent() as CustomInput;
 		// Starts the preset with no rotation so the camera does not turn before the touch pad is
 		// used.
-		customInput.OnRotate(Vector2.zero);
+		if(customInput)
+		{
+			customInput.OnRotate(Vector2.zero);
+		}
 	}
 
 	public void Reset()
