@@ -32,6 +32,7 @@ public class NotificationUI : MonoBehaviour
 		// re-enable the current pop-up is faded out and the queue restarts.
 		if (coroutineRunning)
 		{
+			queueRoutine = false;
 			StartCoroutine("ResumeRoutine");
 		}
 		else if (queueRoutine)
