@@ -4,7 +4,7 @@ public class OnDisableMoveEnd : MonoBehaviour
 {
 	ETCJoystick joystick;
 
-	void Start()
+	void Awake()
 	{
 		joystick = GetComponent<ETCJoystick>();
 	}
