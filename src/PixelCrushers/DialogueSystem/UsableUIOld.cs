@@ -102,6 +102,7 @@ namespace PixelCrushers.DialogueSystem
 			else if (canvas != null) 
 			{				
 				canvas.enabled = false;
+				faceCamera.enabled = false;
 			}
 		}
 			
