@@ -84,9 +84,9 @@ public class WeedSpawner : Singleton<WeedSpawner>
 		int n = spawnAreas.Length; // Count
 		var area = spawnAreas [UnityEngine.Random.Range (0, n)];
 
-		var r = UnityEngine.Random.value;
-		// A single random value moves along the box diagonal from one corner to the other.
-		var p = Vector3.Lerp (area.center - area.extents, area.center + area.extents, r); // Pick pos in 3D
+		var r = new Vector3 (UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value);
+		// Each axis takes its own random value, so the position lies anywhere in the box.
+		var p = area.center - area.extents + Vector3.Scale (2f * area.extents, r); // Pick pos in 3D
 		var v = area.transform.TransformPoint (p); // Transform to world position
 
 		// Height is forced to world y 0.

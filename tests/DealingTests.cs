@@ -215,6 +215,9 @@ namespace GameTests
 			s.Wait(50f);
 			WeedPlant plant = Object.FindObjectOfType<WeedPlant>();
 			Assert.InRange(plant.progress, 0.1f, 0.99f);
+			// It comes up anywhere in the field's square, not only on its diagonal (where x and z move alike).
+			Vector3 d = plant.transform.position - GameScene.WeedField.spawnAreas[0].transform.position;
+			Assert.NotEqual(d.x, d.z, 2);
 			Assert.Contains("Usable Name: Kush [", s.Look());
 			s.Do("click Action");
 			Assert.Contains("Alert Line: Can't harvest immature weed plants!", s.Look());
