@@ -57,19 +57,32 @@ public class HandleObjects : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each call schedules through Invoke, so firing twice within the delay acts twice.
+	/// Each call schedules through Invoke, so firing twice within the delay acts twice. On destroy
+	/// the action runs at once, without the delay: a component being destroyed runs no Invoke.
 	/// </summary>
 	void Process ()
 	{
 		switch (type) {
 		case Type.Enable:
-			Invoke ("EnableObj", delay);
+			if (initialize == Init.OnDestroy) {
+				EnableObj ();
+			} else {
+				Invoke ("EnableObj", delay);
+			}
 			break;
 		case Type.Disable:
-			Invoke ("DisableObj", delay);
+			if (initialize == Init.OnDestroy) {
+				DisableObj ();
+			} else {
+				Invoke ("DisableObj", delay);
+			}
 			break;
 		case Type.Destroy:
-			Invoke ("DestroyObj", delay);
+			if (initialize == Init.OnDestroy) {
+				DestroyObj ();
+			} else {
+				Invoke ("DestroyObj", delay);
+			}
 			break;
 		}
 	}
