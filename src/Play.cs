@@ -23,6 +23,7 @@ public class Play : Singleton<Play>
 			
 		}else
 		{
+			Cloud.OnCloudLoadComplete += HandleOnCloudLoadComplete;
 			LoadGame();
 
 			if(lm!=null)
