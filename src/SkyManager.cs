@@ -52,11 +52,14 @@ public class SkyManager : MonoBehaviour
 		// change.
 		if (day && currentSky != daySky)
 		{
+			// The light of the sky being left goes off, so only one of the two shines.
+			currentSky.light.SetActive(false);
 			currentSky = daySky;
 			SetupSimpleSky();
 		}
 		else if(!day && currentSky != nightSky)
 		{
+			currentSky.light.SetActive(false);
 			currentSky = nightSky;
 			SetupSimpleSky();
 		}
