@@ -68,9 +68,9 @@ public class ASS : Singleton<ASS>
 		ES2.SaveRaw(local,internalPath+"lc.dat");
 		ES2.SaveRaw(server,internalPath+"sr.dat");
 
-		// Compares by timePlayed read as int; ties keep the local copy.
-		int localLevel=ES2.Load<int>(internalPath+"lc.dat?tag=timePlayed");
-		int serverLevel=ES2.Load<int>(internalPath+"sr.dat?tag=timePlayed");
+		// Compares by timePlayed read as float, as it is saved; ties keep the local copy.
+		float localLevel=ES2.Load<float>(internalPath+"lc.dat?tag=timePlayed");
+		float serverLevel=ES2.Load<float>(internalPath+"sr.dat?tag=timePlayed");
 
 		ES2.Delete(internalPath+"lc.dat");
 		ES2.Delete(internalPath+"sr.dat");
