@@ -64,6 +64,7 @@ namespace UnityEngine
 			foreach (GameObject g in objects.ToList()) if (g.tr.parent == null && !g.dontDestroy && !g.destroyed) DestroyNow(g);
 			currentScene = index;
 			Build(builders[index]);
+			SceneManagement.SceneManager.Loaded();
 		}
 
 		/// <summary>Runs a builder with Awake deferred, as a scene load does: fields are set first, then every

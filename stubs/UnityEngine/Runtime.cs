@@ -216,5 +216,9 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(int index) { Engine.LoadAtFrameEnd(index); }
 		public static void LoadScene(string name) { Engine.LoadAtFrameEnd(Engine.SceneIndexOf(name)); }
 		public static Scene GetActiveScene() => new Scene { buildIndex = Engine.currentScene, name = NameOf(Engine.currentScene) };
+		/// <summary>Raised once a loaded scene's objects have had Awake and OnEnable, before their Start.</summary>
+		public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+		internal static void Loaded() => sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
+		static SceneManager() { Engine.ResetHooks += () => sceneLoaded = null; }
 	}
 }

@@ -25,14 +25,19 @@ namespace PixelCrushers.DialogueSystem.SequencerCommands {
 				else {
 					// Otherwise try to do it ourselves:
 					PixelCrushers.DialogueSystem.PersistentDataManager.Record();
-					// State is recorded before the unload, and Apply runs right after the load
-					// call.
+					// State is recorded before the unload, and Apply runs once the new level has
+					// loaded (the load completes at the end of the frame).
 					PixelCrushers.DialogueSystem.PersistentDataManager.LevelWillBeUnloaded();
 					Application.LoadLevel(levelName);
-					PixelCrushers.DialogueSystem.PersistentDataManager.Apply();
+					UnityEngine.SceneManagement.SceneManager.sceneLoaded += ApplyOnLevelLoaded;
 				}
 			}
 			Stop();
+		}
+
+		static void ApplyOnLevelLoaded(UnityEngine.SceneManagement.Scene scene, UnityEngine.SceneManagement.LoadSceneMode mode) {
+			UnityEngine.SceneManagement.SceneManager.sceneLoaded -= ApplyOnLevelLoaded;
+			PixelCrushers.DialogueSystem.PersistentDataManager.Apply();
 		}
 		
 		#endregion
