@@ -32,6 +32,7 @@ public class DLC : MonoBehaviour {
         yield return www;
         if (www.error != null) {
             // On error the bundle stays null, so GetAsset reports the DLC as unavailable.
+            www.Dispose ();
             throw new Exception ("WWW download had an error:" + www.error);
         }
 

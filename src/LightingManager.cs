@@ -153,12 +153,17 @@ public class LightingManager : Singleton<LightingManager>
     IEnumerator CarLightsRoutine(bool turnOn)
     {
         int i = 0;
+        // The pass walks a copy, so a car removed meanwhile shifts no later car out of it; a
+        // removed car (its light already off) is passed over.
+        List<CarLights> cars = new List<CarLights>(carLights);
 
-        while (i < carLights.Count)
+        while (i < cars.Count)
         {
-            carLights[i].TurnOnLight(turnOn);
-            // Half a second per car, so 10 cars take about 5 seconds; cars removed meanwhile shift
-            // the index.
+            if (carLights.Contains(cars[i]))
+            {
+                cars[i].TurnOnLight(turnOn);
+            }
+            // Half a second per car, so 10 cars take about 5 seconds.
             yield return new WaitForSeconds(0.5f);
             i++;
         }

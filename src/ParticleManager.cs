@@ -50,7 +50,7 @@ public class ParticleManager : dalreno.Singleton<ParticleManager>
 		if(quality.qualityLevel > 0 && QualityManager.Instance.IsWithinDistance(position, quality.propDistance))
 		{
 			Transform instance = pool.Spawn(fx, position, rotation);
-			if(parent != null)
+			if(instance != null && parent != null)
 			{
 				instance.SetParent(parent, true);
 			}
@@ -73,7 +73,7 @@ public class ParticleManager : dalreno.Singleton<ParticleManager>
 	public Transform SpawnFX(string fx, Vector3 position, Quaternion rotation, Transform parent)
 	{
 		Transform instance = pool.Spawn(fx, position, rotation);
-		if(parent != null)
+		if(instance != null && parent != null)
 		{
 			instance.SetParent(parent, true);
 		}

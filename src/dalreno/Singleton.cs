@@ -20,11 +20,14 @@ using UnityEngine;
               Singleton<T>.instance = results[0];
             }
             else {
-              // When there are duplicates, every copy is destroyed, including the first, and the
-              // code below then creates a new empty manager.
+              // When there are duplicates, the first copy stays the instance and the others are
+              // destroyed.
               Debug.LogError( "You have more than one "+typeof( T ).Name+" in the scene. You only need 1, it's a singleton!" );
+              Singleton<T>.instance = results[0];
               foreach ( T script in results ) {
-                Destroy( script.gameObject );
+                if ( script != results[0] ) {
+                  Destroy( script.gameObject );
+                }
               }
             }
           }
