@@ -142,10 +142,11 @@ public class ExplosiveObject : MonoBehaviour
     private float GetDamage(float maxDamage, Transform targetTrans)
     {
         float distance = Vector3.Distance(transform.position, targetTrans.position);
-        // Damage falls off linearly, e.g. radius 15, distance 6: portion 0.6, so 9 of 15 damage.
+        // Damage falls off linearly, e.g. radius 15, distance 6: portion 0.6, so 9 of 15 damage;
+        // none for a collider that reaches into the sphere from a centre beyond the radius.
         float portion = 1 - (distance / explosionRadius);
 
-        return Mathf.Abs(maxDamage * portion);
+        return Mathf.Max(0f, maxDamage * portion);
     }
 
     // Explosion

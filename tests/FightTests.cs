@@ -153,6 +153,20 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void ABarrelBlastSparesOneWhoseBodyOnlyReachesIntoIt()
+		{
+			Session s = Start("Pistol");
+			// 6.2 m south of the second barrel (radius 6): his body reaches 5.9 m from it.
+			NPCCustomer walker = GameScene.Pedestrians[3];
+			walker.transform.position = GameScene.Barrels[1].transform.position + new Vector3(0f, 0f, -6.2f);
+			float health = walker.Health;
+			Stand(-24f, -10f, GameScene.Barrels[0]);
+			Attack(s, 1f);
+			Assert.All(GameScene.Barrels, b => Assert.False(b.GetComponent<Target>().enabled));
+			Assert.Equal(health, walker.Health);
+		}
+
+		[Fact]
 		public void GangHatredAndHeatShowOnTheWantedBarsAndCoolDown()
 		{
 			Session s = Start("Pistol");
