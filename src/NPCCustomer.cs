@@ -44,7 +44,7 @@ public class NPCCustomer : NPC
 			if (customer.info != null && customer.info.npcTrust > 0) {
 				usable.SetName(customer.info.npcName , true);
 			} else {
-				usable.SetName(customer.info.npcName , false);
+				usable.SetName(customer.info != null ? customer.info.npcName : null, false);
 			}
 		}
 
@@ -66,7 +66,7 @@ public class NPCCustomer : NPC
 	{
 		base.IncurDamage(attacker, damage);
 		escapeTimer = 0;
-		if (customer != null) {
+		if (customer != null && customer.info != null) {
 			customer.info.npcTrust--;
 		}
 	}
