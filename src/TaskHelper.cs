@@ -14,7 +14,8 @@ public class TaskHelper : MonoBehaviour {
 
     /// <summary>
     /// The search widens by 5 until a road collider exists. It then picks a random clear spot on
-    /// that road at least half the search radius from origPos.
+    /// that road at least half the search radius from origPos, or on the tenth piece redrawn when
+    /// none so far lay that far.
     /// </summary>
     public GameObject SpawnOnRoad(GameObject prefab, Vector3 origPos, float radius, bool isLit)
     {
@@ -36,7 +37,8 @@ public class TaskHelper : MonoBehaviour {
             Vector3 location = GetObjectCenter(point);
 
             // With radius 40, a road piece's centre must be at least 20 units away.
-            while (Vector3.Distance(origPos, location) < (tempRadius * 0.5f))
+            int draws = 0;
+            while (Vector3.Distance(origPos, location) < (tempRadius * 0.5f) && draws++ < 10)
             {
                 point = posPoints[Random.Range(0, posPoints.Length)];
                 location = GetObjectCenter(point);
@@ -226,10 +228,10 @@ public class TaskHelper : MonoBehaviour {
             for (int i = 1; i < path.corners.Length; i++)
             {
 
-                distance += UT.Distance(path.corners[i - 1], path.corners[i]);
+                distance += Vector3.Distance(path.corners[i - 1], path.corners[i]);
             }
 
-            return Mathf.Sqrt(distance);
+            return distance;
         }
 
         return 0;
