@@ -108,7 +108,7 @@ public class Combat : MonoBehaviour
         //same weapon
         if (temp == npc.weapon)
         {
-            // Leaves switchingWeapons true on this path, so Update stays blocked.
+            switchingWeapons = false;
             yield break;
         }
 
