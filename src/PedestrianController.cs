@@ -25,8 +25,8 @@ public class PedestrianController : MonoBehaviour
 
     private void UpdateSpeed(out float carSpeed)
     {
-        // Reports world z velocity as the speed.
-        carSpeed = body.velocity.z;
+        // Reports the walking speed, whichever way the pedestrian walks.
+        carSpeed = body.velocity.magnitude;
     }
 	
 	private void OnAIUpdate(float steering, float brake, float throttle, bool isUpSideDown)
