@@ -87,7 +87,9 @@ public class NPCSimulator : Singleton<NPCSimulator>
 			md.targetPosition = GetWaypoint(md);
 		}
 
-		md.currentPosition = Vector3.MoveTowards(md.currentPosition, md.targetPosition, md.movementSpeed);
+		// Until a waypoint resolves, the NPC stays put rather than heading for the origin.
+		if(md.targetPosition!=Vector3.zero)
+			md.currentPosition = Vector3.MoveTowards(md.currentPosition, md.targetPosition, md.movementSpeed);
 		md.transform.position = md.currentPosition;
 
 	}
