@@ -28,8 +28,8 @@ public class PillsDrug : Drug
     {
 		LeanTween.cancel(gameObject);
 		
-		// healthFxOn stays true until the fade-out finishes, so a new dose taken during that fade
-		// does not restart the tint.
+		// healthFxOn is cleared when the fade-out starts, so a new dose taken during that fade
+		// (whose tweens were just cancelled) tints again; one taken while tinted does not restart it.
 		if(!healthFxOn)
 		{
 			healthFxOn = true;
@@ -45,6 +45,7 @@ public class PillsDrug : Drug
 	public override void StopFX()
     {
         LeanTween.cancel(gameObject);
+		healthFxOn = false;
 	    // Only the red tween, 0.1 s longer, carries the completion callback, so the effect is
 	    // disabled after all three channels reach 1.
 	    LeanTween.value(gameObject, 1.04f, 1f, 2.1f).setOnUpdate(ChromaticRed).setOnComplete(DisableFx);
