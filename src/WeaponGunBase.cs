@@ -112,8 +112,8 @@ public class WeaponGunBase : Weapon
 			StopCoroutine("ShootRoutine");
 			
 			// A projectile weapon fires one more shot on release, so a charged shot goes out when
-			// the button is let go.
-			if (shooting && type == WeaponType.Projectile)
+			// the button is let go, if one is loaded.
+			if (shooting && type == WeaponType.Projectile && remainingInMagazine > 0)
 				ShootAction();
 			shooting = false;
 
