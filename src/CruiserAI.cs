@@ -188,8 +188,7 @@ public class CruiserAI : MonoBehaviour {
             police.Init(position);
             // rotate to face the player forward-wise
             Vector3 lookPos = targetTrans.position - polTransform.position;
-            // This assigns the officer's height to y. It does not zero it.
-            lookPos.y = polTransform.position.y;
+            lookPos.y = 0;
             polTransform.rotation = Quaternion.LookRotation(lookPos);
             polTransform.GetComponent<NPCSDN>().SwitchType(NPCSDN.Type.Despawn);
         }
