@@ -62,8 +62,8 @@ public class Projectile : MonoBehaviour
         foreach (Collider col in cols)
         {
             col.gameObject.SendMessageUpwards("OnExplosion", GetDamage(explosionDamage, col.transform), SendMessageOptions.DontRequireReceiver);
-            // Every collider in targetLayers needs an attached rigidbody or this throws.
-            col.attachedRigidbody.AddExplosionForce(explosionForce, transform.position, explosionRadius * 1.5f);
+            if (col.attachedRigidbody != null)
+                col.attachedRigidbody.AddExplosionForce(explosionForce, transform.position, explosionRadius * 1.5f);
         }
     }
 

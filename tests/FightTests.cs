@@ -153,6 +153,19 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void ARocketBlowsUpAtTheStreetBarrierThatHasNoBody()
+		{
+			Session s = new Session().At(new Vector3(4f, 0f, 92f)).Play();
+			Singleton<WeaponInventory>.Instance.AddWeapon("Launcher", 1, 2);
+			s.Do("click Weapon");
+			s.Wait(3f);
+			Attack(s, 1f);
+			s.Wait(1f);
+			Assert.Contains("MasterAudio: play explosion", s.Logs);
+			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
 		public void ABarrelBlastSparesOneWhoseBodyOnlyReachesIntoIt()
 		{
 			Session s = Start("Pistol");
