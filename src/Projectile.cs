@@ -62,8 +62,8 @@ public class Projectile : MonoBehaviour
         foreach (Collider col in cols)
         {
             col.gameObject.SendMessageUpwards("OnExplosion", GetDamage(explosionDamage, col.transform), SendMessageOptions.DontRequireReceiver);
-            // Every collider in targetLayers needs an attached rigidbody or this throws.
-            col.attachedRigidbody.AddExplosionForce(explosionForce, transform.position, explosionRadius * 1.5f);
+            if (col.attachedRigidbody != null)
+                col.attachedRigidbody.AddExplosionForce(explosionForce, transform.position, explosionRadius * 1.5f);
         }
     }
 
@@ -71,8 +71,8 @@ public class Projectile : MonoBehaviour
     {
         float dist = Vector3.Distance(transform.position, targetTrans.position);
         // Damage falls linearly to zero at the radius, e.g. radius 15 at distance 5 gives two
-        // thirds of the maximum.
+        // thirds of the maximum, and stays zero beyond it.
         float damage = 1f - (dist / explosionRadius);
-        return Mathf.Abs(maxDamage*damage);
+        return Mathf.Max(0f, maxDamage*damage);
     }
 }
