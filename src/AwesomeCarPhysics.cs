@@ -82,7 +82,7 @@ public class AwesomeCarPhysics : MonoBehaviour {
 		allWheels = GetComponentsInChildren<TSSimpleCar_Wheel>();
 		rollbars = GetComponents<TSAntiRollBar>();
 		audioSource = GetComponent<AudioSource>();
-		if (setAudioDefaults) {
+		if (setAudioDefaults && (bool)audioSource) {
 			audioSource.rolloffMode = AudioRolloffMode.Linear;
 			audioSource.maxDistance = 50.0f;
 			audioSource.volume = 0.1f;
@@ -159,6 +159,7 @@ public class AwesomeCarPhysics : MonoBehaviour {
 	}
 	private void Update () {
 		if (!destroyed) {
+			RPM = 0;
 			for (int i = 0; i < BackWheels.Length; i++) {
 				RPM += BackWheels[i].rpm;
 			}
