@@ -89,7 +89,7 @@ public class AwesomeController : VehicleControllerBase {
 		accel = Mathf.Clamp(m_velocity, -1, 1);
 		// Above the requested speed, velocity is clamped to it and the car coasts.
 		if (velocity > Mathf.Abs(m_velocity)) {
-			m_rigidbody.velocity = Vector3.ClampMagnitude(m_rigidbody.velocity, m_velocity);
+			m_rigidbody.velocity = Vector3.ClampMagnitude(m_rigidbody.velocity, Mathf.Abs(m_velocity));
 			accel = 0;
 			footBrake = 0;
 		}
