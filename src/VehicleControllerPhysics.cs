@@ -44,7 +44,7 @@ public class VehicleControllerPhysics : VehicleControllerBase
 
         // hasWheelContact is set by OnCollisionStay and cleared at the end of this method, so each
         // call reads contact since the last call.
-        if (!hasWheelContact && !ai.IsStopped())
+        if (hasWheelContact && !ai.IsStopped())
         {
             if (currentSpeed < maxSpeed && currentSpeed > -maxBackSpeed)
             {
@@ -81,9 +81,9 @@ public class VehicleControllerPhysics : VehicleControllerBase
 
     void FixedUpdate()
     {
-        currentSpeed = Mathf.PI / 2 * FLWheel.radius * FLWheel.rpm * 60 / 1000;
+        currentSpeed = 2 * Mathf.PI * FLWheel.radius * FLWheel.rpm * 60 / 1000;
         // Only the right wheel's value is kept; the left wheel's result is overwritten.
-        currentSpeed = Mathf.PI / 2 * FRWheel.radius * FRWheel.rpm * 60 / 1000;
+        currentSpeed = 2 * Mathf.PI * FRWheel.radius * FRWheel.rpm * 60 / 1000;
         currentSpeed = Mathf.Round(currentSpeed);
         GearSound();
         SetCurGear();
