@@ -41,6 +41,8 @@ namespace GameHost
 			GameObject preview = Engine.Prefab("Sedan");
 			Mesh(preview);
 			GameObject shop = Car(Kit.Obj("Sedan Lot"), new Vector3(4f, 0f, 4f), true);
+			// Its damage finds the hull on the car itself (the field is left unassigned).
+			shop.GetComponent<CarDamage>().hull = null;
 			shop.GetComponent<AwesomeTrafficAI>().enabled = false;
 			shop.AddComponent<AutoSave>();
 			DMM.DMMapIcon icon = shop.AddComponent<DMM.DMMapIcon>();

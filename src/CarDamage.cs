@@ -60,6 +60,9 @@ public class CarDamage : MonoBehaviour {
     void Awake(){
 
 		thisTransform = transform;
+		if (hull == null) {
+			hull = transform.GetComponent<ImpactDeformable> ();
+		}
 
         controller = GetComponent<AwesomeController>();
         usable = GetComponentInChildren<Usable>();

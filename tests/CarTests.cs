@@ -115,6 +115,7 @@ namespace GameTests
 			UseCar(s);
 			string look = s.Look();
 			Assert.Contains("Item Title: SEDAN", look);
+			Assert.Contains("Usable Name: SEDAN", look);
 			Assert.Contains("BUY NOW!", look);
 			s.Do("click Paint1");
 			Assert.Contains("Price Text: 1200", s.Look());
