@@ -49,7 +49,7 @@ public class CarUI : MonoBehaviour
 		}
 		else
 		{
-			LeanTween.cancel(serviceIcon.gameObject);
+			ServiceWarning(false);
 			joystickObject.SetActive(true);
 			joystick.sprite = walkThumb;
 		}

@@ -15,14 +15,15 @@ namespace GameTests
 		static AwesomeController Sedan => GameScene.ShopCar.carController;
 		static string CamMode => CameraManager.Instance.GetCameraMode().configMode;
 
-		/// <summary>A saved game with cash and, if owned, the sedan with the gas given.</summary>
-		static Session Start(bool owned = true, float gas = 100f)
+		/// <summary>A saved game with cash and, if owned, the sedan with the gas and damage given.</summary>
+		static Session Start(bool owned = true, float gas = 100f, float damage = 0f)
 		{
 			Session s = new Session();
 			ASS save = Singleton<ASS>.Instance;
 			save.SetIntArray("wl", new[] { 1, 5000, 0, 0 });
 			if (owned) save.SetInt("Car_Sedan", 1);
 			save.SetFloat("SEDAN_Gas", gas);
+			save.SetFloat("SEDAN_Damage", damage);
 			return s.Play();
 		}
 
@@ -188,6 +189,19 @@ namespace GameTests
 			Assert.True(GameObject.Find("Bystander").GetComponent<NPC>().Health < 100f);
 			Assert.Equal(0, GameScene.ShopCar.owned);
 			Assert.Equal(0, Singleton<ASS>.Instance.GetInt("Car_Sedan", -1));
+		}
+
+		[Fact]
+		public void LeavingACarWhoseServiceWarningFlashesFadesTheWarningIconBackToBlack()
+		{
+			// 24 of 30: past the warning's 0.7, short of a wreck.
+			Session s = Start(damage: 24f);
+			UseCar(s);
+			s.Wait(0.8f);
+			Assert.Contains("MasterAudio: play carWarning", s.Logs);
+			s.Do("click Exit");
+			s.Wait(1f);
+			Assert.True(GameScene.UIRoot.carUI.serviceIcon.color.r < 0.01f);
 		}
 
 		[Fact]
