@@ -463,8 +463,8 @@ public class AwesomeTrafficAI : MonoBehaviour
 
 	public bool VehicleIsOnSameSide(AwesomeTrafficAI _vehicle)
 	{
-		// Compares against this car's own next node, which must be set.
-		if (_vehicle && _vehicle.m_nextNode && _vehicle.m_nextNode.m_driveSide == m_nextNode.m_driveSide) return true;
+		// Compares against this car's own next node; without one (the path ended) no car is on its side.
+		if (_vehicle && _vehicle.m_nextNode && m_nextNode && _vehicle.m_nextNode.m_driveSide == m_nextNode.m_driveSide) return true;
 		return false;
 	}
 
@@ -659,8 +659,8 @@ public class AwesomeTrafficAI : MonoBehaviour
     void OnCollisionEnter(Collision _obj)
     {
 	    // Collisions while reversing do not count as new crashes, so reversing is not cut short by
-	    // what the car backs into.
-	    if (m_strictCrashCheck || Reverse) return;
+	    // what the car backs into. Without reversing enabled the flag never clears, so it is not read.
+	    if (m_strictCrashCheck || (m_enableReverse && Reverse)) return;
 	    
         AwesomeTrafficAI _veh = _obj.gameObject.GetComponent<AwesomeTrafficAI>();
 
@@ -722,8 +722,8 @@ public class AwesomeTrafficAI : MonoBehaviour
         if ((!isCrashBack && _veh == null) || (_veh && VehicleIsOnSameSide(_veh) && _veh.TrafficLight != null && reverseTimer > m_reverseMinTime))
         {
             controller.UpdateDirect(0f, 0f, 1f);
-			// Reversing ends once the world-space z velocity is no longer negative.
-			if (m_rigidbody.velocity.z >= 0f)
+			// Reversing ends once the velocity along the car's heading is no longer negative.
+			if (carTrans.InverseTransformDirection(m_rigidbody.velocity).z >= 0f)
 			{
 				Reverse = false;
 				reverseTimer = 0f;

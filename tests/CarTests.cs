@@ -291,6 +291,26 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void ATrafficCarThatRunsIntoAParkedCarWaitsAndStopsAgainWhenRammedAfterwards()
+		{
+			// The sedan parked on the traffic's lane, facing the cars that come up it; the player beside it.
+			Session s = new Session();
+			Singleton<ASS>.Instance.SetInt("Car_Sedan", 1);
+			Singleton<ASS>.Instance.SetArray("SEDAN_PR", new[] { new Vector3(-10f, 0f, 20f), new Vector3(0f, 180f, 0f) });
+			s.At(new Vector3(-7f, 0f, 20f)).Play();
+			AwesomeTrafficAI car = null;
+			WaitFor(s, () => (car = UnityEngine.Object.FindObjectsOfType<AwesomeTrafficAI>().FirstOrDefault(c => c.enabled && c.CrashDetected)) != null, 200f);
+			// The player backs the sedan off it, waits out its crash and rams it.
+			s.Do("click Action");
+			s.Do("hold Brake");
+			s.Wait(1f);
+			s.Do("release Brake");
+			WaitFor(s, () => !car.CrashDetected, 6f);
+			s.Do("hold Accel");
+			WaitFor(s, () => car.CrashDetected, 5f);
+		}
+
+		[Fact]
 		public void AWantedPlayerIsChasedByACruiserWithItsSirenAndAnOfficerGetsOutToAttack()
 		{
 			Session s = Start();
