@@ -21,10 +21,9 @@ public class MaxSpeedLimit : MonoBehaviour {
     private void Awake() {
         rb = transform.parent.GetComponent<Rigidbody>();
         originalDrag = rb.drag;
-        // Init receives dragMaxVelocity before the next line assigns it, so the drag range is
-        // computed from the value it had at that point.
-        Init(dragStartVelocity, dragMaxVelocity, maxVelocity, maxDrag);
+        // The drag ramp ends 5 below maxVelocity; it is set before Init builds the range from it.
         dragMaxVelocity = maxVelocity - 5;
+        Init(dragStartVelocity, dragMaxVelocity, maxVelocity, maxDrag);
     }
 
     private void Init(float dragStartVelocity, float dragMaxVelocity, float maxVelocity, float maxDrag) {
@@ -43,8 +42,8 @@ public class MaxSpeedLimit : MonoBehaviour {
         Vector3 velocity = rb.velocity;
         float sqrMagnitude = velocity.sqrMagnitude;
         if(sqrMagnitude > sqrDragStartVelocity) {
-            // For example, with a start of 30, a range built from 30 to 35, and a speed of 32.5,
-            // the fraction is (1056 - 900) / 325 ≈ 0.48 of the way to maxDrag.
+            // For example, with a start of 30, a maxVelocity of 40 (a range from 30 to 35) and a
+            // speed of 32.5, the fraction is (1056 - 900) / 325 ≈ 0.48 of the way to maxDrag.
             rb.drag = Mathf.Lerp(originalDrag, maxDrag, Mathf.Clamp01((sqrMagnitude - sqrDragStartVelocity)/sqrDragVelocityRange));
             if(sqrMagnitude > sqrMaxVelocity) {
                 // The direction is kept and only the magnitude is capped.
