@@ -54,6 +54,8 @@ public class UniWheel : MonoBehaviour {
 	}
 
 	void Update () {
+		// Read each frame: the car's Start sets the suspension height after this wheel's Awake.
+		suspensionTravel = CorrespondingCollider.suspensionDistance;
 		pos1 = wheelTransform.position;
 		up = wheelTransform.up;
 		// Find the hit data for the corresponding WheelCollider and set the local position of the wheel to hit location and set the suspension of the wheel
@@ -65,7 +67,7 @@ public class UniWheel : MonoBehaviour {
 			// below its rest point.
 			_compression = 1.0f - (Vector3.Dot (pos1 - wheelHit.point, up) - radius) / suspensionTravel;
 		} else {
-			_compression = suspensionTravel;
+			_compression = 0.0f;
 		}
 		//this will adjust the visual wheel to follow the hit point of the collider
 		myTransform.localPosition = Vector3.up * (_compression - 1.0f) * suspensionTravel;
