@@ -82,8 +82,9 @@ public class VehicleControllerSimple : MonoBehaviour {
 
     void RotateVisualWheels(float steering)
     {
-        // mySpeed comes from the previous physics update, so the wheels lag one frame.
-        float ammount = mySpeed * 1.6f * Time.deltaTime;			//rotate forwards/backwards
+        // The speed along the heading (negative in reverse) from the previous physics update, so
+        // the wheels lag one frame.
+        float ammount = Vector3.Dot(flatVelo, flatDir) * 1.6f * Time.deltaTime;			//rotate forwards/backwards
         rotation += ammount;
         // 57.2957795 converts radians to degrees.
         rotationAmount = Vector3.right * ammount * 57.2957795f;
@@ -176,7 +177,8 @@ public class VehicleControllerSimple : MonoBehaviour {
 
         }
 
-        // speed and lastSpeed are never set, so myAccel stays zero.
+        // Acceleration from this step's speed against the last step's.
+        speed = body.velocity.magnitude;
         myAccel = (speed - lastSpeed) / Time.deltaTime;						//Max Acceleration is unrealistic, but again game play is key.
 
         // Drag rises by 0.1 per step while accelerating too hard and falls back toward a floor of
