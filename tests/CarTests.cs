@@ -15,14 +15,15 @@ namespace GameTests
 		static AwesomeController Sedan => GameScene.ShopCar.carController;
 		static string CamMode => CameraManager.Instance.GetCameraMode().configMode;
 
-		/// <summary>A saved game with cash and, if owned, the sedan with the gas given.</summary>
-		static Session Start(bool owned = true, float gas = 100f)
+		/// <summary>A saved game with cash and, if owned, the sedan with the gas and damage given.</summary>
+		static Session Start(bool owned = true, float gas = 100f, float damage = 0f)
 		{
 			Session s = new Session();
 			ASS save = Singleton<ASS>.Instance;
 			save.SetIntArray("wl", new[] { 1, 5000, 0, 0 });
 			if (owned) save.SetInt("Car_Sedan", 1);
 			save.SetFloat("SEDAN_Gas", gas);
+			save.SetFloat("SEDAN_Damage", damage);
 			return s.Play();
 		}
 
@@ -115,6 +116,7 @@ namespace GameTests
 			UseCar(s);
 			string look = s.Look();
 			Assert.Contains("Item Title: SEDAN", look);
+			Assert.Contains("Usable Name: SEDAN", look);
 			Assert.Contains("BUY NOW!", look);
 			s.Do("click Paint1");
 			Assert.Contains("Price Text: 1200", s.Look());
@@ -187,6 +189,19 @@ namespace GameTests
 			Assert.True(GameObject.Find("Bystander").GetComponent<NPC>().Health < 100f);
 			Assert.Equal(0, GameScene.ShopCar.owned);
 			Assert.Equal(0, Singleton<ASS>.Instance.GetInt("Car_Sedan", -1));
+		}
+
+		[Fact]
+		public void LeavingACarWhoseServiceWarningFlashesFadesTheWarningIconBackToBlack()
+		{
+			// 24 of 30: past the warning's 0.7, short of a wreck.
+			Session s = Start(damage: 24f);
+			UseCar(s);
+			s.Wait(0.8f);
+			Assert.Contains("MasterAudio: play carWarning", s.Logs);
+			s.Do("click Exit");
+			s.Wait(1f);
+			Assert.True(GameScene.UIRoot.carUI.serviceIcon.color.r < 0.01f);
 		}
 
 		[Fact]
@@ -273,6 +288,26 @@ namespace GameTests
 			Assert.True(stoppedAtRed);
 			Assert.True(despawned);
 			Assert.Empty(s.Errors);
+		}
+
+		[Fact]
+		public void ATrafficCarThatRunsIntoAParkedCarWaitsAndStopsAgainWhenRammedAfterwards()
+		{
+			// The sedan parked on the traffic's lane, facing the cars that come up it; the player beside it.
+			Session s = new Session();
+			Singleton<ASS>.Instance.SetInt("Car_Sedan", 1);
+			Singleton<ASS>.Instance.SetArray("SEDAN_PR", new[] { new Vector3(-10f, 0f, 20f), new Vector3(0f, 180f, 0f) });
+			s.At(new Vector3(-7f, 0f, 20f)).Play();
+			AwesomeTrafficAI car = null;
+			WaitFor(s, () => (car = UnityEngine.Object.FindObjectsOfType<AwesomeTrafficAI>().FirstOrDefault(c => c.enabled && c.CrashDetected)) != null, 200f);
+			// The player backs the sedan off it, waits out its crash and rams it.
+			s.Do("click Action");
+			s.Do("hold Brake");
+			s.Wait(1f);
+			s.Do("release Brake");
+			WaitFor(s, () => !car.CrashDetected, 6f);
+			s.Do("hold Accel");
+			WaitFor(s, () => car.CrashDetected, 5f);
 		}
 
 		[Fact]
