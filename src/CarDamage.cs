@@ -332,9 +332,9 @@ public class CarDamage : MonoBehaviour {
 	float GetDamage(float maxDamage, Transform targetTrans){
 		float distance = Vector3.Distance(transform.position, targetTrans.position);
 		// Full damage at 5 units, falling linearly to zero at explosionDistance. With 15, a target
-		// 10 away takes 50; one at 0 gets 150.
+		// 10 away takes 50; one at 0 gets 150; one whose body reaches in from beyond 15, none.
 		float yolo = 1 - (distance - 5f) / (explosionDistance - 5f);
-		return Mathf.Abs(maxDamage * yolo);
+		return Mathf.Max(0f, maxDamage * yolo);
 	}
 
 	public void RepairDamage(){

@@ -183,10 +183,14 @@ namespace GameTests
 			s.Do("hold Brake");
 			s.Wait(2f);
 			Assert.Contains("MasterAudio: play carWarning", s.Logs);
+			// 15.2 m off (the blast reaches 15): his body reaches into it, but he is spared.
+			NPCCustomer walker = GameScene.Pedestrians[0];
+			walker.transform.position = Sedan.transform.position + new Vector3(15.2f, 0f, 0f);
 			s.Wait(4f);
 			Assert.Contains("MasterAudio: play carExplode", s.Logs);
 			Assert.True(GameScene.PlayerNPC.IsDead);
 			Assert.True(GameObject.Find("Bystander").GetComponent<NPC>().Health < 100f);
+			Assert.Equal(100f, walker.Health);
 			Assert.Equal(0, GameScene.ShopCar.owned);
 			Assert.Equal(0, Singleton<ASS>.Instance.GetInt("Car_Sedan", -1));
 		}
