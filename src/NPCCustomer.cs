@@ -60,10 +60,14 @@ public class NPCCustomer : NPC
 	}
 
 	/// <summary>
-	/// Each hit restarts the escape timer and lowers the customer's trust by one.
+	/// Each hit restarts the escape timer and lowers the customer's trust by one. The attacker is
+	/// recorded before base damage runs, so OnDie knows who killed.
 	/// </summary>
 	public override void IncurDamage(NPC attacker, float damage)
 	{
+		if (attacker != null) {
+			this.attacker = attacker;
+		}
 		base.IncurDamage(attacker, damage);
 		escapeTimer = 0;
 		if (customer != null && customer.info != null) {

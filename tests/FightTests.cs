@@ -208,6 +208,16 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void APedestrianShotDeadFromBeyondThePistolsSpookRangeBringsHeat()
+		{
+			Session s = Start("Pistol");
+			// 18 m off: past the 15 m in which the gun frightens pedestrians (and so marks him).
+			Stand(-2f, -13f, GameScene.Pedestrians[0]);
+			Kill(s, GameScene.Pedestrians[0]);
+			Assert.Equal(0.3f, Gangland(GangName.POLICE).GetHatredForPlayer(), 2);
+		}
+
+		[Fact]
 		public void RunningOverAGangsterRaisesItsHatredOnce()
 		{
 			Session s = Start();
