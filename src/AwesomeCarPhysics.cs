@@ -82,7 +82,7 @@ public class AwesomeCarPhysics : MonoBehaviour {
 		allWheels = GetComponentsInChildren<TSSimpleCar_Wheel>();
 		rollbars = GetComponents<TSAntiRollBar>();
 		audioSource = GetComponent<AudioSource>();
-		if (setAudioDefaults && (bool)audioSource) {
+		if (setAudioDefaults && audioSource) {
 			audioSource.rolloffMode = AudioRolloffMode.Linear;
 			audioSource.maxDistance = 50.0f;
 			audioSource.volume = 0.1f;
@@ -135,7 +135,7 @@ public class AwesomeCarPhysics : MonoBehaviour {
 	}
 
 	void OnSpawned () {
-		if ((bool)audioSource) {
+		if (audioSource) {
 			audioSource.Play();
 		}
 	}
@@ -170,7 +170,7 @@ public class AwesomeCarPhysics : MonoBehaviour {
 			EngineRPM = RPM * GearRatio[CurrentGear];
 			
 			ShiftGears();
-			if ((bool)audioSource) {
+			if (audioSource) {
 				// Pitch is 0.75 plus the RPM fraction, capped at 2. For example, 1500/3000 gives
 				// 1.25. The cap is reached at 3750 engine RPM with the default maximum.
 				audioSource.pitch = Mathf.Abs(EngineRPM / MaxEngineRPM) + 0.75f;
