@@ -333,8 +333,8 @@ public class CarDamage : MonoBehaviour {
 		float distance = Vector3.Distance(transform.position, targetTrans.position);
 		// Full damage at 5 units, falling linearly to zero at explosionDistance. With 15, a target
 		// 10 away takes 50; one at 0 gets 150; one whose body reaches in from beyond 15, none.
-		float yolo = 1 - (distance - 5f) / (explosionDistance - 5f);
-		return Mathf.Max(0f, maxDamage * yolo);
+		float falloff = 1 - (distance - 5f) / (explosionDistance - 5f);
+		return Mathf.Max(0f, maxDamage * falloff);
 	}
 
 	public void RepairDamage(){
