@@ -83,9 +83,9 @@ public class CarManager : Singleton<CarManager> {
 
                 // Skips the node when any collider on carLayers lies within 10 units, so cars do
                 // not spawn on top of each other.
-                bool CanPosShit = Physics.CheckSphere(node.transform.position, 10, carLayers);
+                bool occupied = Physics.CheckSphere(node.transform.position, 10, carLayers);
 
-                if (!CanPosShit) {
+                if (!occupied) {
                     AwesomeTrafficAI newCar =
                         (carPool.Spawn(GetRandomCar(), spawnPos, node.transform.rotation))
                         .GetComponent<AwesomeTrafficAI>();
