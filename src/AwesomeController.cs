@@ -22,14 +22,14 @@ public class AwesomeController : VehicleControllerBase {
 	private Vector3 speed = Vector3.zero;
 	private float velocity;
 	private float desiredVel;
-	private float tsNextNode;
+	private float nextNodeThreshold;
 	private float lastHit;
 	private int skiddingTires;
 
 	#region Controls
 
 	private void Awake() {
-		tsNextNode = ai.m_nextNodeThreshold;
+		nextNodeThreshold = ai.m_nextNodeThreshold;
 		if (unc == null) {
 			unc = GetComponentInChildren<UniCar>();
 		}
