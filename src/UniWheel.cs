@@ -90,8 +90,7 @@ public class UniWheel : MonoBehaviour {
 				// At quality level 0 the tire squeal still plays, but skid marks and smoke are
 				// skipped.
 				if (dalreno.Singleton<QualityManager>.Instance.CurrentQuality.qualityLevel > 0) {
-					float newVal = slipValueSide;
-					intensity = Mathf.Abs (newVal/1.5f);
+					intensity = Mathf.Abs (slipValueSide/1.5f);
 					// The mark is placed one physics step ahead along the velocity. Passing
 					// lastSkid back chains the segments into one strip, and resetting it to -1
 					// starts a new strip.
