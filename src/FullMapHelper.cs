@@ -240,7 +240,7 @@ public class FullMapHelper : MonoBehaviour {
                     // Fling distance is ten times the last drag delta, increased further when
                     // zoomed out.
                     diff *= 10f * (1+ cam.orthographicSize / maxZoomOut);
-                    LeanTween.value(gameObject, Innertia, position, position - new Vector3(diff.x, 0, diff.y), 1f).setUseEstimatedTime(true).setEase(LeanTweenType.easeOutSine);
+                    LeanTween.value(gameObject, Inertia, position, position - new Vector3(diff.x, 0, diff.y), 1f).setUseEstimatedTime(true).setEase(LeanTweenType.easeOutSine);
                 }
 
                     break;
@@ -288,12 +288,12 @@ public class FullMapHelper : MonoBehaviour {
         zoom += zAxis;
     }
 
-    void Innertia(Vector3 val)
+    void Inertia(Vector3 val)
     {
         position = val;
     }
 
-    System.Collections.IEnumerator ApplyInnertia(Vector3 position)
+    System.Collections.IEnumerator ApplyInertia(Vector3 position)
     {
         float startTime = Time.realtimeSinceStartup;
         float elapsed = 0f;
