@@ -182,16 +182,16 @@ public class MarketUI : MonoBehaviour {
         {
             Destroy(child.gameObject);
         }
-        MarketItem[] a = inventory[currentMarket];
-        for (int i = 0; i < a.Length; i++)
+        MarketItem[] items = inventory[currentMarket];
+        for (int i = 0; i < items.Length; i++)
         {
-            if (!a[i].hidden)
+            if (!items[i].hidden)
             {
                 MarketButton mb = Instantiate(buttonPrefab);
                 mb.transform.SetParent(contentPanel, false);
                 // The index in the full array is passed, so skipping hidden items keeps indexes in
                 // step with the inventory.
-                mb.Init(this, a[i], i);
+                mb.Init(this, items[i], i);
             }            
         }
     }
