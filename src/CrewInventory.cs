@@ -41,7 +41,7 @@ public class CrewInventory : Singleton<CrewInventory>
 	/// </summary>
 	private IEnumerator SetBoss(CrewItem crewItem)
 	{
-		GameObject crewObj = (GameObject)Instantiate(crewItem.crewPrefab);
+		GameObject crewObj = Instantiate(crewItem.crewPrefab);
 		crewObj.name = crewItem.crewPrefab.name;
 		crewObj.SetActive(true);
 		

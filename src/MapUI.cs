@@ -35,7 +35,7 @@ public class MapUI : MonoBehaviour {
                 // appears once.
                 if(icon.name != "Icons" && icon.image.enabled && !itemDic.ContainsKey(icon.name))
                 {
-                   GameObject go = GameObject.Instantiate(legendItem) as GameObject;
+                   GameObject go = GameObject.Instantiate(legendItem);
 
                     go.transform.SetParent(legendPanel.transform, false);
 

@@ -77,7 +77,7 @@ public class MarketItem : MonoBehaviour
 		//Instantiate prefab
 		if(previewPrefab != null && market.anchor.FindChild(previewPrefab.name) == null)
 		{
-			GameObject p = (GameObject)Instantiate(previewPrefab);
+			GameObject p = Instantiate(previewPrefab);
 			p.transform.name = previewPrefab.name;
 			p.transform.SetParent(market.anchor);
 			p.transform.localPosition = offset;

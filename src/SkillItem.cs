@@ -115,7 +115,7 @@ public class SkillItem : MarketItem {
 
 		for( int i = 0; i < CarManager.Instance.cars.Length; i++ ) {
 			if( CarManager.Instance.cars[i].carInfo.carClass == nextCarClass ) {
-				GameObject carAnim = Instantiate( CarManager.Instance.cars[i].carPreview ) as GameObject;
+				GameObject carAnim = Instantiate( CarManager.Instance.cars[i].carPreview );
 				carAnim.transform.SetParent( carAnchor.transform );
 				carAnim.transform.localPosition = Vector3.zero;
 				carAnim.transform.localScale = Vector3.one;

@@ -25,7 +25,7 @@ public class WeaponInventory : Singleton<WeaponInventory> {
     void Awake() {
         // One weapon instance is built per slot at startup and kept hidden until equipped.
         for( int i = 0; i < weaponInventory.Length; i++ ) {
-            Weapon w = ( Instantiate( weaponInventory[i].weaponPrefab ) as GameObject ).GetComponent<Weapon>();
+            Weapon w = Instantiate( weaponInventory[i].weaponPrefab ).GetComponent<Weapon>();
             weaponInventory[i].weapon = w;
             weaponInventory[i].previewPrefab = weaponInventory[i].weaponPrefab;
             // Saved as [owned, bullets] under the weapon instance's name, defaulting to none owned
