@@ -95,11 +95,11 @@ public class NotificationUI : MonoBehaviour
 			title.text = data[0];
 			desc.text = data[1];
 
-			LeanTween.value(gameObject, 0f, 1f, fadeTime).setOnUpdate((System.Action<float>)SetAlpha);
+			LeanTween.value(gameObject, 0f, 1f, fadeTime).setOnUpdate(SetAlpha);
 			// Each message takes fadeTime + showTime + fadeTime, e.g. 0.5 + 5 + 0.5 = 6 seconds.
 			yield return new WaitForSeconds(fadeTime);
 			yield return new WaitForSeconds(showTime);
-			LeanTween.value(gameObject, 1f, 0f, fadeTime).setOnUpdate((System.Action<float>)SetAlpha);
+			LeanTween.value(gameObject, 1f, 0f, fadeTime).setOnUpdate(SetAlpha);
 			yield return new WaitForSeconds(fadeTime);
 		}
 
@@ -110,7 +110,7 @@ public class NotificationUI : MonoBehaviour
 
 	IEnumerator ResumeRoutine()
 	{
-		LeanTween.value(gameObject, cg.alpha, 0f, fadeTime).setOnUpdate((System.Action<float>)SetAlpha);
+		LeanTween.value(gameObject, cg.alpha, 0f, fadeTime).setOnUpdate(SetAlpha);
 		yield return new WaitForSeconds(fadeTime);
 		StartCoroutine("ShowRoutine");
 	}
