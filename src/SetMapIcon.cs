@@ -67,8 +67,7 @@ public class SetMapIcon : MonoBehaviour
 		if (flip)
 		{
 			DMMapIcon tmp = targetMapIcon;
-			DMMapIcon src = sourceMapIcon;
-			targetMapIcon = src;
+			targetMapIcon = sourceMapIcon;
 			sourceMapIcon = tmp;
 		}
 		// Only the source is checked for null; the target must exist.

@@ -62,8 +62,7 @@ public class SwapMapIcons : MonoBehaviour
         if (flip)
         {
             DMM.DMMapIcon tempIcon = icon1;
-            DMM.DMMapIcon tempIcon2 = icon2;
-            icon1 = tempIcon2;
+            icon1 = icon2;
             icon2 = tempIcon;
         }
         

@@ -26,8 +26,7 @@ public class UsableSelectorHUD : MonoBehaviour
 		cam = Camera.main;
 		// Clones the assigned UsableUI prefab and swaps the field to the copy, so every later call
 		// goes to the scene instance and not the prefab asset.
-		var tempGO = Instantiate(usableUI.gameObject, Vector3.up * -100, Quaternion.identity);
-		usableUI = tempGO.GetComponent<UsableUI>();
+		usableUI = Instantiate(usableUI.gameObject, Vector3.up * -100, Quaternion.identity).GetComponent<UsableUI>();
 	}
 	
 	public void Update()
