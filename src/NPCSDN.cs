@@ -51,11 +51,10 @@ public class NPCSDN : MonoBehaviour {
 			CancelInvoke("CheckDistance");
 			return;
 		}
-		// Despite its name, this bool means "within range". It compares UT.Distance against the
-		// squared npcDistance.
-		bool distance = UT.Distance(transform.position, player.position) <= UT.Sqr(QualityManager.Instance.CurrentQuality.npcDistance);
+		// Compares UT.Distance against the squared npcDistance.
+		bool inRange = UT.Distance(transform.position, player.position) <= UT.Sqr(QualityManager.Instance.CurrentQuality.npcDistance);
 		if (simulationType == NPCSDN.Type.Despawn) {
-			if (!distance) {
+			if (!inRange) {
 				if (spawnPool) {
 					spawnPool.Despawn(transform);
 				} else {
@@ -64,7 +63,7 @@ public class NPCSDN : MonoBehaviour {
 			}
 		} else if (simulationType == NPCSDN.Type.Disable) {
 			// Disable mode hides far NPCs and shows near ones again.
-			gameObject.SetActive(distance);
+			gameObject.SetActive(inRange);
 		}
 	}
 	/**
