@@ -35,8 +35,7 @@ public class NPCDespawn : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The NPC is despawned when it is more than npcDistance + 10 from the player. Despite its
-	/// name, sqrDistance holds a plain distance.
+	/// The NPC is despawned when it is more than npcDistance + 10 from the player.
 	/// </summary>
 	void CheckDistance()
 	{
@@ -47,8 +46,8 @@ public class NPCDespawn : MonoBehaviour
 			CancelInvoke("CheckDistance");
 			return;
 		}
-		float sqrDistance = Vector3.Distance(transform.position, player.position);
-		bool isWithinRange = sqrDistance <= (QualityManager.Instance.CurrentQuality.npcDistance + 10f);
+		float distance = Vector3.Distance(transform.position, player.position);
+		bool isWithinRange = distance <= (QualityManager.Instance.CurrentQuality.npcDistance + 10f);
 		if (!isWithinRange) {
 			spawnPool.Despawn(transform);
 		}
