@@ -40,8 +40,8 @@ public class ExplosiveObject : MonoBehaviour
         {
             // Only the speed along the first contact's normal counts, so a fast glancing hit may
             // not detonate.
-            float sqrMag = Vector3.Project(col.relativeVelocity, col.contacts[0].normal).magnitude;
-            if (sqrMag > detonationImpactVelocity || m_Exploded)
+            float impactVelocity = Vector3.Project(col.relativeVelocity, col.contacts[0].normal).magnitude;
+            if (impactVelocity > detonationImpactVelocity || m_Exploded)
             {
                 explodeOnCollision = true;
 
