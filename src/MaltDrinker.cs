@@ -27,9 +27,9 @@ public class MaltDrinker : MonoBehaviour
         if (isDrinker)
         {
             // The bottle lands one unit to the left or right at random, with a random spin.
-            Vector3 forward = Random.Range(0f, 1f) > 0.5f ? transform.right : -transform.right;
+            Vector3 side = Random.Range(0f, 1f) > 0.5f ? transform.right : -transform.right;
             Vector3 angle = new Vector3(270f, Random.Range(0, 360), 0f);
-            Instantiate(Singleton<PrefabSpawner>.Instance.GetPrefab("maltLiquor"), transform.position + forward, Quaternion.Euler(angle));
+            Instantiate(Singleton<PrefabSpawner>.Instance.GetPrefab("maltLiquor"), transform.position + side, Quaternion.Euler(angle));
 
             MasterAudio.PlaySound3DAtTransformAndForget("kickBottle", transform);
         }
