@@ -72,7 +72,7 @@ public class Projectile : MonoBehaviour
         float dist = Vector3.Distance(transform.position, targetTrans.position);
         // Damage falls linearly to zero at the radius, e.g. radius 15 at distance 5 gives two
         // thirds of the maximum, and stays zero beyond it.
-        float damage = 1f - (dist / explosionRadius);
-        return Mathf.Max(0f, maxDamage*damage);
+        float portion = 1f - (dist / explosionRadius);
+        return Mathf.Max(0f, maxDamage*portion);
     }
 }
