@@ -356,11 +356,11 @@ public class WeaponGunBase : Weapon
         }
         else
         {
-		Target target2 = hit.transform.GetComponent 
+		Target hitTarget = hit.transform.GetComponent 
 			(typeof(Target)) as Target;
         
         
-		if(target2 != null)
+		if(hitTarget != null)
         {
 			float damage = maxDamage;
 
@@ -373,7 +373,7 @@ public class WeaponGunBase : Weapon
 				damage *= handicap;
 			}
 
-			target2.OnShot (damage);
+			hitTarget.OnShot (damage);
 
 			if (hit.rigidbody != null)
 				hit.rigidbody.AddExplosionForce(damage*1000, hit.point, 1f);
