@@ -73,7 +73,7 @@ public class WeaponUnarmed : Weapon
         {
             attacking = false;
             // After 1 s, fades the fight layer from its current weight to 0 over 0.5 s.
-            LeanTween.value(gameObject, new System.Action<float>(SetLayerWeight), npc.anim.GetLayerWeight(animLayer), 0f, 0.5f).setDelay(1f);
+            LeanTween.value(gameObject, SetLayerWeight, npc.anim.GetLayerWeight(animLayer), 0f, 0.5f).setDelay(1f);
         }
     }
 
