@@ -97,9 +97,9 @@ public class CruiserAI : MonoBehaviour {
             // A sqrMagnitude above 9 means a speed above 3.
             if (col.collider.attachedRigidbody.velocity.sqrMagnitude > 9) {
            
-                AwesomeController ho = col.rigidbody.gameObject.GetComponent<AwesomeController>();
-                if (ho != null) {
-                    if (ho.driver != null && ho.driver.isPlayer) {
+                AwesomeController car = col.rigidbody.gameObject.GetComponent<AwesomeController>();
+                if (car != null) {
+                    if (car.driver != null && car.driver.isPlayer) {
                         if(!chase)StartCoroutine("ChaseRoutine");
                     }
                 }
