@@ -76,10 +76,10 @@ public class Combat : MonoBehaviour
     public void SwitchWeapon()
     {
         switchingWeapons = true;
-        Weapon temp = inventory.GetNextWeapon(npc);
+        Weapon nextWeapon = inventory.GetNextWeapon(npc);
         
         //same weapon
-        if (temp == npc.weapon)
+        if (nextWeapon == npc.weapon)
         {   
             switchingWeapons = false;
             return;
@@ -89,7 +89,7 @@ public class Combat : MonoBehaviour
         npc.weapon.Remove();
 
         //get new weapon
-        SetWeapon(temp);
+        SetWeapon(nextWeapon);
 
         //force setup.
         npc.weapon.Setup(npc);
@@ -103,10 +103,10 @@ public class Combat : MonoBehaviour
     IEnumerator SwitchWeaponRoutine()
     {
         switchingWeapons = true;
-        Weapon temp = inventory.GetNextWeapon(npc);
+        Weapon nextWeapon = inventory.GetNextWeapon(npc);
 
         //same weapon
-        if (temp == npc.weapon)
+        if (nextWeapon == npc.weapon)
         {
             switchingWeapons = false;
             yield break;
@@ -121,7 +121,7 @@ public class Combat : MonoBehaviour
         npc.weapon.Remove();
 
         //get new weapon
-        SetWeapon(temp);
+        SetWeapon(nextWeapon);
 
         switchingWeapons = false;
     }
