@@ -47,8 +47,8 @@ public class SpawnerManager : dalreno.Singleton<SpawnerManager>
 	public void CreateDic()
 	{
 		npcDic = new Dictionary<string, GameObject>();
-		foreach (GameObject obj in npcs)
-			npcDic.Add (obj.name, obj);
+		foreach (GameObject npc in npcs)
+			npcDic.Add (npc.name, npc);
 	}
 	
 	void Start()
