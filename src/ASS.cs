@@ -69,13 +69,13 @@ public class ASS : Singleton<ASS>
 		ES2.SaveRaw(server,internalPath+"sr.dat");
 
 		// Compares by timePlayed read as float, as it is saved; ties keep the local copy.
-		float localLevel=ES2.Load<float>(internalPath+"lc.dat?tag=timePlayed");
-		float serverLevel=ES2.Load<float>(internalPath+"sr.dat?tag=timePlayed");
+		float localTime=ES2.Load<float>(internalPath+"lc.dat?tag=timePlayed");
+		float serverTime=ES2.Load<float>(internalPath+"sr.dat?tag=timePlayed");
 
 		ES2.Delete(internalPath+"lc.dat");
 		ES2.Delete(internalPath+"sr.dat");
 
-		if(localLevel>=serverLevel)
+		if(localTime>=serverTime)
 		{
 			return local;
 		}
