@@ -50,9 +50,9 @@ public class KillTask : Task {
 			// Reward grows as a power of completed sets, e.g. base 100, factor 2, one set done
 			// gives 100 * 2^2 = 400. Requirements are rebuilt after, so reading this property also
 			// rolls the next target.
-			int recordbreaker = (int)(baseReward * Mathf.Pow(GetSetsComplete()+1,rewardFactor));
+			int reward = (int)(baseReward * Mathf.Pow(GetSetsComplete()+1,rewardFactor));
             GetTaskRequirements();
-			return recordbreaker;
+			return reward;
 		}
 	}
 
@@ -61,26 +61,26 @@ public class KillTask : Task {
 		// Odd completion counts are the timed runs, so timed and free runs alternate.
 		isTimeBased = (TimesComplete%2 == 0) ? false : true;
 		int sets = GetSetsComplete() + 1;
-		int num = TimesComplete +1;
+		int run = TimesComplete +1;
 		// The gang cycles through killGangs by completion count; an empty array throws here.
-		int mod = TimesComplete % killGangs.Length;
-		float mod2 = ((float)sets / (mod+1));
+		int gangIndex = TimesComplete % killGangs.Length;
+		float scale = ((float)sets / (gangIndex+1));
 
 
-		targetGang = killGangs [mod];
+		targetGang = killGangs [gangIndex];
 
 		if (isTimeBased)
 		{
 			timeLeft = timeAvailableMin*60f;
-			// E.g. requiredTimed 4, TimesComplete 1 (num 2), mod2 1 gives 4 * 2 / 2 = 4 kills.
-			required = (int)((requiredTimed*num/2)*mod2);
+			// E.g. requiredTimed 4, TimesComplete 1 (run 2), scale 1 gives 4 * 2 / 2 = 4 kills.
+			required = (int)((requiredTimed*run/2)*scale);
 			current = 0;
 		}
 		else
 		{
-			// E.g. requiredFree 2, TimesComplete 0 (num 1), sets 1, mod 0 gives 2 * 2 / 2 * 1 = 2
-			// kills.
-			required = (int)((requiredFree*(num+1)/2)*mod2);
+			// E.g. requiredFree 2, TimesComplete 0 (run 1), sets 1, gangIndex 0 gives 2 * 2 / 2 * 1
+			// = 2 kills.
+			required = (int)((requiredFree*(run+1)/2)*scale);
 			current = 0;
 		}
 		
@@ -107,8 +107,8 @@ public class KillTask : Task {
 
 	string ToTitleCase(string stringToConvert)
 	{
-		string firstColon = stringToConvert[0].ToString();
-		return (stringToConvert.Length>0) ? firstColon.ToUpper() + stringToConvert.Substring(1).ToLower() : stringToConvert;
+		string firstLetter = stringToConvert[0].ToString();
+		return (stringToConvert.Length>0) ? firstLetter.ToUpper() + stringToConvert.Substring(1).ToLower() : stringToConvert;
 	}
 	
 	public override void UpdateTask(int amount, object data){
