@@ -68,7 +68,7 @@ public class MissionManager : dalreno.Singleton<MissionManager>
 
 	private void OnLevelUp (int newLevel)
 	{
-		bool unloadUnuSedAssets = false;
+		bool unloadUnusedAssets = false;
 		InitLevelResource(newLevel + 1);
 		
 		// Only one old level goes per level-up; break also avoids continuing to enumerate after
@@ -79,13 +79,13 @@ public class MissionManager : dalreno.Singleton<MissionManager>
 			{
 				activeLevels.Remove(pair.Key);
 				GameObject.Destroy(pair.Value.gameObject);
-				unloadUnuSedAssets	= true;
+				unloadUnusedAssets	= true;
 				break;
 
 			}
 		}
 		
-		if (unloadUnuSedAssets)
+		if (unloadUnusedAssets)
 		{
 			Resources.UnloadUnusedAssets();
 		}
