@@ -158,13 +158,13 @@ public class CustomerArea : MonoBehaviour
     public bool SpawnCustomer(Vector3 position)
     {
         float timeSinceLastSpawn = Time.realtimeSinceStartup - lastSpawn;
-        float levelMultipler = 1;
+        float levelMultiplier = 1;
         
         if (Singleton<WL>.Instance.Level > areaLevel)
         {
-            levelMultipler = 0.4f;
+            levelMultiplier = 0.4f;
         }
-        if (timeSinceLastSpawn > spawnRate/levelMultipler && activeCustomerDic.Count < (int)(maxCustomerCount * levelMultipler) && activeCustomerDic.Count < maxUniqueCustomers)
+        if (timeSinceLastSpawn > spawnRate/levelMultiplier && activeCustomerDic.Count < (int)(maxCustomerCount * levelMultiplier) && activeCustomerDic.Count < maxUniqueCustomers)
         {
             lastSpawn = Time.realtimeSinceStartup;
             // The timer resets even when ChooseCustomer returns null and nothing spawns, yet true
@@ -261,12 +261,12 @@ public class CustomerArea : MonoBehaviour
     /// </summary>
     CustomerInfo GetExistingCustomer()
     {
-        int trys = 0;
+        int tries = 0;
         CustomerInfo customer = uniqueCustomerList[Random.Range(0, uniqueCustomerList.Count)];
-        while ((!EnoughTimePassed(customer) || IsActive(customer.npcName + "_" + customer.prefabName)) && trys < 5)
+        while ((!EnoughTimePassed(customer) || IsActive(customer.npcName + "_" + customer.prefabName)) && tries < 5)
         {
             customer = uniqueCustomerList[Random.Range(0, uniqueCustomerList.Count)];
-            trys += 1;
+            tries += 1;
         }
         if (!IsActive(customer.npcName + "_" + customer.prefabName))
         {
