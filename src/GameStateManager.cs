@@ -167,12 +167,12 @@ public class GameStateManager : Singleton<GameStateManager>
 	float GetInventoryWorth()
 	{
 		float worth = 0f;
-		WeaponItem[] weaponIventory = Singleton<WeaponInventory>.Instance.weaponInventory;
-		for(int i=0;i<weaponIventory.Length;i++)
+		WeaponItem[] weaponInventory = Singleton<WeaponInventory>.Instance.weaponInventory;
+		for(int i=0;i<weaponInventory.Length;i++)
 		{
-			if(weaponIventory[i].owned>0)
+			if(weaponInventory[i].owned>0)
 			{
-				worth = worth + (weaponIventory[i].owned * weaponIventory[i].price);
+				worth = worth + (weaponInventory[i].owned * weaponInventory[i].price);
 			}
 		}
 
