@@ -14,7 +14,7 @@ public class Checkpoint : MonoBehaviour
 		if(rings.Length > 1)
 		{
 			// One full turn every 5 seconds, repeating forever.
-			LTDescr rot = LeanTween.rotateAround(rings[1].gameObject, new Vector3(0.0f, 1.0f, 0.0f), 360.0f, 5.0f).setRepeat(-1);
+			LeanTween.rotateAround(rings[1].gameObject, new Vector3(0.0f, 1.0f, 0.0f), 360.0f, 5.0f).setRepeat(-1);
 
 			rings[1].GetComponent<MeshRenderer>().material.color = checkpointColor;
 		}

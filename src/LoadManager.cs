@@ -72,8 +72,7 @@ public class LoadManager : MonoBehaviour
         {
             IntPtr versionClass = AndroidJNI.FindClass("android.os.Build$VERSION");
             IntPtr sdkField = AndroidJNI.GetStaticFieldID(versionClass, "SDK_INT", "I");
-            int sdkLevel = AndroidJNI.GetStaticIntField(versionClass, sdkField);
-            return sdkLevel;
+            return AndroidJNI.GetStaticIntField(versionClass, sdkField);
         }
 
         // Other platforms report 100, so the SDK check never marks them old.

@@ -137,8 +137,7 @@ public class Mission : MonoBehaviour
 		{ 
 			string rawTitle = DialogueLua.GetQuestField(MissionName, "Title").AsString;
 			string censoredTitle = FormattedText.Parse(rawTitle, DialogueManager.MasterDatabase.emphasisSettings).text;
-			string failTitle = "\"" + censoredTitle + "\" Mission Failed! " + DialogueLua.GetQuestField (MissionName, "Failure_Description").AsString;
-			return failTitle; 
+			return "\"" + censoredTitle + "\" Mission Failed! " + DialogueLua.GetQuestField (MissionName, "Failure_Description").AsString;
 		}
 	}
 

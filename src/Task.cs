@@ -317,8 +317,7 @@ public class Task : MonoBehaviour
     }
     public int GetPercentComplete()
     {
-        int percent = (int)((float)CurrentStep * 100 / (float)stepCount);
-        return percent;
+        return (int)((float)CurrentStep * 100 / (float)stepCount);
     }
     public int GetSetsComplete()
     {

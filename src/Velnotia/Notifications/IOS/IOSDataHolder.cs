@@ -12,8 +12,7 @@ namespace Velnotia.Notifications.IOS
         static string GetHex(int num)
         {
             string chars = "0123456789ABCDEF";
-            string colorVal = "" + chars[num];
-            return colorVal;
+            return "" + chars[num];
         }
 
         /// <summary>
@@ -31,8 +30,7 @@ namespace Velnotia.Notifications.IOS
             string ge = GetHex((int)Mathf.Round((int)g % 16));
             string bd = GetHex((int)Mathf.Floor((int)b / 16));
             string be = GetHex((int)Mathf.Round((int)b % 16));
-            string fin = rd + re + gd + ge + bd + be;
-            return fin;
+            return rd + re + gd + ge + bd + be;
         }
     }
 
