@@ -114,7 +114,7 @@ public class LuaFunctions : dalreno.Singleton<LuaFunctions>
 	public void SetHealth(double value) 
 	{
 		// Health is truncated to a whole number before storing: 37.8 becomes 37.
-		Singleton<Manager>.Instance.stoner.PlayerNPC.Health = (float)(int)value;
+		Singleton<Manager>.Instance.stoner.PlayerNPC.Health = (int)value;
 	}
 		
 	public void PlaySound (string sound)

@@ -99,7 +99,7 @@ public class MissionManager : dalreno.Singleton<MissionManager>
 			if( levelNo == levelInfo.level &&  !activeLevels.ContainsKey(levelInfo.level))
 			{
 				// instantiate level
-				GameObject levelClone = (GameObject)GameObject.Instantiate(levelInfo.gameObject);
+				GameObject levelClone = GameObject.Instantiate(levelInfo.gameObject);
 				levelClone.name = levelInfo.name;
 				levelClone.transform.SetParent(transform); // set as child.
 				levelClone.SetActive(true);
@@ -204,7 +204,7 @@ public class MissionManager : dalreno.Singleton<MissionManager>
 				if (mission.MissionName == missionName)
 				{
 					currentMissionLevel = levelInfo;
-					GameObject clone = (GameObject)GameObject.Instantiate(mission.gameObject);
+					GameObject clone = GameObject.Instantiate(mission.gameObject);
 					clone.name = mission.name;
 					// The clone's OnEnable registers it as currentMission and starts the quest.
 					clone.transform.SetAsFirstSibling();

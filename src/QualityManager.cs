@@ -221,7 +221,7 @@ public class QualityManager : dalreno.Singleton<QualityManager>
 			case 1:
 				if(activeProps[0] == null)
 				{
-					GameObject prop = (GameObject)Instantiate(props[0]);
+					GameObject prop = Instantiate(props[0]);
 					activeProps[0] = prop;
 				}
 				
@@ -237,7 +237,7 @@ public class QualityManager : dalreno.Singleton<QualityManager>
 				{
 					if(activeProps[i] == null)
 					{
-						GameObject prop = (GameObject)Instantiate(props[i]);
+						GameObject prop = Instantiate(props[i]);
 						activeProps[i] = prop;
 					}
 				}

@@ -317,7 +317,7 @@ public class Task : MonoBehaviour
     }
     public int GetPercentComplete()
     {
-        return (int)((float)CurrentStep * 100 / (float)stepCount);
+        return (int)((float)CurrentStep * 100 / stepCount);
     }
     public int GetSetsComplete()
     {

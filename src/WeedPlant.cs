@@ -107,7 +107,7 @@ public class WeedPlant : MonoBehaviour
 			yield return new WaitForSeconds (1);
 			// Progress is recomputed from world time rather than accumulated, so time spent
 			// unloaded still counts.
-			progress = (float)(TM.Instance.TimeWorld - weed.startTime) / (float)weed.growTime;
+			progress = (TM.Instance.TimeWorld - weed.startTime) / weed.growTime;
 			if (progress > 1) {
 				progress = 1;
 			}

@@ -18,7 +18,7 @@ public class WeedSpawner : Singleton<WeedSpawner>
 		// saved.
 		List<WeedInfo> ws = ASS.Instance.GetList<WeedInfo> ("MJ_", new List<WeedInfo>());
 		foreach (var w in ws) {
-			var wp = Instantiate (weedPrefab, w.position, Quaternion.identity) as WeedPlant;
+			var wp = Instantiate (weedPrefab, w.position, Quaternion.identity);
 			wp.transform.SetParent (transform);
 			wp.growOnInit = true;
 			wp.Init (w);
@@ -39,7 +39,7 @@ public class WeedSpawner : Singleton<WeedSpawner>
 			if (WL.Instance.Level > 1 && growingWeed.Count <= WL.Instance.Level + 1) {
 				WeedInfo w = GetWeedInfo ();
 				
-				var wp = Instantiate (weedPrefab, w.position, Quaternion.identity) as WeedPlant;
+				var wp = Instantiate (weedPrefab, w.position, Quaternion.identity);
 				wp.transform.SetParent (transform);
 				wp.growOnInit = true;
 				wp.Init (w);
