@@ -81,8 +81,7 @@ public class WeedSpawner : Singleton<WeedSpawner>
 
 	Vector3 GetSpawnPosition ()
 	{
-		int n = spawnAreas.Length; // Count
-		var area = spawnAreas [UnityEngine.Random.Range (0, n)];
+		var area = spawnAreas [UnityEngine.Random.Range (0, spawnAreas.Length)];
 
 		var r = new Vector3 (UnityEngine.Random.value, UnityEngine.Random.value, UnityEngine.Random.value);
 		// Each axis takes its own random value, so the position lies anywhere in the box.
