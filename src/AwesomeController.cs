@@ -44,7 +44,7 @@ public class AwesomeController : VehicleControllerBase {
 		if (!player) {
 			return 0;
 		}
-		return UT.Distance(transform.position, player.position);
+		return UT.SqrDistance(transform.position, player.position);
 	}
 
 	

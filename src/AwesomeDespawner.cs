@@ -45,9 +45,9 @@ public class AwesomeDespawner : MonoBehaviour
 			return;
 		}
 
-		// UT.Distance is squared, so it is compared against the squared car distance.
+		// UT.SqrDistance is compared against the squared car distance.
 		Transform player = QualityManager.Instance.Player;
-		if (UT.Distance(transform.position, player.position) < UT.Sqr(QualityManager.Instance.CurrentQuality.carDistance))
+		if (UT.SqrDistance(transform.position, player.position) < UT.Sqr(QualityManager.Instance.CurrentQuality.carDistance))
 		{
 			return;
 		}

@@ -40,10 +40,10 @@ public class CarManager : Singleton<CarManager> {
         while (true) {
             for (int rIndex = 0; rIndex < roadPieces.Length; rIndex++) {
                 
-                // UT.Distance is compared against UT.Sqr values, so both sides are squared. The
+                // UT.SqrDistance is compared against UT.Sqr values, so both sides are squared. The
                 // extra 10 units let pieces just beyond the car distance still be tried.
                 if (carPool.Count < QualityManager.Instance.CurrentQuality.carMaxCount
-                    && UT.Distance(roadPieces[rIndex].transform.position, player.position) < UT.Sqr(QualityManager.Instance.CurrentQuality.carDistance + 10)
+                    && UT.SqrDistance(roadPieces[rIndex].transform.position, player.position) < UT.Sqr(QualityManager.Instance.CurrentQuality.carDistance + 10)
                     && Application.isPlaying) {
                     TrafficSystemNode tempNode = roadPieces[rIndex].GetRandomNode();
 
@@ -65,7 +65,7 @@ public class CarManager : Singleton<CarManager> {
         if (node == null) return;
         
         Vector3 spawnPos = node.transform.position;
-        float distSqr = UT.Distance(spawnPos, player.position);
+        float distSqr = UT.SqrDistance(spawnPos, player.position);
         // This is the sign of the player's offset along the node's right axis. With the drive
         // side, it decides whether the lane suits the player's side.
         float facing = Vector3.Dot((player.position - node.transform.position).normalized, node.transform.right);

@@ -200,7 +200,7 @@ public class Combat : MonoBehaviour
 
             if(angle < 120f)
             {
-                float dist = UT.Distance(thisTrans.position, cols[i].transform.position);
+                float dist = UT.SqrDistance(thisTrans.position, cols[i].transform.position);
 
                 // A candidate replaces the best if its angle is smaller or if it is more than 100
                 // units closer.
@@ -244,7 +244,7 @@ public class Combat : MonoBehaviour
     {
         Vector3 dir = target.position - thisTrans.position;
         float angle = Vector3.Angle(camTrans.forward, dir);
-        float dist = UT.Distance(thisTrans.position, target.position);
+        float dist = UT.SqrDistance(thisTrans.position, target.position);
 
         // Ranged targets need to be within 120 degrees of the camera; any target closer than 25
         // passes.

@@ -78,7 +78,7 @@ public class CruiserAI : MonoBehaviour {
             if (!npc.settings.invisible) {
                 if (npc.weapon.attack || PoliceManager.Instance.curWanted >= 1) {
                     // 600 is compared against a squared distance.
-                    if (UT.Distance(playerTrans.position, thisTransform.position) < 600) {
+                    if (UT.SqrDistance(playerTrans.position, thisTransform.position) < 600) {
                         Vector3 direction = playerTrans.position - thisTransform.position;
                         // The dot product uses the raw direction, not a normalized one, so the 0.4
                         // threshold scales with distance. Nearly any target ahead passes.
@@ -150,7 +150,7 @@ public class CruiserAI : MonoBehaviour {
         // units away (40000 squared) or the chase ends.
         despawner.EnableDespawner(false);
         while (!jumpOut) {
-            float distSqr = UT.Distance(thisTransform.position, targetTrans.position);
+            float distSqr = UT.SqrDistance(thisTransform.position, targetTrans.position);
             // The officer gets out within 5 units of a near-stationary player car (speed below 2),
             // or within 10 units of a player on foot.
             if((distSqr < 25 && input.mode == InputR.Mode.Driving && Mathf.Abs(Manager.Instance.stoner.carController.m_rigidbody.velocity.sqrMagnitude) < 4)

@@ -86,12 +86,12 @@ public class HoodSpawner : MonoBehaviour {
 	public bool IsSpawnMore( Vector3 position ) {
 		// Distances are compared squared: with npcDistance 40, spawns closer than 20 units are
 		// refused.
-		if( npcPool.Count > maxNPCs || UT.Distance( player.position, position ) < UT.Sqr( npcDistance * 0.5F ) ) return false;
+		if( npcPool.Count > maxNPCs || UT.SqrDistance( player.position, position ) < UT.Sqr( npcDistance * 0.5F ) ) return false;
 		return true;
 	}
 
 	public bool IsSpawnBuyer( Vector3 position ) {
-		if( UT.Distance( player.position, position ) < UT.Sqr( npcDistance * 0.3F ) ) return false;
+		if( UT.SqrDistance( player.position, position ) < UT.Sqr( npcDistance * 0.3F ) ) return false;
 		return true;
 	}
 
@@ -123,7 +123,7 @@ public class HoodSpawner : MonoBehaviour {
 		while( true ) {
 			Vector3 playerPosition = player.transform.position;
 			for( int i = 0; i < spawners.Length; i++ ) {
-				float distance = UT.Distance( playerPosition, spawners[i].position );
+				float distance = UT.SqrDistance( playerPosition, spawners[i].position );
 
 				if( spawners[i].enabled ) {
 					if( distance > UT.Sqr( npcDistance ) ) {

@@ -504,9 +504,9 @@ public class NPC : MonoBehaviour
 				if (!attackerList[i].IsDead) {
 					if (closestAttacker == null) {
 						closestAttacker = attackerList[i];
-						closestAttackerDistance = UT.Distance(attackerList[i].transform.position, npc.transform.position);
+						closestAttackerDistance = UT.SqrDistance(attackerList[i].transform.position, npc.transform.position);
 					} else {
-						float distance = UT.Distance(attackerList[i].transform.position, npc.transform.position);
+						float distance = UT.SqrDistance(attackerList[i].transform.position, npc.transform.position);
 						if (distance < closestAttackerDistance) {
 							closestAttacker = attackerList[i];
 							closestAttackerDistance = distance;

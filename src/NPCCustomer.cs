@@ -89,9 +89,8 @@ public class NPCCustomer : NPC
 	IEnumerator FleeTimeoutOl()
 	{
 		if (aiRig.AI.WorkingMemory.GetItem<bool>("flee")) {
-			// The distance is compared with the square of escapeDistance, so UT.Distance is taken
-			// as a squared distance here.
-			while (attacker != null && UT.Distance(transform.position, attacker.transform.position) < UT.Sqr(escapeDistance) || escapeTimer < escapeTime) {
+			// UT.SqrDistance is compared with the square of escapeDistance.
+			while (attacker != null && UT.SqrDistance(transform.position, attacker.transform.position) < UT.Sqr(escapeDistance) || escapeTimer < escapeTime) {
 				yield return new WaitForSeconds(1f);
 				escapeTimer++;	
 			}

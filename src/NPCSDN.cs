@@ -51,8 +51,8 @@ public class NPCSDN : MonoBehaviour {
 			CancelInvoke("CheckDistance");
 			return;
 		}
-		// Compares UT.Distance against the squared npcDistance.
-		bool inRange = UT.Distance(transform.position, player.position) <= UT.Sqr(QualityManager.Instance.CurrentQuality.npcDistance);
+		// Compares UT.SqrDistance against the squared npcDistance.
+		bool inRange = UT.SqrDistance(transform.position, player.position) <= UT.Sqr(QualityManager.Instance.CurrentQuality.npcDistance);
 		if (simulationType == NPCSDN.Type.Despawn) {
 			if (!inRange) {
 				if (spawnPool) {

@@ -82,7 +82,7 @@ public class NPCSimulator : Singleton<NPCSimulator>
 	{
 		// Both sides are squared: a zero target means no route is known yet, so a new waypoint is
 		// fetched each tick until one resolves.
-		if(md.targetPosition==Vector3.zero || UT.Distance(md.currentPosition,md.targetPosition) < UT.Sqr(md.closeEnough))
+		if(md.targetPosition==Vector3.zero || UT.SqrDistance(md.currentPosition,md.targetPosition) < UT.Sqr(md.closeEnough))
 		{
 			md.targetPosition = GetWaypoint(md);
 		}
@@ -98,7 +98,7 @@ public class NPCSimulator : Singleton<NPCSimulator>
 	{
 		// Squared comparison: an NPC with npcDistance 60 is parked once it is more than 80 units
 		// away, i.e. sqr distance over 6400.
-		if(UT.Distance(md.transform.position,player.position) > UT.Sqr(Singleton<QualityManager>.Instance.CurrentQuality.npcDistance + 20f))
+		if(UT.SqrDistance(md.transform.position,player.position) > UT.Sqr(Singleton<QualityManager>.Instance.CurrentQuality.npcDistance + 20f))
 		{
 			md.currentPosition = md.transform.position;
 			// Each step moves speed*(2+updateFrequency) units, so at speed 2 and 0.5s frequency a
@@ -112,7 +112,7 @@ public class NPCSimulator : Singleton<NPCSimulator>
 
 	bool IsRelease(MovementData md)
 	{
-		float d=UT.Distance(md.currentPosition,player.position);
+		float d=UT.SqrDistance(md.currentPosition,player.position);
 		// Release only in the 10-unit ring just beyond npcDistance, so the NPC reappears at the
 		// culling edge rather than popping in close or far away.
 		if(d<UT.Sqr(Singleton<QualityManager>.Instance.CurrentQuality.npcDistance + 10f) && d>UT.Sqr(Singleton<QualityManager>.Instance.CurrentQuality.npcDistance) && IsClear(md))
@@ -183,7 +183,7 @@ public class NPCSimulator : Singleton<NPCSimulator>
 		{
 			// Patrol routes step to the next index only after arriving, wrapping to 0 after the
 			// last waypoint.
-			if(waypointSet.Waypoints.Count>0 && UT.Distance(md.currentPosition,waypointSet.Waypoints[md.currentWaypoint].Position) < UT.Sqr(md.closeEnough))
+			if(waypointSet.Waypoints.Count>0 && UT.SqrDistance(md.currentPosition,waypointSet.Waypoints[md.currentWaypoint].Position) < UT.Sqr(md.closeEnough))
 			{
 				md.currentWaypoint++;
 				if(md.currentWaypoint >= waypointSet.Waypoints.Count)

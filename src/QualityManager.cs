@@ -192,9 +192,8 @@ public class QualityManager : dalreno.Singleton<QualityManager>
 		{
 			return false;
 		}
-		// Comparing against the squared distance avoids a square root. This relies on UT.Distance
-		// returning a squared distance.
-		return UT.Distance (objectPosition, Player.position) < UT.Sqr (distance);
+		// Comparing against the squared distance avoids a square root.
+		return UT.SqrDistance (objectPosition, Player.position) < UT.Sqr (distance);
 	}
 	
 		

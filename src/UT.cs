@@ -2,9 +2,9 @@ using UnityEngine;
 
 public static class UT
 {
-	public static float Distance(Vector3 transformPos, Vector3 otherPos)
+	public static float SqrDistance(Vector3 transformPos, Vector3 otherPos)
 	{
-		// Returns the squared distance; compare it only against UT.Sqr values.
+		// Compare the result only against UT.Sqr values.
 		return (otherPos-transformPos).sqrMagnitude;
 	}
 

@@ -73,7 +73,7 @@ public class VehicleControllerWrapper : VehicleControllerBase
 
         // Brakes when steering hard within 400 units of the next node above speed 10.
         if (Mathf.Abs(steerAngle) > 0.3f &&
-          UT.Distance(ai.m_nextNode.transform.position, transform.position) < 400 &&
+          UT.SqrDistance(ai.m_nextNode.transform.position, transform.position) < 400 &&
           velocity > 10)
         {
             footBrake = Mathf.Lerp(footBrake, 1, Time.deltaTime * ai.m_decelerationPercentage * 10);

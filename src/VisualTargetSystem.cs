@@ -116,7 +116,7 @@ public class VisualTargetSystem : MonoBehaviour {
                 // of the gap per frame.
                 targetTransform.position = Vector3.Lerp(targetTransform.position, target.position + target.up * heightOffset, targetSpeed * Time.deltaTime);
 
-               if (UT.Distance(targetTransform.position, target.position + target.up * heightOffset) < 1f )
+               if (UT.SqrDistance(targetTransform.position, target.position + target.up * heightOffset) < 1f )
                 {
                     lockedOn = true;
                 }

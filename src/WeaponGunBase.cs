@@ -297,7 +297,7 @@ public class WeaponGunBase : Weapon
 
 		// The player fires along the muzzle unless the current target is within 1 unit; everyone
 		// else fires from chest height along the body's facing.
-		if(npc.isPlayer == true && (npc.CurrentTarget == null || UT.Distance (npc.transform.position, npc.CurrentTarget.transform.position) > 1))
+		if(npc.isPlayer == true && (npc.CurrentTarget == null || UT.SqrDistance (npc.transform.position, npc.CurrentTarget.transform.position) > 1))
 		{
 			if(Physics.Raycast(shootFrom.position, shootFrom.forward, out hit, maxRange) == false)
 				return;

@@ -125,7 +125,7 @@ public class UsableSelectorHUD : MonoBehaviour
 	
 	bool IsUsableInRange(Usable usable)
 	{
-		return  UT.Distance(usable.transform.position, transform.position) < UT.Sqr(usable.maxUseDistance);
+		return  UT.SqrDistance(usable.transform.position, transform.position) < UT.Sqr(usable.maxUseDistance);
 	}
 
 	public void OnConversationStart(Transform actor)
