@@ -249,7 +249,7 @@ public class TutorialTask : Task
             checkpoints = new TaskCheckpoint[checkpointCount[TimesComplete]];
             // A copy whose used entries are set to null, so a prefab is picked only once.
             // step2Prefabs needs at least checkpoints.Length - 1 entries, or the loop never ends.
-            PrefabInfo[] temp = step2Prefabs.Clone() as PrefabInfo[];
+            PrefabInfo[] prefabsLeft = step2Prefabs.Clone() as PrefabInfo[];
             for (int j = 0; j < checkpoints.Length - 1; j++)
             {
                 Vector3 pos = Singleton<Manager>.Instance.stoner.transform.position;
@@ -260,14 +260,14 @@ public class TutorialTask : Task
                     pos = checkpoints[j - 1].transform.position;
                 }
 
-                int index = Random.Range(0, temp.Length);
-                PrefabInfo p = temp[index];
+                int index = Random.Range(0, prefabsLeft.Length);
+                PrefabInfo p = prefabsLeft[index];
                 while (p == null)
                 {
-                    index = Random.Range(0, temp.Length);
-                    p = temp[index];
+                    index = Random.Range(0, prefabsLeft.Length);
+                    p = prefabsLeft[index];
                 }
-                temp[index] = null; //so it doesnt get repeated
+                prefabsLeft[index] = null; //so it doesnt get repeated
 
                 GameObject o = TaskManager.Instance.helper.SpawnOnTerrain(p.prefabObject, pos, 100);
                 TaskCheckpoint taskCheckpoint = o.GetComponent<TaskCheckpoint>();
@@ -280,11 +280,11 @@ public class TutorialTask : Task
             }
 
             GameObject d = TaskManager.Instance.helper.SpawnAt(lastLocation.position, null);
-            TaskCheckpoint taskCheckpoint2 = d.GetComponent<TaskCheckpoint>();
-            taskCheckpoint2.Init(this, 1, 3);
-            taskCheckpoint2.gameObject.SetActive(false);
-            taskCheckpoint2.transform.SetParent(TaskManager.Instance.helper.parentObject);
-            checkpoints[checkpoints.Length - 1] = taskCheckpoint2;
+            TaskCheckpoint returnCheckpoint = d.GetComponent<TaskCheckpoint>();
+            returnCheckpoint.Init(this, 1, 3);
+            returnCheckpoint.gameObject.SetActive(false);
+            returnCheckpoint.transform.SetParent(TaskManager.Instance.helper.parentObject);
+            checkpoints[checkpoints.Length - 1] = returnCheckpoint;
         }
     }
 
