@@ -60,7 +60,7 @@ public class ExplosiveObject : MonoBehaviour
 
             if (fireBeforeExplosion)
             {
-                GameObject fire = Instantiate(fireFX, transform.position, transform.rotation) as GameObject;
+                GameObject fire = Instantiate(fireFX, transform.position, transform.rotation);
                 fire.transform.SetParent(transform);
                 fire.transform.localRotation = Quaternion.Euler(new Vector3(270f, 0f, 0f));
 

@@ -29,7 +29,7 @@ public class PickupManager : dalreno.Singleton<PickupManager>
 			return;
 		}
 
-		GameObject o = Instantiate(prefab.gameObject, position, Quaternion.identity) as GameObject;
+		GameObject o = Instantiate(prefab.gameObject, position, Quaternion.identity);
 		PickupObject pickup = o.GetComponent<PickupObject>();
 		pickup.type = type;
 		pickup.amount = amount;

@@ -255,7 +255,7 @@ public class TaskHelper : MonoBehaviour {
     {
         // The drop is not under parentObject, so CleanUp skips it. It goes once the player is 30
         // units away.
-        GameObject drop = Instantiate(prefab, position, Quaternion.identity) as GameObject;
+        GameObject drop = Instantiate(prefab, position, Quaternion.identity);
         TaskObject taskObject = drop.AddComponent<TaskObject>();
         taskObject.DisableOutOfRange(30.0f, true);
     }
@@ -265,9 +265,9 @@ public class TaskHelper : MonoBehaviour {
         GameObject wayPoint = null;
 
         if(isLit)
-            wayPoint = Instantiate(litCheckpointPrefab, position, Quaternion.identity) as GameObject;
+            wayPoint = Instantiate(litCheckpointPrefab, position, Quaternion.identity);
         else
-            wayPoint = Instantiate(emptyCheckpointPrefab, position, Quaternion.identity) as GameObject;
+            wayPoint = Instantiate(emptyCheckpointPrefab, position, Quaternion.identity);
 
         if (prefab != null)
         {

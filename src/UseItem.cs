@@ -21,7 +21,7 @@ public class UseItem : MonoBehaviour
 		this.npc = npc;
 		if (item == null && itemPrefab != null)
 		{
-			item = Instantiate(itemPrefab) as GameObject;
+			item = Instantiate(itemPrefab);
 		}
 		if (npc.anim != null)
 		{

@@ -222,7 +222,7 @@ public class WeaponDice : Weapon
 			this.sound = MasterAudio.PlaySound3DAtTransform (this.shootFX, this.transform);
 		}
 		
-		Rigidbody bullet = (Rigidbody)Instantiate(projectiles[Random.Range(0, projectiles.Length)], shootFrom.position, shootFrom.rotation);
+		Rigidbody bullet = Instantiate(projectiles[Random.Range(0, projectiles.Length)], shootFrom.position, shootFrom.rotation);
 		
 		// Impulse grows with distance to the stoner, so far targets get a harder throw; only
 		// force.x is used.

@@ -51,7 +51,7 @@ public class WeaponProjectile : WeaponGunBase
             power = 1f;
         }
 
-      Rigidbody bullet = (Rigidbody)Instantiate(projectiles[Random.Range(0, projectiles.Length)], shootFrom.position, Quaternion.Euler(rot));
+      Rigidbody bullet = Instantiate(projectiles[Random.Range(0, projectiles.Length)], shootFrom.position, Quaternion.Euler(rot));
 
         bullet.AddRelativeForce(Vector3.forward * force.x + Vector3.up * force.y * power, ForceMode.Impulse);
         MasterAudio.PlaySound3DAtTransformAndForget(this.projectileSound, bullet.transform);
