@@ -122,7 +122,7 @@ public class ChaseAI : MonoBehaviour
             resetTime = 0;
         }
 
-        Vector3 rot = new Vector3(transform.localEulerAngles.x, transform.localEulerAngles.y, transform.localEulerAngles.z);
+        Vector3 rot = transform.localEulerAngles;
 
         // Euler z between 60 and 300 degrees means a roll beyond 60 degrees either way. A slow car
         // in that state is set upright on the spot.
