@@ -11,7 +11,7 @@ public class PickupObject : MonoBehaviour {
 	void Start() {
 		if (type == Type.Weapon) {
 			GameObject o = Instantiate(weapon.gameObject, transform.position + Vector3.up * 0.2f,
-			                       Quaternion.Euler(new Vector3(-90, 0, 0))) as GameObject;
+			                       Quaternion.Euler(new Vector3(-90, 0, 0)));
 			o.transform.SetParent(transform);
 			LeanTween.rotateAround(o, Vector3.up, 360f, 5f).setRepeat(-1);
 		} else {
@@ -27,7 +27,7 @@ public class PickupObject : MonoBehaviour {
 		this.amount = ammo;
 		if (type == Type.Weapon && weapon != null) {
 			GameObject o = Instantiate(weapon.gameObject, transform.position + Vector3.up * 0.2f,
-				Quaternion.Euler(new Vector3(-90, 0, 0))) as GameObject;
+				Quaternion.Euler(new Vector3(-90, 0, 0)));
 			o.transform.SetParent(transform);
 			LeanTween.rotateAround(o, Vector3.up, 360f, 5f).setRepeat(-1);
 		}
