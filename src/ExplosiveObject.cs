@@ -123,7 +123,7 @@ public class ExplosiveObject : MonoBehaviour
 
     private void CauseDamage()
     {
-        Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius, (int)Manager.Instance.targetLayers);
+        Collider[] hitColliders = Physics.OverlapSphere(transform.position, explosionRadius, Manager.Instance.targetLayers);
 
         foreach (Collider col in hitColliders)
         {

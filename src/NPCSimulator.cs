@@ -136,7 +136,7 @@ public class NPCSimulator : Singleton<NPCSimulator>
 	{
 		// Any collider within 1 unit on colliderLayer blocks the release, keeping NPCs from
 		// appearing inside obstacles.
-		Collider[] colliders = Physics.OverlapSphere(md.currentPosition, 1f,(int)colliderLayer);
+		Collider[] colliders = Physics.OverlapSphere(md.currentPosition, 1f,colliderLayer);
 		return colliders.Length==0;
 	}
 	
