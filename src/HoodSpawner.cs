@@ -123,13 +123,13 @@ public class HoodSpawner : MonoBehaviour {
 		while( true ) {
 			Vector3 playerPosition = player.transform.position;
 			for( int i = 0; i < spawners.Length; i++ ) {
-				float distance = UT.SqrDistance( playerPosition, spawners[i].position );
+				float sqrDistance = UT.SqrDistance( playerPosition, spawners[i].position );
 
 				if( spawners[i].enabled ) {
-					if( distance > UT.Sqr( npcDistance ) ) {
+					if( sqrDistance > UT.Sqr( npcDistance ) ) {
 						spawners[i].enabled = false;
 					}
-				} else if( distance < UT.Sqr( npcDistance - 10F ) ) {
+				} else if( sqrDistance < UT.Sqr( npcDistance - 10F ) ) {
 					spawners[i].enabled = true;
 					spawners[i].Enable( this );
 				}
