@@ -200,12 +200,12 @@ public class Combat : MonoBehaviour
 
             if(angle < 120f)
             {
-                float dist = UT.SqrDistance(thisTrans.position, cols[i].transform.position);
+                float sqrDist = UT.SqrDistance(thisTrans.position, cols[i].transform.position);
 
-                // A candidate replaces the best if its angle is smaller or if it is more than 100
-                // units closer.
+                // A candidate replaces the best if its angle is smaller or if its squared distance
+                // is more than 100 smaller.
                 if(angle < angleMin ||
-                    dist + 100 < min)
+                    sqrDist + 100 < min)
                 {
                     //linecast to make sure we actually see the target.
                     RaycastHit hit;
@@ -222,7 +222,7 @@ public class Combat : MonoBehaviour
                                 targetNPC = n;
                                 t = cols[i].transform;
                                 angleMin = angle;
-                                min = dist;
+                                min = sqrDist;
                             }
                         }
                         else
@@ -230,7 +230,7 @@ public class Combat : MonoBehaviour
                             //found target.
                             t = cols[i].transform;
                             angleMin = angle;
-                            min = dist;
+                            min = sqrDist;
                         }
                     }
                 }
@@ -244,15 +244,15 @@ public class Combat : MonoBehaviour
     {
         Vector3 dir = target.position - thisTrans.position;
         float angle = Vector3.Angle(camTrans.forward, dir);
-        float dist = UT.SqrDistance(thisTrans.position, target.position);
+        float sqrDist = UT.SqrDistance(thisTrans.position, target.position);
 
-        // Ranged targets need to be within 120 degrees of the camera; any target closer than 25
-        // passes.
-        if ((angle < 120f && !npc.weapon.melee) || dist < 25f)
+        // Ranged targets need to be within 120 degrees of the camera; any target closer than 5
+        // (25 squared) passes.
+        if ((angle < 120f && !npc.weapon.melee) || sqrDist < 25f)
         {
-            // Compares the distance with the square of maxRange, e.g. maxRange 20 allows distances
-            // under 400.
-            if(dist < UT.Sqr(npc.weapon.maxRange))
+            // Compares the squared distance with the square of maxRange, e.g. maxRange 20 allows
+            // squared distances under 400.
+            if(sqrDist < UT.Sqr(npc.weapon.maxRange))
             {
                 return true;
             }
