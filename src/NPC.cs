@@ -498,18 +498,18 @@ public class NPC : MonoBehaviour
 
 		if (attackerList.Count > 0) {
 			NPC closestAttacker = null;
-			float closestAttackerDistance = -1;
+			float closestAttackerSqrDistance = -1;
 
 			for (int i = (attackerList.Count - 1); i >= 0; i--) {
 				if (!attackerList[i].IsDead) {
 					if (closestAttacker == null) {
 						closestAttacker = attackerList[i];
-						closestAttackerDistance = UT.SqrDistance(attackerList[i].transform.position, npc.transform.position);
+						closestAttackerSqrDistance = UT.SqrDistance(attackerList[i].transform.position, npc.transform.position);
 					} else {
-						float distance = UT.SqrDistance(attackerList[i].transform.position, npc.transform.position);
-						if (distance < closestAttackerDistance) {
+						float sqrDistance = UT.SqrDistance(attackerList[i].transform.position, npc.transform.position);
+						if (sqrDistance < closestAttackerSqrDistance) {
 							closestAttacker = attackerList[i];
-							closestAttackerDistance = distance;
+							closestAttackerSqrDistance = sqrDistance;
 						}
 					}
 				} else {
