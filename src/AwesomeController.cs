@@ -40,7 +40,7 @@ public class AwesomeController : VehicleControllerBase {
 	void Start() {
 		player = Manager.Instance.stoner.player;
 	}
-	private float DistanceToPlayer() {
+	private float SqrDistanceToPlayer() {
 		if (!player) {
 			return 0;
 		}
