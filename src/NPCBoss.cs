@@ -34,7 +34,7 @@ public class NPCBoss : NPCGangster
 		BroadcastMessage("OnUse", Manager.Instance.stoner.transform, SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public void GoTo2(Vector3 destination, GameObject dependant)
+	public void GoToPosition(Vector3 destination, GameObject dependant)
 	{
 		ShowMapIcon(true, true);
 		aiRig.AI.WorkingMemory.SetItem<Vector3>("destination", destination);
