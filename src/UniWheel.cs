@@ -19,7 +19,7 @@ public class UniWheel : MonoBehaviour {
 	bool rearWheel;
 	ParticleSystem skidParticles;
 	enum DriveType { FWD, RWD, AWD }
-	Vector3 pos1 = Vector3.zero;
+	Vector3 wheelPos = Vector3.zero;
 	Vector3 up = Vector3.zero;
 	int lastSkid = -1;
 	bool isPlaying;
@@ -56,7 +56,7 @@ public class UniWheel : MonoBehaviour {
 	void Update () {
 		// Read each frame: the car's Start sets the suspension height after this wheel's Awake.
 		suspensionTravel = CorrespondingCollider.suspensionDistance;
-		pos1 = wheelTransform.position;
+		wheelPos = wheelTransform.position;
 		up = wheelTransform.up;
 		// Find the hit data for the corresponding WheelCollider and set the local position of the wheel to hit location and set the suspension of the wheel
 		WheelHit wheelHit;
@@ -65,7 +65,7 @@ public class UniWheel : MonoBehaviour {
 			// 0 means fully extended and 1 fully compressed. With radius 0.4, travel 0.3 and a hit
 			// 0.55 below the centre, the result is 1 - 0.15 / 0.3 = 0.5, and the wheel sits 0.15
 			// below its rest point.
-			_compression = 1.0f - (Vector3.Dot (pos1 - wheelHit.point, up) - radius) / suspensionTravel;
+			_compression = 1.0f - (Vector3.Dot (wheelPos - wheelHit.point, up) - radius) / suspensionTravel;
 		} else {
 			_compression = 0.0f;
 		}
