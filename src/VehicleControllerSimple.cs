@@ -84,10 +84,10 @@ public class VehicleControllerSimple : MonoBehaviour {
     {
         // The speed along the heading (negative in reverse) from the previous physics update, so
         // the wheels lag one frame.
-        float ammount = Vector3.Dot(flatVelo, flatDir) * 1.6f * Time.deltaTime;			//rotate forwards/backwards
-        rotation += ammount;
+        float amount = Vector3.Dot(flatVelo, flatDir) * 1.6f * Time.deltaTime;			//rotate forwards/backwards
+        rotation += amount;
         // 57.2957795 converts radians to degrees.
-        rotationAmount = Vector3.right * ammount * 57.2957795f;
+        rotationAmount = Vector3.right * amount * 57.2957795f;
 
         for (int i = 0; i < frontWheels.Length; i++)
         {
