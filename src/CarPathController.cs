@@ -684,10 +684,10 @@ public class AwesomeTrafficAI : MonoBehaviour
         RaycastHit _hit;
         AwesomeTrafficAI _veh = null;
         bool isCrashBack = false;
-        float _leftCount = 0;
-        // The steering inputs start at 0 and -1. A hit by the left rear ray gives 1 and -0.5, a
+        float _steering = 0;
+        // Steering and throttle start at 0 and -1. A hit by the left rear ray gives 1 and -0.5, a
         // hit by the right rear ray gives -1 and -0.5, and no hit leaves 0 and -1.
-        float _rightCount = -1f;
+        float _accel = -1f;
         if (Physics.Raycast(carTrans.position + m_vehicleCheckOffset + (-carTrans.right * m_vehicleCheckDistLeftRayOffset), carTrans.forward, out _hit, m_reverseRayLength, vehicleLayer))
         {
             _veh = _hit.transform.GetComponent<AwesomeTrafficAI>();
@@ -734,8 +734,8 @@ public class AwesomeTrafficAI : MonoBehaviour
         {
             Debug.DrawRay(carTrans.position + m_vehicleCheckOffset + (-carTrans.right * m_vehicleCheckDistLeftRayOffset), -carTrans.forward * m_reverseRayLengthBack, Color.red);
             _veh = _hit.transform.GetComponent<AwesomeTrafficAI>();
-            _leftCount++;
-            _rightCount+=0.5f;
+            _steering++;
+            _accel+=0.5f;
         }
         else
         {
@@ -744,8 +744,8 @@ public class AwesomeTrafficAI : MonoBehaviour
             {
                 Debug.DrawRay(carTrans.position + m_vehicleCheckOffset + (carTrans.right * m_vehicleCheckDistLeftRayOffset), -carTrans.forward * m_reverseRayLengthBack, Color.red);
                 _veh = _hit.transform.GetComponent<AwesomeTrafficAI>();
-                _leftCount--;
-            _rightCount+=0.5f;
+                _steering--;
+            _accel+=0.5f;
             }
 			else
 			{
@@ -754,7 +754,7 @@ public class AwesomeTrafficAI : MonoBehaviour
         }
         
         // Steers away from whichever rear ray found a car while backing up.
-        controller.UpdateDirect(_leftCount, _rightCount, 0f);
+        controller.UpdateDirect(_steering, _accel, 0f);
         
     }
 
