@@ -43,10 +43,8 @@ public class NameGenerator : Singleton<NameGenerator>
 	
 	public string[] ProcessNames(TextAsset asset)
 	{
-		string file=asset.text;
-		
 		// Handles Windows, Unix and old Mac line endings; blank lines are removed.
-		string[] tempLines=file.Split(new string[]{ "\r\n","\n", "\r" }, System.StringSplitOptions.RemoveEmptyEntries).ToArray();
+		string[] tempLines=asset.text.Split(new string[]{ "\r\n","\n", "\r" }, System.StringSplitOptions.RemoveEmptyEntries).ToArray();
 		
 		//Split out just the first name (useful when assets containing more than one name per line)
 		for (int i=0;i<tempLines.Length;i++) {
