@@ -220,8 +220,7 @@ public class QualityManager : dalreno.Singleton<QualityManager>
 			case 1:
 				if(activeProps[0] == null)
 				{
-					GameObject prop = Instantiate(props[0]);
-					activeProps[0] = prop;
+					activeProps[0] = Instantiate(props[0]);
 				}
 				
 				if(activeProps[1] != null)
@@ -236,8 +235,7 @@ public class QualityManager : dalreno.Singleton<QualityManager>
 				{
 					if(activeProps[i] == null)
 					{
-						GameObject prop = Instantiate(props[i]);
-						activeProps[i] = prop;
+						activeProps[i] = Instantiate(props[i]);
 					}
 				}
 				break;
