@@ -51,9 +51,9 @@ public class TM : dalreno.Singleton<TM>
 
 	public string GetTimeString()
 	{
-		System.DateTime real = sky.Cycle.DateTime;
+		System.DateTime date = sky.Cycle.DateTime;
 		// Example output: "DAY 45, 3:07 PM".
-		return ("DAY " + real.DayOfYear + ", " + real.ToString ("h:mm tt"));
+		return ("DAY " + date.DayOfYear + ", " + date.ToString ("h:mm tt"));
 	}
 
 	public long SecondsSince(System.DateTime dt)
