@@ -53,19 +53,19 @@ public class DealerLogic : MonoBehaviour {
 	void OnConversationStart(Transform actor)
 	{
 		// Only actors with an NPCPlayer are flagged. Other actors are ignored.
-		NPCPlayer npc = actor.gameObject.GetComponent<NPCPlayer>();
-		if (npc)
+		NPCPlayer player = actor.gameObject.GetComponent<NPCPlayer>();
+		if (player)
 		{
-			npc.IsDealing = true;
+			player.IsDealing = true;
 		}
 	}
 
 	void OnConversationEnd(Transform actor)
 	{
-		NPCPlayer npc = actor.gameObject.GetComponent<NPCPlayer>();
-		if (npc)
+		NPCPlayer player = actor.gameObject.GetComponent<NPCPlayer>();
+		if (player)
 		{
-			npc.IsDealing = false;
+			player.IsDealing = false;
 		}
 	}
 }
