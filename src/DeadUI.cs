@@ -180,7 +180,7 @@ public class DeadUI : MonoBehaviour {
 
 	void SkipAnalytics()
 	{
-		string value = "SkipMission";
+		string eventName = "SkipMission";
 
 		var gdpc = new Dictionary<string,object>();
 		gdpc.Add("Mission", Singleton<MissionManager>.Instance.currentMission.MissionName);
@@ -188,12 +188,12 @@ public class DeadUI : MonoBehaviour {
 		gdpc.Add("Cash", Singleton<WL>.Instance.Cash);
 		gdpc.Add("Weed", Singleton<WL>.Instance.Weed);
 		gdpc.Add("Time", Singleton<TM>.Instance.GetTimeString());
-		Analytics.CustomEvent(value, gdpc);
+		Analytics.CustomEvent(eventName, gdpc);
 	}
 
 	void BuyBackAnalytics(int cost)
 	{
-		string value = "BuyBackInventory";
+		string eventName = "BuyBackInventory";
 
 		var gdpc = new Dictionary<string,object>();
 		gdpc.Add("Cost", cost);
@@ -201,6 +201,6 @@ public class DeadUI : MonoBehaviour {
 		gdpc.Add("Cash", Singleton<WL>.Instance.Cash);
 		gdpc.Add("Weed", Singleton<WL>.Instance.Weed);
 		gdpc.Add("Time", Singleton<TM>.Instance.GetTimeString());
-		Analytics.CustomEvent(value, gdpc);
+		Analytics.CustomEvent(eventName, gdpc);
 	}
 }
