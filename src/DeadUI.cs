@@ -182,25 +182,25 @@ public class DeadUI : MonoBehaviour {
 	{
 		string eventName = "SkipMission";
 
-		var gdpc = new Dictionary<string,object>();
-		gdpc.Add("Mission", Singleton<MissionManager>.Instance.currentMission.MissionName);
-		gdpc.Add("Level", Singleton<WL>.Instance.Level);
-		gdpc.Add("Cash", Singleton<WL>.Instance.Cash);
-		gdpc.Add("Weed", Singleton<WL>.Instance.Weed);
-		gdpc.Add("Time", Singleton<TM>.Instance.GetTimeString());
-		Analytics.CustomEvent(eventName, gdpc);
+		var eventDic = new Dictionary<string,object>();
+		eventDic.Add("Mission", Singleton<MissionManager>.Instance.currentMission.MissionName);
+		eventDic.Add("Level", Singleton<WL>.Instance.Level);
+		eventDic.Add("Cash", Singleton<WL>.Instance.Cash);
+		eventDic.Add("Weed", Singleton<WL>.Instance.Weed);
+		eventDic.Add("Time", Singleton<TM>.Instance.GetTimeString());
+		Analytics.CustomEvent(eventName, eventDic);
 	}
 
 	void BuyBackAnalytics(int cost)
 	{
 		string eventName = "BuyBackInventory";
 
-		var gdpc = new Dictionary<string,object>();
-		gdpc.Add("Cost", cost);
-		gdpc.Add("Level", Singleton<WL>.Instance.Level);
-		gdpc.Add("Cash", Singleton<WL>.Instance.Cash);
-		gdpc.Add("Weed", Singleton<WL>.Instance.Weed);
-		gdpc.Add("Time", Singleton<TM>.Instance.GetTimeString());
-		Analytics.CustomEvent(eventName, gdpc);
+		var eventDic = new Dictionary<string,object>();
+		eventDic.Add("Cost", cost);
+		eventDic.Add("Level", Singleton<WL>.Instance.Level);
+		eventDic.Add("Cash", Singleton<WL>.Instance.Cash);
+		eventDic.Add("Weed", Singleton<WL>.Instance.Weed);
+		eventDic.Add("Time", Singleton<TM>.Instance.GetTimeString());
+		Analytics.CustomEvent(eventName, eventDic);
 	}
 }
