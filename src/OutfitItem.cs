@@ -62,11 +62,11 @@ public class OutfitItem : MarketItem
 		// Assumes the preview prefab has an Animator with an IDLE trigger.
 		market.anchor.GetComponentInChildren<Animator>().SetTrigger("IDLE");
 
-		OutfitPreview outfit = market.anchor.GetComponentInChildren<OutfitPreview>();
-		if(outfit != null)
+		OutfitPreview outfitPreview = market.anchor.GetComponentInChildren<OutfitPreview>();
+		if(outfitPreview != null)
 		{
-			outfit.PreviewOutfit(this);
-			outfit.blunt.SetActive(true);
+			outfitPreview.PreviewOutfit(this);
+			outfitPreview.blunt.SetActive(true);
 		}
 	}
 
