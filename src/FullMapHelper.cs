@@ -196,7 +196,7 @@ public class FullMapHelper : MonoBehaviour {
                     TouchPan();
                 }
 
-                JoystickPanZoom();
+                KeyboardPanZoom();
 
                 // Zoom is clamped before position, since the position limits depend on the zoom.
                 ClampCameraZoom();
@@ -247,7 +247,7 @@ public class FullMapHelper : MonoBehaviour {
         }
     }
 
-    private void JoystickPanZoom()
+    private void KeyboardPanZoom()
     {
         float xAxis = 0;
 
