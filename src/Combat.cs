@@ -247,7 +247,7 @@ public class Combat : MonoBehaviour
         float sqrDist = UT.SqrDistance(thisTrans.position, target.position);
 
         // Ranged targets need to be within 120 degrees of the camera; any target closer than 5
-        // (25 squared) passes.
+        // (a squared distance under 25) passes.
         if ((angle < 120f && !npc.weapon.melee) || sqrDist < 25f)
         {
             // Compares the squared distance with the square of maxRange, e.g. maxRange 20 allows
